@@ -1,0 +1,131 @@
+using System; 
+using UnityEngine; 
+using SettingsManager; 
+
+public class UIBodyPartColouring : MonoBehaviour {
+	public UICanvasCustomizationButton[] Colors;
+	UICanvasCustomizationButton currentlySelectedColor;
+	public Sprite selectedSprite;
+	public Sprite highlightedSprite;
+	public Sprite normalSprite;
+	public Material[] targetMaterials;
+	public string targetShaderProp;
+	
+	Color m_previousColor;
+	Color m_selectedColor;
+
+	public GameController controller;
+
+
+	public void SetInitial ()
+	{
+		//get the saved color
+		var customization = Settings.GetCharacterCustomization(controller.playerPrefab.name);
+		m_previousColor = customization.GetColor(targetShaderProp); 
+		if (m_previousColor == new Color(0,0,0,0))
+		{
+			m_previousColor = new Color(211/255f,210/255f,226/255f); 
+		}
+		m_selectedColor = m_previousColor;
+
+		for (int i = 0; i < targetMaterials.Length; ++i)
+		{
+			targetMaterials[i].SetColor(targetShaderProp,m_selectedColor); 
+		}
+
+		Debug.Log(controller.playerPrefab.name + " : " + targetShaderProp + " : " + m_selectedColor); 
+
+		for (int i = 0; i < Colors.Length; ++i)
+		{
+			var color = Colors[i]; 
+			if (color.ColorPanel.color == m_selectedColor)
+			{
+				Selected(color); 
+				break; 
+			}
+		}
+	}
+
+	public void Highlight (UICanvasCustomizationButton button)
+	{
+		for (int i = 0; i < Colors.Length; ++i)
+		{
+			var _color = Colors[i]; 
+			if (_color == button)
+			{
+				if (currentlySelectedColor != _color)
+					_color.StatusPanel.sprite = highlightedSprite; 
+			}
+			else
+			{
+				if (currentlySelectedColor != _color)
+					_color.StatusPanel.sprite = normalSprite; 
+				else
+					_color.StatusPanel.sprite = selectedSprite; 
+			}
+		}
+	}
+
+	public void Selected (UICanvasCustomizationButton button)
+	{
+		for (int i = 0; i < Colors.Length; ++i)
+		{
+			var _color = Colors [i]; 
+			
+			if (_color == button)
+			{
+				m_selectedColor = _color.ColorPanel.color; 
+				for (int j = 0; j < targetMaterials.Length; ++j)
+				{
+					targetMaterials[j].SetColor(targetShaderProp,m_selectedColor); 
+				}
+				_color.StatusPanel.sprite = selectedSprite; 
+				currentlySelectedColor = _color; 
+			}
+			else
+			{
+				_color.StatusPanel.sprite = normalSprite; 
+			}
+		}
+	}
+
+	public void UnHighlight (UICanvasCustomizationButton button)
+	{
+		if (currentlySelectedColor != button)
+		{
+			button.StatusPanel.sprite = normalSprite; 
+		}
+		else
+			button.StatusPanel.sprite = selectedSprite; 
+	}
+
+	Color GetColor (string sValue)
+	{
+		string[] values = sValue.Split(','); 
+		float r = float.Parse (values [0]); 
+		float g = float.Parse (values [1]); 
+		float b = float.Parse (values [2]); 
+		float a = float.Parse (values [3]); 
+		return GetColor (r, g, b, a); 
+	}
+
+	Color GetColor (float r, float g, float b, float a)
+	{
+		return new Color (r, g, b, a); 
+	}
+
+	public void Save ()
+	{		 
+		m_previousColor = m_selectedColor; 
+		var customization = Settings.GetCharacterCustomization(controller.playerPrefab.name);
+		customization.SetColor(targetShaderProp, m_previousColor); 
+	}
+
+	public void Discard () {
+		if (targetMaterials != null && targetMaterials.Length >= 2) {
+			targetMaterials [0].SetColor (targetShaderProp, m_previousColor); 
+			targetMaterials [1].SetColor (targetShaderProp, m_previousColor); 
+			m_selectedColor = m_previousColor; 
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine; 
+
+public class UIBtnStartCustomization : MonoBehaviour
+{
+	void OnClick()
+	{
+		UICharacterCustomizationPanel.ShowPanel();
+	}
+}

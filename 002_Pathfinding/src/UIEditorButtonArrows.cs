@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class UIEditorButtonArrows : MonoBehaviour {
+	private UIBtnTriggerEvent btnTrigger;
+	// Use this for initialization
+	void OnEnable () {
+		btnTrigger = GetComponent<UIBtnTriggerEvent>();
+
+		Messenger<string>.AddListener("SHOW_EDITOR_WINDOW", EventToFire);
+	}
+
+	void OnDisable() {
+		Messenger<string>.RemoveListener("SHOW_EDITOR_WINDOW", EventToFire);
+	}
+
+	void EventToFire(string state) {
+		if(state == btnTrigger.EventToFire){
+			SetState(true);
+		}else{
+			SetState(false);
+		}
+	}
+	
+	void SetState(bool bActive)
+	{
+		foreach(Transform t in transform)
+		{
+			t.gameObject.SetActive(bActive);
+		}
+	}
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIEditorPlayerWindow : UIEditorWindow 
+{
+    public float val;
+
+	public UICanvasVariableSlider rotSlider;
+
+	public void OnSliderChange(float fValue)
+	{
+		if (fValue == 0)
+		{
+			val = 0;
+		}
+		else
+		{
+            val = Mathf.Round((fValue / rotSlider.iNumberOfSteps) * rotSlider.fRatchetValue);
+		}
+	}
+
+	public void SetInitialValues(MapObject mapData)
+	{
+        float iVal = 0;
+		if (mapData.LevelPlayerSpawnRotation > 0)
+		{
+            iVal = ((float)(mapData.LevelPlayerSpawnRotation / rotSlider.fRatchetValue) * rotSlider.iNumberOfSteps);
+		}
+
+        val = iVal;
+
+        rotSlider.SetInitalValue(iVal);
+    }
+}

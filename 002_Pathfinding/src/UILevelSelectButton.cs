@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class UILevelSelectButton : MonoBehaviour {
+	
+	public UILabel labelObj;
+	public UILevelSelectScreen levelSelectScreen;
+	
+	
+	private MapObject m_map;
+	private int myIndex;
+	
+	// Use this for initialization
+	public void Setup (MapObject map, UILevelSelectScreen uiScreen) {
+		labelObj.text = map.MapName;
+		m_map = map;
+		levelSelectScreen = uiScreen;
+		
+		UIButtonKeys keys = GetComponent<UIButtonKeys>();
+		if(keys.selectOnRight == null){
+			GameObject transitionButton = GameObject.Find("btnPlay");
+			keys.selectOnRight = transitionButton.GetComponent<UIButtonKeys>();
+			keys.selectOnClick = keys.selectOnRight; 
+		}
+	}
+	
+	void OnClick () {
+		levelSelectScreen.ShowDescription(this, m_map);	
+	}
+	
+}
