@@ -50,7 +50,7 @@ public class UICanvasController : MonoBehaviour
 
 	void Start()
 	{
-		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.TitleScreen);
+		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.LogoScreen);
 	}
 
 	public void OpenScreen(UIScreens screenType)
@@ -99,14 +99,14 @@ public class UICanvasController : MonoBehaviour
 	{
 		switch(screen.ScreenType)
 		{
-		case UIScreens.ControlsScreen:
-		case UIScreens.NarrativeScreen:
+		case UIScreens.Controls:
+		case UIScreens.Cutscene:
 		{
 			SwitchGameobjectToState(gNonFilledBackground, true);
 			SwitchGameobjectToState(gFilledBackground, false);
 			break;
 		}
-		case UIScreens.LevelSelectScreen:
+		case UIScreens.LevelSelection:
 		{
 			SwitchGameobjectToState(gNonFilledBackground, false);
 			SwitchGameobjectToState(gFilledBackground, false);

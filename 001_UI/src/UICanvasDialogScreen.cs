@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using System;
 using Random = UnityEngine.Random;
 
-public delegate void UIDialogueCallback();
 
 public class UICanvasDialogScreen : MonoBehaviour 
 {

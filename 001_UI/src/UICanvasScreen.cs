@@ -67,7 +67,7 @@ public class UICanvasScreen : MonoBehaviour
 		SetupLeftButton(null, null, bIsActive);
 	}
 	
-	protected virtual void SetupLeftButton(UnityEngine.Events.UnityAction action, string text, bool bIsActive)
+	protected virtual void SetupLeftButton(UnityEngine.Events.UnityAction action, string text, bool bIsActive = true)
 	{
 		Messenger<UnityEngine.Events.UnityAction, string, bool>.Broadcast(UIEvents.SETUP_COMMON_LEFT, action, text, bIsActive);
 	}
@@ -77,7 +77,7 @@ public class UICanvasScreen : MonoBehaviour
 		SetupRightButton(null, null, bIsActive);
 	}
 	
-	protected virtual void SetupRightButton(UnityEngine.Events.UnityAction action, string text, bool bIsActive)
+	protected virtual void SetupRightButton(UnityEngine.Events.UnityAction action, string text, bool bIsActive = true)
 	{
 		Messenger<UnityEngine.Events.UnityAction, string, bool>.Broadcast(UIEvents.SETUP_COMMON_RIGHT, action, text, bIsActive);
 	}	

@@ -103,7 +103,7 @@ public class AchievementManager : MonoBehaviour
 
         switch (statName)
         {
-            case "minutesPlayed":
+            case "timePlayed":
                 CheckToUnlock(EAchievementID.ACH_Play20Minutes);
                 break;
             case "textRead":
@@ -135,10 +135,10 @@ public class AchievementManager : MonoBehaviour
                 CheckToUnlock(EAchievementID.ACH_Place20Follies);
                 break;
             case "gadgetmasquerade":
-                CheckToUnlock(EAchievementID.ACH_Invisible30Times);
+                CheckToUnlock(EAchievementID.ACH_Disguise100Times);
                 break;
             case "gadgetveil":
-                CheckToUnlock(EAchievementID.ACH_Disguise100Times);
+                CheckToUnlock(EAchievementID.ACH_Invisible30Times);
                 break;
             case "deathCount":
                 CheckToUnlock(EAchievementID.ACH_DieOnce);
@@ -377,7 +377,7 @@ public class AchievementManager : MonoBehaviour
         achievementClass["achIndex"] = new JSONData((int)achievement);
         achievementClass["statKey"] = new JSONData(statKey);
         achievementClass["targetAmount"] = new JSONData(targetAmount);
-        achievementClass["status"] = new JSONData((int)EAchievementStatus.LOCKED);      //0 is locked, 1 is unlocked
+        achievementClass["status"] = new JSONData((int)EAchievementStatus.Locked);      //0 is locked, 1 is unlocked
 
         table["Achievements"][achIDName] = achievementClass;
     }
@@ -393,8 +393,8 @@ public class AchievementManager : MonoBehaviour
         for (int i = 0; i < _achievementStatus["Achievements"].Count; i++)
         {
             JSONNode achievementNode = _achievementStatus["Achievements"][i];
-            if (achievementNode["status"].AsInt == (int)EAchievementStatus.UNLOCKED)
-                total.Add((EAchievementID)i);
+            if (achievementNode["status"].AsInt == (int)EAchievementStatus.Unlocked)
+                total.Add((EAchievementID)achievementNode["achIndex"].AsInt);
         }
 
         return total.ToArray();
@@ -414,6 +414,7 @@ public class AchievementManager : MonoBehaviour
 
 		if (SteamIntegration.UnlockAchievement(achievement))
 		{
+            _achievementStatus["Achievements"][achievement.ToString("G")]["status"] = new JSONData((int)EAchievementStatus.Unlocked);
 			if (OnAchievementUnlocked != null)
 				OnAchievementUnlocked(achievement);
 

@@ -112,19 +112,19 @@ public class CommunityManager : MonoBehaviour
         _communityUser.UserID = _communityUserID;
         LeaderboardManager.OnLeaderboardTimeSubmitted += LeaderboardManager_OnLeaderboardTimeSubmitted;
 
-        if (!Directory.Exists(Application.streamingAssetsPath + "/maps"))
+        if (!Directory.Exists(Application.streamingAssetsPath + "/Maps"))
         {
-            Directory.CreateDirectory(Application.streamingAssetsPath + "/maps");
-            Directory.CreateDirectory(Application.streamingAssetsPath + "/maps/Community");
-            Directory.CreateDirectory(Application.streamingAssetsPath + "/maps/UserCreated");
+            Directory.CreateDirectory(Application.streamingAssetsPath + "/Maps");
+            Directory.CreateDirectory(Application.streamingAssetsPath + "/Maps/Community");
+            Directory.CreateDirectory(Application.streamingAssetsPath + "/Maps/UserCreated");
         }
-        if (!Directory.Exists(Application.streamingAssetsPath + "/maps/Community"))
+        if (!Directory.Exists(Application.streamingAssetsPath + "/Maps/Community"))
         {
-            Directory.CreateDirectory(Application.streamingAssetsPath + "/maps/Community");
+            Directory.CreateDirectory(Application.streamingAssetsPath + "/Maps/Community");
         }
-        if(!Directory.Exists(Application.streamingAssetsPath + "/maps/UserCreated"))
+        if(!Directory.Exists(Application.streamingAssetsPath + "/Maps/UserCreated"))
         {
-            Directory.CreateDirectory(Application.streamingAssetsPath + "/maps/UserCreated");
+            Directory.CreateDirectory(Application.streamingAssetsPath + "/Maps/UserCreated");
         }
         
         LoadCoreFiles(ref _coreLevels);
@@ -1183,7 +1183,7 @@ public class CommunityManager : MonoBehaviour
 			if (final.Count == 0) {
 				OnLevelRequestComplete(false, null, ERequestType.RequestReportedLevels, ERequestResult.NoResults, true);
 			} else {
-                OnLevelRequestComplete(false, final,
+                OnLevelRequestComplete(true, final,
                     ERequestType.RequestReportedLevels, ERequestResult.Success, true);
 				}
 		}

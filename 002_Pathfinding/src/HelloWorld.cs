@@ -181,6 +181,56 @@ public static class EditorUIEvents
     public const string SHOW_CLEAR = "SHOW_CLEAR";
 }
 
+/// <summary>
+/// Event keys of the game's screens and in-game HUD; as in EditorUIEvents, each text is its own name.
+/// </summary>
+public static class UIEvents
+{
+    public const string CHANGE_CHARACTER = "CHANGE_CHARACTER";
+    public const string CHARACTER_CUSTOMIZATION_DISCARD = "CHARACTER_CUSTOMIZATION_DISCARD";
+    public const string CHARACTER_CUSTOMIZATION_SAVE = "CHARACTER_CUSTOMIZATION_SAVE";
+    public const string EDITOR_LEVEL_LOAD = "EDITOR_LEVEL_LOAD";
+    public const string HIDE_CHARACTER_CUSTOMIZATION = "HIDE_CHARACTER_CUSTOMIZATION";
+    public const string HIDE_DIALOG = "HIDE_DIALOG";
+    public const string LANGUAGE_CHANGED = "LANGUAGE_CHANGED";
+    public const string LOAD_LEVEL = "LOAD_LEVEL";
+    public const string SETUP_COMMON_HINTS = "SETUP_COMMON_HINTS";
+    public const string SETUP_COMMON_HINTS_ICONS = "SETUP_COMMON_HINTS_ICONS";
+    public const string SETUP_COMMON_LEFT = "SETUP_COMMON_LEFT";
+    public const string SETUP_COMMON_RIGHT = "SETUP_COMMON_RIGHT";
+    public const string SHOW_BUFFERING = "SHOW_BUFFERING";
+    public const string SHOW_CHARACTER_CUSTOMIZATION = "SHOW_CHARACTER_CUSTOMIZATION";
+    public const string SHOW_DIALOG = "SHOW_DIALOG";
+    public const string SHOW_DIALOG_WITH_TIMEOUT = "SHOW_DIALOG_WITH_TIMEOUT";
+    public const string SHOW_SCREEN = "SHOW_SCREEN";
+    public const string SHOW_UNLOCK = "SHOW_UNLOCK";
+    public const string UI_INPUT_TEXT = "UI_INPUT_TEXT";
+    public const string UI_IN_GAME_EXIT_TO_LEVEL_SELECT = "UI_IN_GAME_EXIT_TO_LEVEL_SELECT";
+    public const string UI_IN_GAME_HIDE_DIALOGUE = "UI_IN_GAME_HIDE_DIALOGUE";
+    public const string UI_IN_GAME_HIDE_PAUSE = "UI_IN_GAME_HIDE_PAUSE";
+    public const string UI_IN_GAME_REQUEST_PAUSE = "UI_IN_GAME_REQUEST_PAUSE";
+    public const string UI_IN_GAME_RESTART = "UI_IN_GAME_RESTART";
+    public const string UI_IN_GAME_RESTART_CHECKPOINT = "UI_IN_GAME_RESTART_CHECKPOINT";
+    public const string UI_IN_GAME_SET_ACTION_AMOUNT = "UI_IN_GAME_SET_ACTION_AMOUNT";
+    public const string UI_IN_GAME_SET_COIN_AMOUNT = "UI_IN_GAME_SET_COIN_AMOUNT";
+    public const string UI_IN_GAME_SET_KEY_AMOUNT = "UI_IN_GAME_SET_KEY_AMOUNT";
+    public const string UI_IN_GAME_SET_RESET_VALUE = "UI_IN_GAME_SET_RESET_VALUE";
+    public const string UI_IN_GAME_SET_TIME = "UI_IN_GAME_SET_TIME";
+    public const string UI_IN_GAME_SHOW_DIALOGUE = "UI_IN_GAME_SHOW_DIALOGUE";
+    public const string UI_IN_GAME_SHOW_ITEM_ICON = "UI_IN_GAME_SHOW_ITEM_ICON";
+    public const string UI_IN_GAME_SHOW_PAUSE = "UI_IN_GAME_SHOW_PAUSE";
+    public const string UI_IN_GAME_START_RESET = "UI_IN_GAME_START_RESET";
+    public const string UI_IN_GAME_STOP_RESET = "UI_IN_GAME_STOP_RESET";
+    public const string UI_LEVEL_SELECTION = "UI_LEVEL_SELECTION";
+    public const string UI_LEVEL_SELECTION_DOWNLOAD = "UI_LEVEL_SELECTION_DOWNLOAD";
+}
+
+public static class GameEvent
+{
+    public const string BLOCK_INPUT = "BLOCK_INPUT";
+    public const string UNBLOCK_INPUT = "UNBLOCK_INPUT";
+}
+
 public enum editorState
 {
     /// <summary>

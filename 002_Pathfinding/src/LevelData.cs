@@ -61,8 +61,8 @@ public class EnemyData
 
 		if ( data.Length > 4 )
 		{
-			// Here empty entries are kept and left at 0, so "0:0:" gives three entries.
-			waypointData = data [ 4 ].Split ( new char [] { ':' } ) ; 
+			// The trailing colon leaves an empty entry, which is dropped, so "0:0:" gives two entries.
+			waypointData = data [ 4 ].Split ( new char [] { ':' } , System.StringSplitOptions.RemoveEmptyEntries ) ; 
 
 			fRotationData = new float [ waypointData.Length ] ; 
 			
@@ -72,7 +72,7 @@ public class EnemyData
 					fRotationData [ i ] = float.Parse( waypointData [ i ] ) ; 
 			}
 			
-			waypointData = data [ 5 ].Split ( new char [] { ':' } ) ; 
+			waypointData = data [ 5 ].Split ( new char [] { ':' } , System.StringSplitOptions.RemoveEmptyEntries ) ; 
 			
 			fPauseData = new float [ waypointData.Length ] ; 
 			
@@ -90,8 +90,8 @@ public class EnemyData
 	}
 
 	/// <summary>
-	/// Writes the layout Import reads, with ':' after every value. Read back, the rotation and
-	/// pause arrays therefore come out one entry longer than the waypoints.
+	/// Writes the layout Import reads, with ':' after every value; read back, the arrays keep their
+	/// lengths.
 	/// </summary>
 	public override string ToString ()
 	{
@@ -121,6 +121,62 @@ public class EnemyData
 		}
 
 		return returnString ; 
+	}
+}
+
+/// <summary>
+/// One placed prop; its text form is name,x,y,z,rotation.
+/// </summary>
+public class PropData
+{
+	public string sPropName ; 
+	public Vector3 vPropPosition ; 
+	public float fPropRotation ; 
+
+	public PropData ()
+	{
+
+	}
+
+	public PropData ( string importData )
+	{
+		string [] data = importData.Split ( ',' ) ; 
+
+		sPropName = data [ 0 ] ; 
+		vPropPosition = new Vector3 ( float.Parse ( data [ 1 ] ) , float.Parse ( data [ 2 ] ) , float.Parse ( data [ 3 ] ) ) ; 
+		fPropRotation = float.Parse ( data [ 4 ] ) ; 
+	}
+
+	public override string ToString ()
+	{
+		return sPropName + "," + vPropPosition.x + "," + vPropPosition.y + "," + vPropPosition.z + "," + fPropRotation ; 
+	}
+}
+
+/// <summary>
+/// One text object; its text form is x,y,z,text, with the text last so that it may hold commas.
+/// </summary>
+public class TextData
+{
+	public Vector3 vTextPosition ; 
+	public string sText ; 
+
+	public TextData ()
+	{
+
+	}
+
+	public TextData ( string importData )
+	{
+		string [] data = importData.Split ( new char [] { ',' } , 4 ) ; 
+
+		vTextPosition = new Vector3 ( float.Parse ( data [ 0 ] ) , float.Parse ( data [ 1 ] ) , float.Parse ( data [ 2 ] ) ) ; 
+		sText = data [ 3 ] ; 
+	}
+
+	public override string ToString ()
+	{
+		return vTextPosition.x + "," + vTextPosition.y + "," + vTextPosition.z + "," + sText ; 
 	}
 }
 

@@ -187,7 +187,7 @@ public class MapObject
 
         if (_mapRatingBreakdown.Count < 6)
         {
-            for (int i = 0; i < 6; i++)
+            for (int i = _mapRatingBreakdown.Count; i < 6; i++)
             {
                 _mapRatingBreakdown.Add(0);
             }
@@ -1065,6 +1065,7 @@ public class MapObject
         }
         string[] lines = data;
 
+        MapCreatorID = lines[1];
         MapName = lines[2];// chosen by creator
 
         

@@ -309,9 +309,9 @@ public class ProgressionManager : MonoBehaviour
 
         cInput.allowDuplicates = true; //Default scripts don't let you do the bindings we want. Things will behave strangely
 
-        for (int i = 0; i < _progressionJSON["Progression"]["completedMaps"].Count; i++)
+        for (int i = 0; i < _progressionJSON["Progression"]["mapsCompleted"].Count; i++)
         {
-            _completedMaps.Add(_progressionJSON["Progression"]["completedMaps"][i].Value);
+            _completedMaps.Add(_progressionJSON["Progression"]["mapsCompleted"][i].Value);
         }
 
         _muteRanges = new List<LevelRange>();
@@ -1144,19 +1144,19 @@ public class ProgressionManager : MonoBehaviour
             _progressionJSON["Progression"]["mapsCompleted"].AsArray.Add(mapObject.MapReference);
 
             //Check gameplay achievements
-            if (CoreMapsCompleted >= 25 && AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story25Percent) == EAchievementState.Locked)
+            if (CoreMapsCompleted >= 25 && AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story25Percent) == EAchievementStatus.Locked)
             {
                 AchievementManager.UnlockAchievement(EAchievementID.ACH_Story25Percent);
             }
-            if (CoreMapsCompleted >= 50 && AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story50Percent) == EAchievementState.Locked)
+            if (CoreMapsCompleted >= 50 && AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story50Percent) == EAchievementStatus.Locked)
             {
                 AchievementManager.UnlockAchievement(EAchievementID.ACH_Story50Percent);
             }
-            if (CoreMapsCompleted >= 75 && AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story75Percent) == EAchievementState.Locked)
+            if (CoreMapsCompleted >= 75 && AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story75Percent) == EAchievementStatus.Locked)
             {
                 AchievementManager.UnlockAchievement(EAchievementID.ACH_Story75Percent);
             }
-            if (CoreMapsCompleted == 100 && AchievementManager.CheckAchievementStatus(EAchievementID.ACH_StoryComplete) == EAchievementState.Locked)
+            if (CoreMapsCompleted == 100 && AchievementManager.CheckAchievementStatus(EAchievementID.ACH_StoryComplete) == EAchievementStatus.Locked)
             {
                 AchievementManager.UnlockAchievement(EAchievementID.ACH_StoryComplete);
             }

@@ -167,6 +167,7 @@ public static class SettingsManager
 			clone.Fullscreen = Fullscreen;
 			
 			clone.ActiveLanguage = ActiveLanguage;
+			clone.SelectedCharacter = SelectedCharacter;
 			
 			clone.Customization = (CharacterCustomization[])Customization.Clone();
 						
@@ -189,7 +190,7 @@ public static class SettingsManager
 		{
 			for(int i=0; i<Customization.Length; i++)
 			{
-				if(Customization[i].Name == sName)
+				if(Customization[i].Name.ToLower() == sName.ToLower())
 				{
 					Customization[i].ColorOne = cOne;
 					Customization[i].ColorTwo = cTwo;

@@ -1,0 +1,204 @@
+// The game's scenes, built in code with the objects, components and values the scripts read:
+// "loadGame" holds the persistent managers, "main" the world and the interface.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+	public static GameController Controller;
+	public static UICanvasController CanvasController;
+	public static Transform Canvas;
+	static readonly List<UICanvasScreen> screens = new List<UICanvasScreen>();
+
+	public static void Register()
+	{
+		EngineHost.RegisterScene("loadGame", BuildLoadGame);
+		EngineHost.RegisterScene("main", BuildMain);
+	}
+
+	static void BuildLoadGame()
+	{
+		GameObject audio = new GameObject("AudioController");
+		audio.SetActive(false);
+		audio.AddComponent<AudioController>().AudioCategories = new[]
+		{
+			Category("Music", "mus_menu"),
+			Category("Sound Effects", "sfx_hud_select", "sfx_hud_hover", "sfx_folly_recharge", "sfx_amb_room", "sfx_amb_game", "sfx_env_exit_lp"),
+			Category("Voiceover", VoiceOvers()),
+		};
+		audio.SetActive(true);
+
+		GameObject managers = new GameObject("ProgressionManager");
+		managers.SetActive(false);
+		ProgressionManager progression = managers.AddComponent<ProgressionManager>();
+		managers.AddComponent<CommunityManager>();
+		managers.AddComponent<ParseInit>();
+		GameObject steam = new GameObject("SteamObject");
+		steam.SetActive(false);
+		steam.transform.SetParent(managers.transform);
+		steam.AddComponent<SteamIntegration>();
+		progression.SteamObject = steam;
+		managers.SetActive(true);
+	}
+
+	static string[] VoiceOvers()
+	{
+		string[] ids = new string[22];
+		for (int i = 0; i < ids.Length; i++) ids[i] = "VO_FULL_STORYDIALOGUE" + (i + 1);
+		return ids;
+	}
+
+	static AudioCategory Category(string name, params string[] items)
+	{
+		AudioCategory category = new AudioCategory { Name = name, AudioItems = new AudioItem[items.Length] };
+		for (int i = 0; i < items.Length; i++)
+		{
+			float seconds = name == "Voiceover" ? 20f : 1f;
+			AudioClip clip = AudioClip.Create(items[i], (int)(seconds * 48000), 1, 48000, false);
+			category.AudioItems[i] = new AudioItem { Name = items[i], Loop = items[i].Contains("_amb_") || items[i].EndsWith("_lp"), subItems = new[] { new AudioSubItem { Clip = clip } } };
+		}
+		return category;
+	}
+
+	static void BuildMain()
+	{
+		screens.Clear();
+
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<CC_PhotoFilter>();
+
+		GameObject light = new GameObject("MainLight");
+		light.tag = "MainLight";
+		light.AddComponent<Light>();
+
+		new GameObject("musicHandler");
+		new GameObject("debugMarker", typeof(RectTransform));
+
+		GameObject gc = new GameObject("gameController");
+		gc.SetActive(false);
+		Controller = gc.AddComponent<GameController>();
+		Controller.cameraObject = camera;
+		Controller.locksley = Character("Rob");
+		Controller.alan = Character("Alan");
+		Controller.midge = Character("Midge");
+		Controller.gisborne = Character("Gisborne");
+		Controller.alanMaterials = new[] { new Material(Shader.Find("Character")) };
+		Controller.midgeMaterials = new[] { new Material(Shader.Find("Character")) };
+		Controller.floorCursor = new GameObject("floorCursor");
+
+		GameObject events = new GameObject("EventSystem");
+		events.SetActive(false);
+		events.AddComponent<EventSystem>();
+		VolumeInputHandler handler = events.AddComponent<VolumeInputHandler>();
+		events.SetActive(true);
+
+		GameObject canvas = Ui.Inactive("Canvas");
+		Canvas = canvas.transform;
+		canvas.AddComponent<Canvas>();
+		CanvasScaler scaler = canvas.AddComponent<CanvasScaler>();
+		UICanvasIcons icons = canvas.AddComponent<UICanvasIcons>();
+		icons.Definitions = new[] { Icons("Keyboard"), Icons("Controller") };
+		CanvasController = canvas.AddComponent<UICanvasController>();
+		CanvasController.handler = handler;
+		CanvasController.scaler = scaler;
+		CanvasController.camFeedText = Ui.Label(Canvas, "CamFeed");
+		CanvasController.gFilledBackground = new[] { Ui.Node("FilledBackground", Canvas), Ui.Node("FilledBackgroundFrame", Canvas) };
+		CanvasController.gNonFilledBackground = new[] { Ui.Node("Background", Canvas) };
+
+		Controller.subtitleDisplay = Subtitles("GameplaySubtitle");
+		Controller.cutsceneDisplay = Subtitles("CutsceneSubtitle");
+		gc.SetActive(true);
+
+		CommonOptions();
+		DialogScreen();
+		LogoScreen();
+
+		CanvasController.Screens = screens.ToArray();
+		canvas.SetActive(true);
+	}
+
+	// A button that the game presses when its cInput action is pressed.
+	static GameObject PadButton(Button button, string action)
+	{
+		button.gameObject.AddComponent<UICanvasButtonController>().sButton = action;
+		return button.gameObject;
+	}
+
+	static GameObject Character(string name)
+	{
+		GameObject prefab = Ui.Prefab(name, typeof(Rigidbody), typeof(MeshRenderer));
+		return prefab;
+	}
+
+	static SystemIconDefintion Icons(string controller)
+	{
+		string[] names = { "Vertical", "Horizontal", "contextAction", "back", "pause", "whistle", "menuBack" };
+		SystemIconDefintion definition = new SystemIconDefintion { ControllerName = controller, Definitions = new IconDefinition[names.Length] };
+		for (int i = 0; i < names.Length; i++)
+			definition.Definitions[i] = new IconDefinition { Name = names[i], Sprite = Ui.Sprite(controller + "_" + names[i]) };
+		return definition;
+	}
+
+	static UISubtitleDisplay Subtitles(string name)
+	{
+		GameObject go = Ui.Inactive(name, Canvas);
+		UISubtitleDisplay display = go.AddComponent<UISubtitleDisplay>();
+		display._headerLabel = Ui.Label(go.transform, "Speaker");
+		display._contentLabel = Ui.Label(go.transform, "Line");
+		display._subtitleSprite = Ui.Picture(go.transform, "Portrait");
+		display._backGround = Ui.Picture(go.transform, "Backing");
+		go.SetActive(true);
+		return display;
+	}
+
+	static void CommonOptions()
+	{
+		GameObject bar = Ui.Inactive("CommonOptions", Canvas);
+		UICommonOptions options = bar.AddComponent<UICommonOptions>();
+		Button left = Ui.Button(bar.transform, "btnLeft", "");
+		Button right = Ui.Button(bar.transform, "btnRight", "");
+		options.btnLeft = left.gameObject.AddComponent<UIBtnCommonOption>();
+		options.btnRight = right.gameObject.AddComponent<UIBtnCommonOption>();
+		PadButton(left, "menuBack");
+		PadButton(right, "menuXButton");
+		options.txtLeft = left.GetComponentInChildren<Text>();
+		options.txtRight = right.GetComponentInChildren<Text>();
+		options.txtLeftHint = Ui.Label(bar.transform, "LeftHint");
+		options.txtRightHint = Ui.Label(bar.transform, "RightHint");
+		options.imgLeftHint = Ui.Picture(bar.transform, "LeftHintIcon");
+		options.imgRightHint = Ui.Picture(bar.transform, "RightHintIcon");
+		bar.SetActive(true);
+	}
+
+	static void DialogScreen()
+	{
+		GameObject go = Ui.Inactive("DialogScreen", Canvas);
+		UICanvasDialogScreen dialog = go.AddComponent<UICanvasDialogScreen>();
+		dialog.group = Ui.Group(go, 0);
+		dialog.txtTitle = Ui.Label(go.transform, "DialogTitle");
+		dialog.txtMessage = Ui.Label(go.transform, "DialogMessage");
+		dialog.gButton = PadButton(Ui.Button(go.transform, "btnDialogOk", "OK", dialog.HideDialog), "menuAction");
+		go.SetActive(true);
+	}
+
+	// A screen left inactive for the caller to fill; the UICanvasController shows and hides it.
+	static T Screen<T>(string name, UIScreens type) where T : UICanvasScreen
+	{
+		GameObject go = Ui.Inactive(name, Canvas);
+		T screen = go.AddComponent<T>();
+		screen.ScreenType = type;
+		screen.AnimateOutTime = 0.25f;
+		screens.Add(screen);
+		return screen;
+	}
+
+	static void LogoScreen()
+	{
+		UICanvasLogoScreen logo = Screen<UICanvasLogoScreen>("LogoScreen", UIScreens.LogoScreen);
+		Ui.Picture(logo.transform, "Logo");
+	}
+}

@@ -1,0 +1,87 @@
+// Stand-in for the audio toolkit's AudioObject and its data classes: one playing item on its own GameObject.
+// Its time runs from the start time (after any delay) with Time.deltaTime; at the clip's end, or after a
+// fade-out, it stops and destroys itself. Looping items wrap round instead of ending.
+using UnityEngine;
+
+[System.Serializable]
+public class AudioCategory
+{
+	public string Name;
+	public float Volume = 1f;
+	public AudioItem[] AudioItems;
+}
+
+[System.Serializable]
+public class AudioItem
+{
+	public string Name;
+	public float Volume = 1f;
+	public bool Loop;
+	public AudioSubItem[] subItems;
+}
+
+[System.Serializable]
+public class AudioSubItem
+{
+	public AudioClip Clip;
+}
+
+public class AudioObject : MonoBehaviour
+{
+	public AudioItem audioItem { get; private set; }
+	public AudioCategory category { get; private set; }
+	public AudioSubItem subItem { get; private set; }
+	public string audioID { get { return audioItem.Name; } }
+	public float audioTime { get; set; }
+	public float clipLength { get { return subItem != null && subItem.Clip != null ? subItem.Clip.length : 0f; } }
+	float _volume, _delay, _fade, _fadeLeft;
+	bool _stopped;
+
+	public float volume
+	{
+		get { return _volume * audioItem.Volume * category.Volume * (_fade > 0f ? _fadeLeft / _fade : 1f); }
+	}
+
+	internal void Begin(AudioItem item, AudioCategory cat, AudioSubItem sub, float vol, float delay, float startTime)
+	{
+		audioItem = item; category = cat; subItem = sub; _volume = vol; _delay = delay; audioTime = startTime;
+		AudioController.playing.Add(this);
+	}
+
+	public bool IsPlaying() { return !_stopped; }
+
+	public void Stop() { Stop(0f); }
+
+	public void Stop(float fadeOut)
+	{
+		if (_stopped) return;
+		if (fadeOut <= 0f) { Finish(); return; }
+		if (_fade <= 0f) _fade = _fadeLeft = fadeOut;
+	}
+
+	void Finish()
+	{
+		_stopped = true;
+		AudioController.playing.Remove(this);
+		Destroy(gameObject);
+	}
+
+	void Update()
+	{
+		if (_stopped) return;
+		float dt = Time.deltaTime;
+		if (_delay > 0f) { _delay -= dt; if (_delay > 0f) return; dt = -_delay; }
+		audioTime += dt;
+		if (_fade > 0f && (_fadeLeft -= dt) <= 0f) { Finish(); return; }
+		if (audioTime >= clipLength)
+		{
+			if (audioItem.Loop && clipLength > 0f) audioTime %= clipLength; else Finish();
+		}
+	}
+
+	void OnDestroy()
+	{
+		_stopped = true;
+		AudioController.playing.Remove(this);
+	}
+}

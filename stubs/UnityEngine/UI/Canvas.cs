@@ -1,0 +1,65 @@
+// Stand-in for UnityEngine.Canvas, CanvasGroup and UnityEngine.UI.CanvasScaler: canvas scale, group alpha/interaction/raycast flags.
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+	public sealed class Canvas : Behaviour
+	{
+		[SerializeField] float m_ScaleFactor = 1f;
+
+		public float scaleFactor { get { return m_ScaleFactor; } set { if (value != m_ScaleFactor) { m_ScaleFactor = value; Graphic.DirtyUnder(this); } } }
+
+		// Brings every pending graphic rebuild (text layout, meshes) up to date now.
+		public static void ForceUpdateCanvases() { Graphic.RebuildDirty(); }
+	}
+
+	public sealed class CanvasGroup : Behaviour
+	{
+		[SerializeField] float m_Alpha = 1f;
+		[SerializeField] bool m_Interactable = true;
+		[SerializeField] bool m_BlocksRaycasts = true;
+		[SerializeField] bool m_IgnoreParentGroups;
+
+		public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
+		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+		public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
+		public bool ignoreParentGroups { get { return m_IgnoreParentGroups; } set { m_IgnoreParentGroups = value; } }
+	}
+}
+
+namespace UnityEngine.UI
+{
+	[RequireComponent(typeof(Canvas))]
+	public class CanvasScaler : EventSystems.UIBehaviour
+	{
+		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+
+		[SerializeField] ScaleMode m_UiScaleMode;
+		[SerializeField] float m_ScaleFactor = 1f;
+		[SerializeField] Vector2 m_ReferenceResolution = new Vector2(800, 600);
+		[SerializeField] float m_MatchWidthOrHeight;
+		Canvas m_Canvas;
+
+		public ScaleMode uiScaleMode { get { return m_UiScaleMode; } set { m_UiScaleMode = value; } }
+		public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = Mathf.Max(0.01f, value); } }
+		public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
+		public float matchWidthOrHeight { get { return m_MatchWidthOrHeight; } set { m_MatchWidthOrHeight = value; } }
+
+		protected override void OnEnable() { base.OnEnable(); m_Canvas = GetComponent<Canvas>(); Handle(); }
+		protected override void OnDisable() { if (m_Canvas) m_Canvas.scaleFactor = 1f; base.OnDisable(); }
+		protected virtual void Update() { Handle(); }
+
+		// ScaleWithScreenSize: the screen/reference ratios of width and height blended in log space by matchWidthOrHeight.
+		protected virtual void Handle()
+		{
+			if (!m_Canvas) return;
+			float s = m_ScaleFactor;
+			if (m_UiScaleMode == ScaleMode.ScaleWithScreenSize)
+			{
+				float lw = Mathf.Log(Screen.width / m_ReferenceResolution.x, 2), lh = Mathf.Log(Screen.height / m_ReferenceResolution.y, 2);
+				s = Mathf.Pow(2, Mathf.Lerp(lw, lh, m_MatchWidthOrHeight));
+			}
+			m_Canvas.scaleFactor = s;
+		}
+	}
+}
