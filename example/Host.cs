@@ -149,9 +149,10 @@ public static class Host
 			case "hold": string[] hold = rest.Split(' '); Hold(hold[0], float.Parse(hold[1])); break;
 			case "type": Type(rest); break;
 			case "wait": Wait(float.Parse(rest)); break;
+			case "ngui": Scenes.Ngui.SetActive(!Scenes.Ngui.activeSelf); EngineHost.Step(); break;
 			case "show": case "": break;
 			case "quit": return false;
-			default: throw new ArgumentException("Commands: click <object>, key <key or action>, hold <key> <seconds>, type <text>, wait <seconds>, show, quit");
+			default: throw new ArgumentException("Commands: click <object>, key <key or action>, hold <key> <seconds>, type <text>, wait <seconds>, ngui, show, quit");
 		}
 		return !EngineHost.QuitRequested;
 	}

@@ -10,7 +10,18 @@ public static partial class Scenes
 	public static GameController Controller;
 	public static UICanvasController CanvasController;
 	public static Transform Canvas;
+	// The older NGUI interface: off until the player switches to it (its dialog box would answer
+	// the same dialog events as the uGUI one).
+	public static GameObject Ngui;
 	static readonly List<UICanvasScreen> screens = new List<UICanvasScreen>();
+
+	// Each part of the game adds its screens and objects to the main scene, in this order.
+	static partial void BuildMenus();
+	static partial void BuildSettings();
+	static partial void BuildLevelSelection();
+	static partial void BuildPlay();
+	static partial void BuildEditor();
+	static partial void BuildExtras();
 
 	public static void Register()
 	{
@@ -116,6 +127,17 @@ public static partial class Scenes
 		CommonOptions();
 		DialogScreen();
 		LogoScreen();
+
+		Ngui = new GameObject("NGUI");
+		Ngui.SetActive(false);
+		Ngui.AddComponent<UICamera>();
+
+		BuildMenus();
+		BuildSettings();
+		BuildLevelSelection();
+		BuildPlay();
+		BuildEditor();
+		BuildExtras();
 
 		CanvasController.Screens = screens.ToArray();
 		canvas.SetActive(true);

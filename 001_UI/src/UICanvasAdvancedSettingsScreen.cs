@@ -250,7 +250,7 @@ public class UICanvasAdvancedSettingsScreen : UICanvasScreen
 		SettingsManager.Settings = SettingCopy;
         SettingsManager.SaveSettings();
         SettingsManager.LoadSettings();
-        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.Settings);
+        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
 	}
 
 	/// <summary>
@@ -285,7 +285,7 @@ public class UICanvasAdvancedSettingsScreen : UICanvasScreen
         SettingsManager.SaveSettings();
         SettingsManager.LoadSettings();
         gApplyScreen.SetActive(false);
-        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.Settings);
+        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
     }
 
     /// <summary>

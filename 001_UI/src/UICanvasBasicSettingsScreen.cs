@@ -275,7 +275,7 @@ public class UICanvasBasicSettingsScreen : UICanvasScreen
 		SettingsManager.Settings = SettingCopy;
 		SettingsManager.LoadSettings();
         EventSystem.current.SetSelectedGameObject(InitialSelectedButton);
-        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.Settings);
+        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
         ProgressionManager.IgnoreMoveAction = false;
         ProgressionManager.IgnoreMenuAction = false;
 	}
@@ -296,7 +296,7 @@ public class UICanvasBasicSettingsScreen : UICanvasScreen
         gDiscardScreen.SetActive(false);
         Messenger.Broadcast(GameEvent.UNBLOCK_INPUT);
         EventSystem.current.SetSelectedGameObject(InitialSelectedButton);
-		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.Settings);
+		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
 	}
 
     /// <summary>

@@ -44,7 +44,7 @@ public class UICanvasControlSettingsScreen : UICanvasScreen
     /// </summary>
     private void BackToSettings()
     {
-        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.Settings);
+        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
     }
 
     void ResetSettings()
@@ -106,7 +106,7 @@ public class UICanvasControlSettingsScreen : UICanvasScreen
     public void DiscardYes()
     {
         SettingsManager.LoadSettings();
-        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.Settings);
+        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
     }
 
     public void ConflictNo()
@@ -118,6 +118,6 @@ public class UICanvasControlSettingsScreen : UICanvasScreen
     public void ConflictYes()
     {
         SettingsManager.LoadSettings();
-        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.Settings);
+        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
     }
 }

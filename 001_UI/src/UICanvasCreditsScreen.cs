@@ -30,6 +30,6 @@ public class UICanvasCreditsScreen : UICanvasScreen
 
     private void GoToMainMenu()
     {
-       Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.MAIN_MENU);
+       Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.MainMenu);
     }
 }

@@ -159,7 +159,7 @@ public class UICanvasCustomizationScreen : UICanvasScreen
             gisbornMaterials[i].SetColor("_ColorFour", _cust.GetColor("_ColorFour"));
         }
 		SettingsManager.SaveSettings();
-		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.Settings);
+		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
 	}
 
 	void Apply()
@@ -170,6 +170,6 @@ public class UICanvasCustomizationScreen : UICanvasScreen
 			bodyParts[i].Save();
 		}
 		SettingsManager.SaveSettings();
-		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.Settings);
+		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
 	}
 }

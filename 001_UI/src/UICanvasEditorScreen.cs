@@ -40,7 +40,7 @@ public class UICanvasEditorScreen : UICanvasScreen
 		HideDiscardScreen();		
 		fMenuTimeout = 0;
 		base.SetupCommonButtons ();	
-		controller.changeEditState(editorState.Editing);
+		controller.changeEditState(editorState.floor);
 		bBlockCycling = false;
 		SetupHints(string.Empty, string.Empty, null, null);
 	}

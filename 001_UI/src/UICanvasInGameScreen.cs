@@ -53,7 +53,7 @@ public class UICanvasInGameScreen : UICanvasScreen
 		sActionBar.gameObject.SetActive(false);
 		SetCoinAmount(0);
 		
-		gEditButtons.SetActive(controller.currentMode == mode.PlaytestingLevel);
+		gEditButtons.SetActive(controller.currentMode == mode.playEditable);
 	}
 	
 	

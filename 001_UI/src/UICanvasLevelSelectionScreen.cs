@@ -155,7 +155,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
             }
             else
             {
-                if(result == ELBRequestResult.ErrorResults)
+                if(result == ELBRequestResult.NoResultsFound)
                 {
                     LeaderboardSlots[0].ShowNoResults();
                 }
@@ -508,7 +508,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
             iCommunityIndex == prevCommunityIndex && 
             Time.time - _lastReceivedTime < 300)
         {
-            HandleOnLevelRequestComplete(true, _onlineCache, ERequestType.Set, ERequestResult.Success, _bFinalPageCache);
+            HandleOnLevelRequestComplete(true, _onlineCache, ERequestType.RequestAllLevels, ERequestResult.Success, _bFinalPageCache);
         }
         else
         {
@@ -832,7 +832,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
     void GoToMainMenu()
     {
-        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.MainMenu_Play);
+        Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.MainMenu);
     }
 
     void Update()

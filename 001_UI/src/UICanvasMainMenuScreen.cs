@@ -18,7 +18,7 @@ public class UICanvasMainMenuScreen : UICanvasScreen
 	
 	private void BackToLogoScreen()
 	{		
-		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.UISCREEN_LOGO);
+		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.LogoScreen);
 	}
 	
 	public void Exit()

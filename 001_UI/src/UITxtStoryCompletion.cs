@@ -7,6 +7,6 @@ public class UITxtStoryCompletion : MonoBehaviour
 
     void OnEnable()
     {
-       
+        txt.text = string.Format("{0}%", Mathf.Clamp(ProgressionManager.TotalMapsCompleted, 0, 100));
     }
 }

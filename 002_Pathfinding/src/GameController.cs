@@ -65,6 +65,16 @@ public class GameController : MonoBehaviour {
 	public LayerMask inGameLayermask ; 
 	public LayerMask editorLayerMask ; 
 
+	// Level building, and the editor windows whose values the editor reads and writes
+	public LevelGenerator levelGenerator ; 
+	public UIEditorFloorWindow floorWindow ; 
+	public UIEditorWallsWindow wallsWindow ; 
+	public UIEditorLightWindow lightWindow ; 
+	public UIEditorPlayerWindow playerWindow ; 
+	public UIEditorMetaWindow metaWindow ; 
+
+	float fLevelTime ; 
+
 	#region Messages
 	void OnEnable()
 	{
@@ -141,14 +151,32 @@ public class GameController : MonoBehaviour {
 	}
 
 
+	// No checkpoint reached is recorded, so the player goes back to the map's spawn; the time runs on.
 	protected virtual IEnumerator RestartCheckpoint ()
 	{
 		yield return 0 ; 
+		playerObject.transform.position = mapData.LevelPlayerSpawnLocation ; 
+		UIEventTriggers.InGameHidePause () ; 
 	}
 
 	protected virtual IEnumerator resetGame ()
 	{
 		yield return 0 ; 
+		BuildLevel () ; 
+		UIEventTriggers.InGameHidePause () ; 
+	}
+
+	// While a level plays, its time adds up on the in-game screen and the pause control opens the pause menu.
+	void Update ()
+	{
+		if ( currentMode == mode.playEditable || currentMode == mode.playNonEditable )
+		{
+			fLevelTime += Time.deltaTime ; 
+			UIEventTriggers.InGameSetTime ( fLevelTime ) ; 
+
+			if ( cInput.GetKeyDown ( "pause" ) )
+				UIEventTriggers.InGameRequestPause () ; 
+		}
 	}
 	#endregion
 
@@ -174,24 +202,29 @@ public class GameController : MonoBehaviour {
 	//Clears the current level of all data
 	public virtual void  ClearLevel ()
 	{
-
+		levelGenerator.ClearGeneratedLevel () ; 
 	}
 
 	//Saves down the current level data to the cloud on PARSE
 	public virtual void  SaveLevelOnline ()
 	{
-
+		UISaveToServer.SaveToServer ( mapData ) ; 
 	}
 
 	//Saves the current level as local file.
 	public virtual void  SaveLevel ()
 	{
-
+		mapData.LevelFloorColour = floorWindow.color ; 
+		mapData.LevelWallColour = wallsWindow.color ; 
+		mapData.LevelLightColour = lightWindow.lightColor ; 
+		mapData.LevelLightRotation = lightWindow.lightRotation ; 
+		mapData.LevelPlayerSpawnRotation = playerWindow.val ; 
 	}
 
 	public virtual void  SetupEditorLevel ( MapObject map )
 	{
-
+		mapData = map ; 
+		LoadEditorMap () ; 
 	}
 
 	public virtual void  changeEditState ( editorState state )
@@ -258,7 +291,34 @@ public class GameController : MonoBehaviour {
 	// Changes the current mode of the application: 
 	public virtual void  changeMode ( mode desiredMode )
 	{
+		currentMode = desiredMode ; 
+		Time.timeScale = ( desiredMode == mode.pauseMenu ) ? 0f : 1f ; 
 
+		switch ( desiredMode )
+		{
+			case mode.playEditable : 
+			case mode.playNonEditable : 
+				ShowInGameUI () ; 
+			break ; 
+
+			case mode.edit : 
+				if ( mapData == null ) 
+					metaWindow.ClearLevel () ; 
+				else 
+					LoadEditorMap () ; 
+				ShowEditorUI () ; 
+			break ; 
+
+			case mode.exitMap : 
+				ClearLevel () ; 
+				ShowLevelSelectScreen () ; 
+			break ; 
+
+			case mode.WinMap : 
+				ProgressionManager.CheckMapProgression ( mapData , fLevelTime ) ; 
+				Messenger<UIScreens>.Broadcast ( UIEvents.SHOW_SCREEN , UIScreens.LevelCompleted ) ; 
+			break ; 
+		}
 	}
 
 
@@ -280,7 +340,16 @@ protected bool bIsCutomizingCharacter ;
 		changeMode ( mode.edit ) ; 
 	}
 
-	public virtual void LoadEditorMap() {	}
+	// Builds the map in the editor and gives the editor windows its values.
+	public virtual void LoadEditorMap() 
+	{
+		BuildLevel () ; 
+		floorWindow.SetInitialValues ( mapData ) ; 
+		wallsWindow.SetInitialValues ( mapData ) ; 
+		lightWindow.SetInitialValues ( mapData ) ; 
+		playerWindow.SetInitialValues ( mapData ) ; 
+		metaWindow.ShowData ( mapData ) ; 
+	}
 
 	public void SetInitialCharacter ( string newPlayer )
 	{
@@ -357,6 +426,40 @@ protected bool bIsCutomizingCharacter ;
 	public virtual void  ReadFile ( MapObject mapData )
 	{
 		Messenger<UIScreens>.Broadcast ( UIEvents.SHOW_SCREEN , UIScreens.LoadingScreen ) ; 		
+		this.mapData = currentMapObject = mapData ; 
+
+		// A story cutscene due before this level plays first, and EndOfCutscene then builds the level.
+		if ( ! ProgressionManager.CheckToPlayCutscene ( mapData ) )
+			StartCoroutine ( PlayLevel () ) ; 
+	}
+
+	// After a moment on the loading screen, builds the level and plays it.
+	protected IEnumerator PlayLevel ()
+	{
+		yield return new WaitForSeconds ( 1f ) ; 
+		BuildLevel () ; 
+		ProgressionManager.PrepareForNewLevel ( mapData ) ; 
+		changeMode ( mode.playNonEditable ) ; 
+	}
+
+	// Builds the current map with the player at its spawn, and sets the level time back to 0.
+	protected void BuildLevel ()
+	{
+		levelGenerator.LoadLevel ( mapData , playerObject , cameraObject , GameObject.FindGameObjectWithTag ( "MainLight" ) , SettingsManager.Settings.CheckpointMode ) ; 
+		fLevelTime = 0 ; 
+	}
+
+	// Sent by ProgressionManager when a story cutscene starts and ends.
+	void DisableHeroCam ()
+	{
+		cameraObject.SetActive ( false ) ; 
+	}
+
+	void EndOfCutscene ()
+	{
+		cameraObject.SetActive ( true ) ; 
+		Messenger<UIScreens>.Broadcast ( UIEvents.SHOW_SCREEN , UIScreens.LoadingScreen ) ; 
+		StartCoroutine ( PlayLevel () ) ; 
 	}
 	
 	public virtual void  ShowInGameUI ()
@@ -378,7 +481,13 @@ protected bool bIsCutomizingCharacter ;
 	
 	public virtual void HandleLightUpdate()
 	{
-		
+		mapData.LevelLightColour = lightWindow.lightColor ; 
+		mapData.LevelLightRotation = lightWindow.lightRotation ; 
+
+		GameObject sceneLight = GameObject.FindGameObjectWithTag ( "MainLight" ) ; 
+		sceneLight.GetComponent<Light> ().color = mapData.LevelLightColour ; 
+		sceneLight.transform.localRotation = Quaternion.identity ; 
+		sceneLight.transform.Rotate ( mapData.LevelLightRotation ) ; 
 	}
 	
 	
@@ -431,6 +540,11 @@ protected bool bIsCutomizingCharacter ;
 	public void  StartPlayEditMode ()
 	{
 		changeMode ( mode.playEditable ) ; 		
+	}		
+
+	public void  StartPlayNonEditMode ()
+	{
+		changeMode ( mode.playNonEditable ) ; 		
 	}		
 	
 

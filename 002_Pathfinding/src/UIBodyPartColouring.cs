@@ -1,6 +1,6 @@
 using System; 
 using UnityEngine; 
-using SettingsManager; 
+using static SettingsManager; 
 
 public class UIBodyPartColouring : MonoBehaviour {
 	public UICanvasCustomizationButton[] Colors;

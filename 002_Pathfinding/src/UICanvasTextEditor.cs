@@ -16,11 +16,40 @@ public class UICanvasTextEditor : UIEditorWindow
 		EventSystem.current.SetSelectedGameObject( InitialSelectedButton );
 	}
 
+	// Where the floor cursor stands on the map, and the text object placed there, if any.
+	Vector3 CursorPosition
+	{
+		get
+		{
+			Vector3 cursor = GameController.Instance.floorCursor.transform.position;
+			return new Vector3(cursor.x, 0, cursor.z);
+		}
+	}
+
+	TextData CursorText
+	{
+		get
+		{
+			Vector3 position = CursorPosition;
+			return GameController.Instance.mapData.LevelTextObjects.Find((TextData t) => { return t.vTextPosition == position; });
+		}
+	}
+
 	protected virtual string GetText() 
 	{
-		return string.Empty;
+		TextData text = CursorText;
+		return text == null ? string.Empty : text.sText;
 	}
 
 	protected virtual void TextUpdated(string sText)
-	{}
+	{
+		TextData text = CursorText;
+		if(text == null)
+		{
+			text = new TextData();
+			text.vTextPosition = CursorPosition;
+			GameController.Instance.mapData.LevelTextObjects.Add(text);
+		}
+		text.sText = sText;
+	}
 }

@@ -7,11 +7,13 @@ public class UICanvasUnlockWindow : MonoBehaviour
 	private void OnEnable()
 	{
 		Messenger<string, string>.AddListener( UIEvents.SHOW_UNLOCK, ShowUnlock );
+		AchievementManager.OnAchievementUnlocked += AchievementManager_OnAchievementUnlocked;
 	}
 
 	private void OnDisable()
 	{
 		Messenger<string, string>.RemoveListener( UIEvents.SHOW_UNLOCK, ShowUnlock );
+		AchievementManager.OnAchievementUnlocked -= AchievementManager_OnAchievementUnlocked;
 	}
 
 	private void AchievementManager_OnAchievementUnlocked( EAchievementID achievementUnlocked )

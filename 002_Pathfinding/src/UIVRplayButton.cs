@@ -54,7 +54,7 @@ public class UIVRplayButton : MonoBehaviour {
 		CommunityManager.OnLevelDownloaded-= HandleOnLevelDownloaded;
 		CommunityManager.OnDownloadUpdate -= HandleOnDownloadUpdate;
 
-		if (result==ERequestResult.OK) {
+		if (result==ERequestResult.Success) {
 			UIEventManager.HideDialog ();
 			LoadMap (mapObject);
 

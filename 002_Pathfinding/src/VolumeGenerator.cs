@@ -125,6 +125,6 @@ public class VolumeGenerator : Pathfinding.NavGraph {
 	}
 	
 	public void DeSerializeSettings ( Pathfinding.AstarSerializer serializer ) {
-		controller = (GameController)serializer.GetUnityReferenceValue("root", typeof(GameController), null);
+		controller = (GameController)serializer.GetUnityReferenceValue("controller", typeof(GameController), null);
 	}
 }
