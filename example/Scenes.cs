@@ -13,6 +13,8 @@ public static partial class Scenes
 	// The older NGUI interface: off until the player switches to it (its dialog box would answer
 	// the same dialog events as the uGUI one).
 	public static GameObject Ngui;
+	// The report screen, built with the level selection and also opened from the pause menu.
+	public static GameObject ReportScreen;
 	static readonly List<UICanvasScreen> screens = new List<UICanvasScreen>();
 
 	// Each part of the game adds its screens and objects to the main scene, in this order.
