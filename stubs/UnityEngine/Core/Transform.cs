@@ -130,7 +130,8 @@ namespace UnityEngine
 		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; Changed(); } }
 		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; Changed(); } }
 		public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; } }
-		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; Changed(); } }
+		// A root (a canvas) is sized by the screen, and its sizeDelta is that size.
+		public Vector2 sizeDelta { get { return par == null ? rect.size : m_SizeDelta; } set { m_SizeDelta = value; Changed(); } }
 		public Vector2 offsetMin
 		{
 			get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
