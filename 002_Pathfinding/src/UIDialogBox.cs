@@ -54,7 +54,9 @@ public class UIDialogBox : MonoBehaviour {
 
 	void HideDialog() {
 		TweenAlpha.Begin (gPanel, 0.2f, 0f);
-		callback ();
+		UIDialogueCallback c = callback;
+		callback = null;
+		if (c != null) { c (); }
 
 
 	}
