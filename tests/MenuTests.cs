@@ -1,0 +1,248 @@
+// J2 menus, J19 dialogs and notices, J20 HUD and UI helpers; and the rules they rest on.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuTests
+{
+	[Fact]
+	public void TheMenusLeadFromTheLogoToTheCreditsAndOut()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Host.Press("Return");
+			Assert.Equal(UIScreens.MainMenu, Host.ActiveScreen);
+			Assert.Contains("Back", Host.VisibleTexts());
+			Assert.Contains("Scroll", Host.VisibleTexts());
+			EngineHost.Click(Host.Find("btnCredits"));
+			EngineHost.Step();
+			Assert.Contains(AudioController.GetPlayingAudioObjects(), a => a.audioID == "sfx_hud_select");
+			Host.Wait(10);
+			Assert.Equal(UIScreens.Credits, Host.ActiveScreen);
+			Assert.InRange(Host.Find("CreditsScroll").GetComponent<ScrollRect>().verticalNormalizedPosition, 0.78f, 0.84f);
+			Host.Click("btnLeft");
+			Assert.Equal(UIScreens.MainMenu, Host.ActiveScreen);
+			Host.Press("menuBack");
+			Assert.Equal(UIScreens.LogoScreen, Host.ActiveScreen);
+			Assert.DoesNotContain("Back", Host.VisibleTexts());
+			Host.Press("menuAction");
+			Host.Click("btnExit");
+			Assert.True(EngineHost.QuitRequested);
+		});
+	}
+
+	[Fact]
+	public void DialogsNoticesAndTheTextInputAnswerTheirCallers()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			int closed = 0;
+			UIEventManager.ShowDialog("Saved", "Your level was saved.", () => closed++);
+			Host.Wait(0.5f);
+			Assert.Contains("Your level was saved.", Host.VisibleTexts());
+			Host.Press("Return");
+			Assert.Equal(1, closed);
+			Assert.DoesNotContain("Your level was saved.", Host.VisibleTexts());
+			Assert.Equal(UIScreens.LogoScreen, Host.ActiveScreen);
+
+			// The text input blocks the pad buttons until Done hands the text over.
+			string typed = null;
+			Messenger<TextInputDelegate, string>.Broadcast(UIEvents.UI_INPUT_TEXT, s => typed = s, "");
+			Host.Type("Night Watch");
+			Host.Press("Return");
+			Assert.Equal(UIScreens.LogoScreen, Host.ActiveScreen);
+			Host.Click("btnInputDone");
+			Assert.Equal("Night Watch", typed);
+			Assert.DoesNotContain("Night Watch", Host.VisibleTexts());
+
+			Transform toasts = Host.Find("UnlockWindow").transform;
+			UIEventManager.ShowUnlock("Unlocked", "The Banker");
+			AchievementManager.UnlockAchievement(EAchievementID.ACH_Story25Percent);
+			Host.Wait(1.5f);
+			Assert.Equal(2, toasts.childCount);
+			Assert.Contains("The Banker", Host.VisibleTexts());
+			Assert.Contains("ACH_Story25Percent", Host.VisibleTexts());
+			Host.Wait(2);
+			Assert.Equal(0, toasts.childCount);
+
+			CanvasGroup buffering = Host.Find("BufferingScreen").GetComponent<CanvasGroup>();
+			CommunityManager.Instance.RequestAllLevels();
+			EngineHost.Step();
+			Assert.Contains("Please wait", Host.VisibleTexts());
+			Host.Wait(2);
+			Assert.Equal(0, buffering.alpha);
+
+			Scenes.Ngui.SetActive(true);
+			UIEventManager.ShowDialog("Error", "Map already exists", 1f);
+			Host.Wait(0.5f);
+			Assert.Contains("ERROR\nMap already exists", Host.VisibleTexts());
+			Host.Wait(1);
+			Assert.DoesNotContain("ERROR\nMap already exists", Host.VisibleTexts());
+			UIEventManager.ShowDialog("Please Wait", "Requesting Levels", 30f);
+			UIEventManager.HideDialog();
+			Host.Wait(0.5f);
+			Assert.DoesNotContain("PLEASE WAIT\nRequesting Levels", Host.VisibleTexts());
+		});
+	}
+
+	[Fact]
+	public void TheHudHelpersFollowTheirTargetsAndTheControls()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			UICanvasContextPanel context = Host.Find("ContextPanel").GetComponent<UICanvasContextPanel>();
+			Text tutorial = Host.Find("ContextTutorialText").GetComponent<Text>();
+			GameObject locker = new GameObject("Locker");
+			locker.transform.position = new Vector3(0, 0, 10);
+			context.ShowContextMenu(1, "UI_CONTROLS_CONTEXT", LanguagesDatabase.GetLanguageValue("UI_CONTEXT_HELP_BLACKJACK"), locker.transform);
+			Host.Wait(1);
+			Assert.Contains("Interact", Host.VisibleTexts());
+			Assert.Equal("The Blackjack stuns a guard from behind. Press " + new string(' ', 7) + " to use it.", tutorial.text);
+			Assert.Equal("Icon_KB_Mouse0(Clone)", tutorial.transform.GetChild(0).name);
+			context.ShowContextMenu(0, "UI_CONTROLS_CONTEXT", LanguagesDatabase.GetLanguageValue("UI_CONTEXT_HELP_LOCKER"), locker.transform);
+			Host.Wait(0.5f);
+			Assert.Equal("Hide in a locker. Press SPACE to get in and out.", tutorial.text);
+			Assert.Equal(0, tutorial.transform.childCount);
+			Assert.Equal(Vector2.zero, ((RectTransform)context.transform).anchoredPosition);
+			locker.transform.position = new Vector3(2, 0, 10);
+			EngineHost.Step();
+			Assert.True(((RectTransform)context.transform).anchoredPosition.x > 100);
+			context.HideContextMenu();
+			Host.Wait(1);
+			Assert.True(context.group.alpha < 0.01f);
+
+			UICanvasGuardMarker guard = Host.Find("GuardMarker").GetComponent<UICanvasGuardMarker>();
+			guard.SetState(3);
+			guard.SetActivationState(false);
+			guard.SetPosition(0.75f, 0.5f);
+			Assert.Equal(Color.yellow, Host.Find("GuardMarkerIcon").GetComponent<Image>().color);
+			Assert.Equal(0.3f, guard.group.alpha);
+			Assert.Equal(new Vector2(480, 0), ((RectTransform)guard.transform).anchoredPosition);
+			UICanvasMarker marker = Host.Find("Marker").GetComponent<UICanvasMarker>();
+			marker.SetPosition(0.25f, 1);
+			marker.deactivateMarker();
+			Assert.Equal(new Vector2(-480, 540), ((RectTransform)marker.transform).anchoredPosition);
+			Assert.Equal(0.3f, marker.GetComponent<CanvasGroup>().alpha);
+
+			// A pad switches the glyphs; the pad and keyboard buttons both work the menus.
+			EngineHost.SetJoystickNames("Wireless Controller");
+			Host.Press("Return");
+			Assert.True(ProgressionManager.GamePadActive);
+			Assert.Equal("Controller_menuBack", Host.Find("BackGlyph").GetComponent<Image>().sprite.name);
+			Assert.Equal(320, Host.Find("btnCredits").GetComponent<LayoutElement>().preferredWidth);
+			Host.Click("btnCredits");
+			EngineHost.SetJoystickNames();
+			EngineHost.Step();
+			Assert.False(ProgressionManager.GamePadActive);
+			GameObject scrollbar = Host.Find("CreditsScroll").transform.Find("CreditsScrollbar").gameObject;
+			UnityEngine.Screen.SetResolution(1280, 720, true);
+			EngineHost.Step();
+			EngineHost.Step();
+			Assert.True(scrollbar.activeSelf);
+			UnityEngine.Screen.SetResolution(1600, 1600, true);
+			EngineHost.Step();
+			EngineHost.Step();
+			Assert.False(scrollbar.activeSelf);
+			Assert.Equal(105, Host.Find("CreditsLogo").GetComponent<LayoutElement>().preferredHeight);
+
+			// Spacing 25% of a 40 px font: 10 px a letter, centred on the line.
+			Text title = Host.Find("CreditsTitle").GetComponent<Text>();
+			VertexHelper mesh = new VertexHelper();
+			for (int i = 0; i < title.text.Length; i++)
+				mesh.AddUIVertexQuad(new[] { Corner(i, 1), Corner(i + 1, 1), Corner(i + 1, 0), Corner(i, 0) });
+			title.GetComponent<LetterSpacing>().ModifyMesh(mesh);
+			List<UIVertex> verts = new List<UIVertex>();
+			mesh.GetUIVertexStream(verts);
+			Assert.Equal(-30, verts[0].position.x);
+			Assert.Equal(6 * 20 + 30, verts[6 * 6].position.x);
+
+			TitleSafeAreaDisplay guide = Camera.main.GetComponent<TitleSafeAreaDisplay>();
+			guide.enabled = true;
+			EngineHost.Step();
+			Assert.Equal(new Color(1, 1, 0, guide.alpha), GUI.color);
+
+			Scenes.Ngui.SetActive(true);
+			ContextTutorialUI hint = Host.Find("TutorialHint").GetComponent<ContextTutorialUI>();
+			hint.SetTutorialDisplay("Press Space to hide");
+			Assert.Contains("Press Space to hide", Host.VisibleTexts());
+			hint.HideTutorialMessage();
+			Assert.DoesNotContain("Press Space to hide", Host.VisibleTexts());
+			UILabel targetName = Host.Find("TargetName").GetComponent<UILabel>();
+			Assert.Equal("target_The_Soldier", targetName.text);
+			Host.Click("TargetLeft");
+			Assert.Equal("target_The_Deposed_Queen", targetName.text);
+			Host.Click("TargetRight");
+			Host.Click("TargetRight");
+			Assert.Equal("target_The_Banker", targetName.text);
+		});
+	}
+
+	static UIVertex Corner(int x, int y)
+	{
+		UIVertex v = UIVertex.simpleVert;
+		v.position = new Vector3(x * 20, y * 40);
+		return v;
+	}
+
+	[Fact]
+	public void AScreenThatIsAlreadyOpenIsNotOpenedAgain()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Host.Press("Return");
+			Host.Press("DownArrow");
+			Assert.Equal("btnEditor", EventSystem.current.currentSelectedGameObject.name);
+			Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.MainMenu);
+			Host.Wait(1);
+			Assert.Equal("btnEditor", EventSystem.current.currentSelectedGameObject.name);
+			Assert.Contains("Back", Host.VisibleTexts());
+		});
+	}
+
+	[Fact]
+	public void ADialogsCallbackRunsOnceHoweverTheDialogCloses()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			int runs = 0;
+			UIEventManager.ShowDialog("Saved", "Your level was saved.", () => runs++);
+			Host.Click("btnDialogOk");
+			UIEventManager.HideDialog();
+			UIEventManager.ShowDialog("Uploading", "Please wait", null);
+			UIEventManager.HideDialog();
+			Assert.Equal(1, runs);
+			Scenes.Ngui.SetActive(true);
+			UIEventManager.ShowDialog("Uploading", "Please wait", null);
+			UIEventManager.HideDialog();
+			UIEventManager.HideDialog();
+			Host.Wait(0.5f);
+			Assert.Equal(1, runs);
+		});
+	}
+
+	[Fact]
+	public void ATimedDialogHidesItselfAfterItsTimeButNotALaterDialog()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Scenes.Ngui.SetActive(true);
+			UIEventManager.ShowDialog("Error", "Level Download Failed", 2f);
+			Host.Wait(1);
+			Assert.Contains("ERROR\nLevel Download Failed", Host.VisibleTexts());
+			Host.Wait(1.5f);
+			Assert.DoesNotContain("ERROR\nLevel Download Failed", Host.VisibleTexts());
+			UIEventManager.ShowDialog("Error", "No levels with that name", 1f);
+			UIEventManager.ShowDialog("Saved", "Your level was saved.", () => { });
+			Host.Wait(2);
+			Assert.Contains("SAVED\nYour level was saved.", Host.VisibleTexts());
+		});
+	}
+}
