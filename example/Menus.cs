@@ -82,10 +82,6 @@ public static partial class Scenes
 		bar.pivot = new Vector2(0.5f, 0);
 		bar.sizeDelta = new Vector2(0, 80);
 		Transform left = bar.Find("btnLeft"), right = bar.Find("btnRight");
-		// The labels (GetComponentInChildren finds nothing while the Canvas is still off).
-		UICommonOptions options = bar.GetComponent<UICommonOptions>();
-		options.txtLeft = left.Find("Text").GetComponent<Text>();
-		options.txtRight = right.Find("Text").GetComponent<Text>();
 		((RectTransform)left).anchoredPosition = new Vector2(-300, 0);
 		((RectTransform)right).anchoredPosition = new Vector2(300, 0);
 		left.gameObject.AddComponent<UICanvasButtonSounds>();

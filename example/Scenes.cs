@@ -189,8 +189,8 @@ public static partial class Scenes
 		options.btnRight = right.gameObject.AddComponent<UIBtnCommonOption>();
 		PadButton(left, "menuBack");
 		PadButton(right, "menuXButton");
-		options.txtLeft = left.GetComponentInChildren<Text>();
-		options.txtRight = right.GetComponentInChildren<Text>();
+		options.txtLeft = left.GetComponentInChildren<Text>(true);
+		options.txtRight = right.GetComponentInChildren<Text>(true);
 		options.txtLeftHint = Ui.Label(bar.transform, "LeftHint");
 		options.txtRightHint = Ui.Label(bar.transform, "RightHint");
 		options.imgLeftHint = Ui.Picture(bar.transform, "LeftHintIcon");
