@@ -667,6 +667,7 @@ public class ProgressionManager : MonoBehaviour
     public static void PrepareForNewLevel(MapObject currentMap)
     {
         _currentMap = currentMap;
+        Instance.CurrentPlayerObject = Instance.scr_GameControllerObject.GetComponent<GameController>().playerObject;
         EditorDialogueLock = false;
         _tutorialsViewedThisLevel = new List<string>();
         GameActive = true;
