@@ -1,6 +1,6 @@
 // Stand-in for the audio toolkit's AudioObject and its data classes: one playing item on its own GameObject.
-// Its time runs from the start time (after any delay) with Time.deltaTime; at the clip's end, or after a
-// fade-out, it stops and destroys itself. Looping items wrap round instead of ending.
+// Its time runs from the start time (after any delay) in real time, as audio plays on while the game is
+// paused; at the clip's end, or after a fade-out, it stops and destroys itself. Looping items wrap round instead of ending.
 using UnityEngine;
 
 [System.Serializable]
@@ -69,7 +69,7 @@ public class AudioObject : MonoBehaviour
 	void Update()
 	{
 		if (_stopped) return;
-		float dt = Time.deltaTime;
+		float dt = Time.unscaledDeltaTime;
 		if (_delay > 0f) { _delay -= dt; if (_delay > 0f) return; dt = -_delay; }
 		audioTime += dt;
 		if (_fade > 0f && (_fadeLeft -= dt) <= 0f) { Finish(); return; }
