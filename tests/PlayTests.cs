@@ -1,0 +1,362 @@
+// J11-J14: playing a level, finishing it, the story and the achievements; and the rules they rest on.
+// Play is pressed on the level selection screen, another part of the scene: these tests start a level
+// with the LOAD_LEVEL message that Play sends.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class PlayTests
+{
+	static readonly List<string> toasts = new List<string>();
+
+	// Starts the game; where the scene lacks the parts built elsewhere that a level's end reaches (the
+	// unlock toast window and the level selection screen), stand-ins take their place.
+	static void Start()
+	{
+		Game.Start();
+		Messenger<string, string>.AddListener(UIEvents.SHOW_UNLOCK, (title, text) => toasts.Add(title + ": " + text));
+		if (!Scenes.CanvasController.Screens.Any(s => s.ScreenType == UIScreens.LevelSelection))
+		{
+			UICanvasScreen levels = Ui.Inactive("LevelSelectionStandIn", Scenes.Canvas).AddComponent<UICanvasScreen>();
+			levels.ScreenType = UIScreens.LevelSelection;
+			Scenes.CanvasController.Screens = Scenes.CanvasController.Screens.Append(levels).ToArray();
+		}
+	}
+
+	// Plays a core level, skipping a cutscene that comes first.
+	static MapObject Play(int level)
+	{
+		MapObject map = CommunityManager.Instance.CoreLevels[level];
+		Messenger<MapObject>.Broadcast(UIEvents.LOAD_LEVEL, map);
+		Host.Wait(1);
+		if (Host.ActiveScreen == UIScreens.Cutscene) Host.Hold("contextAction", 1.2f);
+		Host.Wait(2);
+		return map;
+	}
+
+	static JSONNode Saved(string file)
+	{
+		return JSONNode.LoadFromBase64(EncryptionManager.GetString(File.ReadAllBytes(Path.Combine(Game.Work, "persistent/Steam/remote", file))));
+	}
+
+	static T Shown<T>(string name) where T : Component
+	{
+		return Host.Find(name).GetComponent<T>();
+	}
+
+	static float LevelTime()
+	{
+		return float.Parse(Shown<Text>("txtTime").text);
+	}
+
+	[Fact]
+	public void TheFirstStoryLevelPlaysItsCutsceneThenTheLevelWithItsHudAndPauseMenu()
+	{
+		Game.Run(static () =>
+		{
+			Start();
+			MapObject map = CommunityManager.Instance.CoreLevels[0];
+			Messenger<MapObject>.Broadcast(UIEvents.LOAD_LEVEL, map);
+			Host.Wait(1);
+			Assert.Equal(UIScreens.Cutscene, Host.ActiveScreen);
+			Host.Hold("contextAction", 1.2f);
+			Assert.Equal(UIScreens.LoadingScreen, Host.ActiveScreen);
+			Assert.Contains("Training Hall", Host.VisibleTexts());
+			Host.Wait(2);
+			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
+			Assert.InRange(LevelTime(), 0.5f, 2);
+
+			LevelGenerator level = Scenes.Controller.levelGenerator;
+			Assert.Equal(462, level.generatedFloorMesh.GetComponent<MeshFilter>().sharedMesh.triangles.Length);
+			Assert.NotEmpty(level.generatedWallMesh.GetComponent<MeshFilter>().sharedMesh.triangles);
+			foreach (string piece in new[] { "wall(Clone)", "invisibleWall(Clone)", "levelTarget(Clone)", "levelText(Clone)" })
+				Assert.NotNull(Host.Find(piece));
+			Assert.Equal(map.LevelPlayerSpawnLocation, Scenes.Controller.playerObject.transform.position);
+			Assert.Equal(map.LevelLightColour, GameObject.Find("MainLight").GetComponent<Light>().color);
+			Assert.Equal(map.LevelFilterColour, Camera.main.GetComponent<CC_PhotoFilter>().color);
+
+			UIEventTriggers.InGameSetKeyAmount(1, 2);
+			UIEventTriggers.InGameSetCoinAmount(0.5f);
+			UIEventTriggers.InGameSetActionIcon("BUGLE");
+			UIEventTriggers.InGameSetActionAmount(0.25f);
+			UIEventTriggers.InGameStartReset();
+			UIEventTriggers.InGameSetResetValue(0.75f);
+			Assert.Equal(new[] { "KeyFilled", "KeyEmpty" }, Shown<Transform>("Keys").GetComponentsInChildren<Image>().Select(i => i.sprite.name));
+			Assert.Equal(0.5f, Shown<Scrollbar>("CoinBar").size);
+			Assert.Equal("Item_BUGLE", Shown<Image>("ItemIcon").sprite.name);
+			Assert.Equal(0.25f, Shown<Scrollbar>("ActionBar").size);
+			Assert.Equal(0.75f, Shown<Image>("ResetAmount").fillAmount);
+			Assert.Equal(1, Shown<CanvasGroup>("ResetBar").alpha);
+
+			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
+			Host.Wait(0.5f);
+			Assert.Contains("Walk to the target at the far end of the hall and press SPACE to finish.", Host.VisibleTexts());
+			Host.Click("btnCloseText");
+			Assert.DoesNotContain("OK", Host.VisibleTexts());
+
+			Host.Press("pause");
+			Assert.Contains("Restart checkpoint", Host.VisibleTexts());
+			Assert.DoesNotContain("Report level", Host.VisibleTexts());
+			Host.Click("btnResume");
+			Assert.DoesNotContain("Paused", Host.VisibleTexts());
+			Scenes.Controller.playerObject.transform.position = new Vector3(5, 0, 5);
+			float time = LevelTime();
+			Host.Press("pause");
+			Host.Click("btnRestartCheckpoint");
+			Assert.Equal(map.LevelPlayerSpawnLocation, Scenes.Controller.playerObject.transform.position);
+			Assert.True(LevelTime() > time);
+			Host.Press("pause");
+			Host.Click("btnRestart");
+			Assert.InRange(LevelTime(), 0.5f, 1.5f);
+			Host.Press("pause");
+			Host.Click("btnExitLevel");
+			Assert.Null(Host.Find("levelTarget(Clone)"));
+			Assert.Equal(UIScreens.LevelSelection, Host.ActiveScreen);
+		});
+	}
+
+	[Fact]
+	public void WinningALevelRecordsItAndOpensTheLevelCompleteScreen()
+	{
+		Game.Run(static () =>
+		{
+			Start();
+			MapObject map = Play(0);
+			Host.Wait(3);
+			string time = Shown<Text>("txtTime").text;
+			Scenes.Controller.changeMode(mode.WinMap);
+			Host.Wait(1);
+			Assert.Equal(UIScreens.LevelCompleted, Host.ActiveScreen);
+			Assert.Equal(time, Shown<Text>("txtCompletionTime").text);
+			Assert.Equal("20.0", Shown<Text>("txtParTime").text);
+			Assert.Equal(time, Shown<Text>("txtBestTime").text);
+			Assert.Equal("1%", Shown<Text>("txtStoryCompletionAmount").text);
+			Assert.Null(Host.Find("btnRate1"));
+			Assert.True(ProgressionManager.IsMapComplete(map));
+			Assert.Equal(1, ProgressionManager.CoreMapsCompleted);
+			Assert.Equal(new[] { "Level unlocked: 1-####UI_LVL1_TITLE" }, toasts);
+			Assert.Equal(map.MapReference, Saved("progression.vol")["Progression"]["mapsCompleted"][0].Value);
+			Assert.Equal(float.Parse(time), CommunityManager.Instance.GetBestTime(map), 1);
+
+			Host.Click("btnContinue");
+			Assert.Equal(UIScreens.LevelSelection, Host.ActiveScreen);
+			Assert.Equal(mode.levelSelect, Scenes.Controller.currentMode);
+		});
+	}
+
+	[Fact]
+	public void TheStoryDialoguePlaysItsVoiceOverWithSubtitlesOnceATextIsRead()
+	{
+		Game.Run(static () =>
+		{
+			Start();
+			Play(0);
+			Assert.Equal("track7", ProgressionManager.DetermineLevelMusic());
+			Assert.False(ProgressionManager.IsLevelMuted());
+			Assert.Equal("The Bugle makes a noise that draws guards. Press {USEACTION} to sound it.", ProgressionManager.GetTutorialText("bugle(Clone)"));
+			EngineHost.SetJoystickNames("Wireless Controller");
+			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
+			Host.Wait(0.5f);
+			Assert.Equal("txtPanel", Host.Find("Icon_A(Clone)").transform.parent.name);
+			Host.Press("pause");
+
+			AudioObject voice = Assert.Single(AudioController.GetPlayingAudioObjectsInCategory("Voiceover"));
+			Assert.Equal("VO_FULL_STORYDIALOGUE1", voice.audioID);
+			Assert.Contains("Alan", Host.VisibleTexts());
+			Assert.Contains("Can you hear me? Good. Stay low.", Host.VisibleTexts());
+			Host.Wait(8);
+			Assert.Contains("The guards change shift soon.", Host.VisibleTexts());
+			Host.Wait(70);
+			Assert.Empty(AudioController.GetPlayingAudioObjectsInCategory("Voiceover"));
+			Assert.DoesNotContain("Alan", Host.VisibleTexts());
+			Assert.True(Saved("progression.vol")["Dialogue"]["d0"]["HasBeenPlayed"].AsBool);
+			Assert.True(ProgressionManager.ShowTutorial("bugle(Clone)"));
+			Scenes.Controller.changeMode(mode.WinMap);
+			Assert.False(ProgressionManager.ShowTutorial("bugle(Clone)"));
+		});
+	}
+
+	[Fact]
+	public void StatisticsCountAndUnlockTheirAchievementsThroughSteam()
+	{
+		string work = Game.NewFolder();
+		Game.Run(static () =>
+		{
+			Start();
+			Play(0);
+			List<EAchievementID> unlocked = new List<EAchievementID>();
+			AchievementManager.OnAchievementUnlocked += unlocked.Add;
+			for (int i = 0; i < 49; i++) AchievementManager.RegisterGadgetUsage("Bugle");
+			Assert.Empty(unlocked);
+			AchievementManager.RegisterGadgetUsage("Bugle");
+			for (int i = 0; i < 1200; i++) AchievementManager.AddTime(1);
+			AchievementManager.RegisterTextRead(new Vector3(0, 0, -1));
+			AchievementManager.RegisterTextRead(new Vector3(0, 0, -1));
+			Assert.Equal(new[] { EAchievementID.ACH_Bugle50Times, EAchievementID.ACH_Play20Minutes }, unlocked);
+			Assert.Equal(new[] { "ACH_Bugle50Times", "ACH_Play20Minutes" }, File.ReadAllLines(Path.Combine(Game.Work, "persistent/Steam/achievements.txt")));
+			Scenes.Controller.changeMode(mode.WinMap);
+			Host.Wait(1);
+		}, work);
+		Game.Run(static () =>
+		{
+			Start();
+			Assert.Equal(50, AchievementManager.GetStatValue("gadgetbugle"));
+			Assert.Equal(1, AchievementManager.GetStatValue("textRead"));
+			Assert.Equal(EAchievementStatus.Unlocked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Play20Minutes));
+			Assert.Equal(new[] { EAchievementID.ACH_Play20Minutes, EAchievementID.ACH_Bugle50Times }, AchievementManager.GetUnlockedAchievements());
+		}, work);
+		Directory.Delete(work, true);
+	}
+
+	[Fact]
+	public void ACompletedLevelIsCountedOnceAndKeepsItsBestTime()
+	{
+		Game.Run(static () =>
+		{
+			Start();
+			MapObject map = Play(0);
+			Scenes.Controller.changeMode(mode.WinMap);
+			Host.Wait(1);
+			float best = CommunityManager.Instance.GetBestTime(map);
+			Host.Click("btnContinue");
+			Play(0);
+			Host.Wait(2);
+			Scenes.Controller.changeMode(mode.WinMap);
+			Host.Wait(1);
+			Assert.Equal(1, ProgressionManager.CoreMapsCompleted);
+			Assert.Equal(1, ProgressionManager.TotalMapsCompleted);
+			Assert.Single(Saved("progression.vol")["Progression"]["mapsCompleted"].Childs);
+			Assert.Single(toasts);
+			Assert.Equal(best, CommunityManager.Instance.GetBestTime(map));
+			Assert.Equal(best.ToString("0.0"), Shown<Text>("txtBestTime").text);
+		});
+	}
+
+	[Fact]
+	public void TheStoryUnlocksItsAchievementsAndCharactersAtTheirThresholdsAndEndsWithTheFinalCutscene()
+	{
+		Game.Run(static () =>
+		{
+			Start();
+			ProgressionManager.CoreMapsCompleted = 23;
+			ProgressionManager.TotalMapsCompleted = 98;
+			Play(0);
+			Scenes.Controller.changeMode(mode.WinMap);
+			Host.Wait(1);
+			Assert.Equal(EAchievementStatus.Locked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story25Percent));
+			Assert.False(ProgressionManager.CharacterUnlocked(ECharacter.Alan));
+			Host.Click("btnContinue");
+			Play(1);
+			Scenes.Controller.changeMode(mode.WinMap);
+			Host.Wait(1);
+			Assert.Equal(EAchievementStatus.Unlocked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story25Percent));
+			Assert.Equal(EAchievementStatus.Locked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story50Percent));
+			Assert.True(ProgressionManager.CharacterUnlocked(ECharacter.Alan));
+			Assert.Equal(new[] { "Character unlocked: Midge", "Character unlocked: Alan" }, toasts);
+			Assert.Contains("100%", Host.VisibleTexts());
+
+			Host.Click("btnContinue");
+			Assert.Equal(UIScreens.Cutscene, Host.ActiveScreen);
+			Host.Hold("contextAction", 1.2f);
+			Assert.Equal(UIScreens.LevelSelection, Host.ActiveScreen);
+			Assert.True(ProgressionManager.HasCutsceneBeenPlayed("Vol_Cutscene03"));
+			Assert.True(Saved("progression.vol")["FinalCutscenePlayed"].AsBool);
+		});
+	}
+
+	[Fact]
+	public void PauseAndTheTextPanelStopTheLevelTimer()
+	{
+		Game.Run(static () =>
+		{
+			Start();
+			Play(0);
+			Host.Press("pause");
+			float time = LevelTime();
+			Host.Wait(3);
+			Assert.Equal(time, LevelTime());
+			Host.Click("btnResume");
+			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
+			Host.Wait(0.5f);
+			time = LevelTime();
+			Host.Wait(3);
+			Assert.Equal(time, LevelTime());
+			Host.Click("btnCloseText");
+			Assert.True(LevelTime() > time);
+		});
+	}
+
+	[Fact]
+	public void ADialogueResumesAfterAnInterruptionAndIsPlayedOnce()
+	{
+		Game.Run(static () =>
+		{
+			Start();
+			Play(0);
+			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
+			Host.Click("btnCloseText");
+			Host.Wait(8);
+			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
+			Host.Wait(0.5f);
+			Assert.Empty(AudioController.GetPlayingAudioObjectsInCategory("Voiceover"));
+			Host.Click("btnCloseText");
+			Assert.Contains("The guards change shift soon.", Host.VisibleTexts());
+			Host.Wait(80);
+			Assert.False(ProgressionManager.IsRatchetActive);
+			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
+			Host.Click("btnCloseText");
+			Assert.Empty(AudioController.GetPlayingAudioObjectsInCategory("Voiceover"));
+		});
+	}
+
+	[Fact]
+	public void AnUnlockedAchievementReadsBackAsUnlockedAndIsNotUnlockedAgain()
+	{
+		Game.Run(static () =>
+		{
+			Start();
+			Play(0);
+			List<EAchievementID> unlocked = new List<EAchievementID>();
+			AchievementManager.OnAchievementUnlocked += unlocked.Add;
+			AchievementManager.ModifyStatistic("deathCount", 1);
+			AchievementManager.ModifyStatistic("deathCount", 1);
+			for (int i = 0; i < 30; i++) AchievementManager.RegisterGadgetUsage("Veil");
+			Assert.Equal(new[] { EAchievementID.ACH_DieOnce, EAchievementID.ACH_Invisible30Times }, unlocked);
+			Assert.Equal(EAchievementStatus.Unlocked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_DieOnce));
+			Assert.Equal(EAchievementStatus.Locked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Disguise100Times));
+			Assert.Equal(new[] { EAchievementID.ACH_DieOnce, EAchievementID.ACH_Invisible30Times }, AchievementManager.GetUnlockedAchievements());
+		});
+	}
+
+	[Fact]
+	public void ProgressionIsSavedAndLoadedAgainAndCanBeReset()
+	{
+		string work = Game.NewFolder();
+		Game.Run(static () =>
+		{
+			Start();
+			Play(0);
+			Scenes.Controller.changeMode(mode.WinMap);
+			Host.Wait(1);
+		}, work);
+		Game.Run(static () =>
+		{
+			Start();
+			Assert.True(ProgressionManager.IsMapComplete(CommunityManager.Instance.CoreLevels[0]));
+			Assert.Equal(1, ProgressionManager.TotalMapsCompleted);
+			Assert.True(ProgressionManager.HasCutsceneBeenPlayed("Vol_Cutscene01"));
+			Messenger<MapObject>.Broadcast(UIEvents.LOAD_LEVEL, CommunityManager.Instance.CoreLevels[1]);
+			Host.Wait(0.5f);
+			Assert.Equal(UIScreens.LoadingScreen, Host.ActiveScreen);
+			ProgressionManager.Instance.Reset(true);
+			Assert.False(ProgressionManager.IsMapComplete(CommunityManager.Instance.CoreLevels[0]));
+			Assert.Equal(0, Saved("progression.vol")["Progression"]["totalComplete"].AsInt);
+			Assert.False(Saved("progression.vol")["Cutscenes"]["Vol_Cutscene01"]["hasBeenPlayed"].AsBool);
+		}, work);
+		Directory.Delete(work, true);
+	}
+}
