@@ -1,8 +1,8 @@
 /*
  * Builds a flat disc mesh of 256 wedge segments in the object's local XY plane, keeps only the
  * segments inside a sweep of degrees, and gives every vertex one colour. Property setters only set
- * flags, which Update or UpdateVisionCone act on later. UpdateVisionCone also runs Init on its
- * first call, and while the renderer is visible it casts a ray along each swept edge so the rim
+ * flags, which Update or UpdateVisionCone act on later. Either runs Init on its first call, and
+ * while the renderer is visible UpdateVisionCone casts a ray along each swept edge so the rim
  * stops at obstacles on ShadowLayer. Init must run before any mesh is built, because it fills the
  * lookup table and the filter.
  */
@@ -115,6 +115,9 @@ public class VisionCone : MonoBehaviour {
 	}
 	
 	void Update() {
+		if (init == false) {
+			Init();
+		}
 		if (rebuild) {
 			CreateMesh();
 			rebuild = false;
@@ -213,8 +216,8 @@ public class VisionCone : MonoBehaviour {
 		if (size < 1) size = 1;
 
 		for (var i = start; i < start+size; ++i) {
-			if (i == 0) {
-				prev = circleLookUp[circleLookUp.Length - 1] * coneRadius;
+			if (i == start) {
+				prev = circleLookUp[i == 0 ? circleLookUp.Length - 1 : i - 1] * coneRadius;
 				// Rays run along the rim direction in world space for coneRadius/2, the drawn
 				// radius; a hit point is brought back into local space and replaces the rim point.
 				if (Physics.Raycast(pos, transform.TransformDirection(prev), out rayInfo, coneRadius/2, ShadowLayer)) {
