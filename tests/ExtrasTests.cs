@@ -130,8 +130,6 @@ public class ExtrasTests
 			string level = File.ReadAllText(Path.Combine(Host.Root, "Assets/Resources/maps/Level1.txt"));
 			for (int i = 0; i < 3; i++) Game.Put("StreamingAssets/Maps/UserCreated/Mine" + i + ".txt", level.Replace("####UI_LVL1_TITLE", "Mine " + i));
 			Game.Start();
-			// Community requests show the level selection's buffering overlay (issue 5's part).
-			Messenger.AddListener(UIEvents.SHOW_BUFFERING, () => { });
 			new GameObject("DebugScripts", typeof(CommunityTestScript), typeof(ProgressionTestScript));
 			// A: progress; U: upload the user's levels; J: the third level on; 5: rate it; D: download it.
 			foreach (string key in new[] { "A", "U", "J", "Alpha5", "D" }) Host.Press(key);
@@ -174,19 +172,16 @@ public class ExtrasTests
 			Host.Press("LeftArrow");
 			Assert.Equal("btnVRPlay2", UICamera.selectedObject.name);
 
-			// Return pressed and released plays the selected level. The level generator and the first
-			// level's cutscene are the play part's (issue 6): a bare generator stands in, and the test
-			// stops on the release, where the level has reached the controller.
-			Scenes.Controller.levelGenerator ??= new GameObject("levelGenerator").AddComponent<LevelGenerator>();
-			List<UIScreens> asked = new List<UIScreens>();
-			Messenger<UIScreens>.AddListener(UIEvents.SHOW_SCREEN, asked.Add);
+			// Return pressed and released plays the selected level (after the story's first cutscene).
 			GameObject chosen = UICamera.selectedObject;
-			EngineHost.PressKey(KeyCode.Return);
-			EngineHost.RunFrames(2);
+			Host.Press("Return");
 			Assert.Same(chosen.GetComponent<UIVRplayButton>().map, Scenes.Controller.mapData);
 			Assert.Equal("1-####UI_LVL1_TITLE", Scenes.Controller.currentMapObject.MapName);
+			if (Host.ActiveScreen == UIScreens.Cutscene) Host.Hold("contextAction", 1.2f);
+			Host.Wait(2);
+			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
 			Assert.Equal(mode.playNonEditable, Scenes.Controller.currentMode);
-			Assert.Equal(new[] { UIScreens.LoadingScreen, UIScreens.InGameScreen }, asked);
+			Assert.NotNull(Host.Find("levelTarget(Clone)"));
 			Assert.False(Scenes.Ngui.GetComponent<UICamera>().enabled);
 		});
 	}
