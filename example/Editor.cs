@@ -1,0 +1,293 @@
+// The level editor's part of the main scene: the editor screen with its tool bar, tool windows,
+// load window and discard prompt; the pathfinding graph; the older NGUI level list; and a level
+// generator while no other part has given one.
+using System.Collections.Generic;
+using Pathfinding;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+	// Layers of what the level generator builds: the floor the grid's nodes stand on, and the walls that block them.
+	const int FloorLayer = 8, WallLayer = 9, InvisibleWallLayer = 10;
+
+	static partial void BuildEditor()
+	{
+		if (Controller.levelGenerator == null) Controller.levelGenerator = Generator();
+		PathfindingGraph();
+
+		UICanvasEditorScreen screen = Screen<UICanvasEditorScreen>("EditorScreen", UIScreens.LevelEditor);
+		Transform t = screen.transform;
+		screen.controller = Controller;
+		Ui.Label(t, "EditorTitle", "Level editor");
+		Tools(t);
+		screen.btnExit = PadButton(Ui.Button(t, "btnEditorExit", "Exit", screen.ShowDiscardScreen), "menuBack").GetComponent<UICanvasButtonController>();
+		GameObject discard = Ui.Inactive("DiscardScreen", t);
+		Ui.Label(discard.transform, "DiscardTitle", "Discard this level and leave the editor?");
+		Ui.Button(discard.transform, "btnDiscardYes", "Discard", screen.DoSwitchToMainMenu);
+		Ui.Button(discard.transform, "btnDiscardNo", "Keep editing", screen.HideDiscardScreen);
+		screen.gDiscardScreen = discard;
+
+		Transform windows = Ui.Node("EditorWindows", t).transform;
+		FloorWindow(windows);
+		WallsWindow(windows);
+		Window<UIEditorWindow>(windows, "PropWindow", "SHOW_PROP", "Place props").gameObject.SetActive(true);
+		NpcWindow(windows);
+		UICanvasTextEditor text = Window<UICanvasTextEditor>(windows, "TextWindow", "SHOW_TEXT", "Texts");
+		text.InitialSelectedButton = Ui.Button(text.transform.GetChild(0), "btnEditText", "Edit text", text.TriggerText).gameObject;
+		text.gameObject.SetActive(true);
+		PlayerWindow(windows);
+		LightWindow(windows);
+		Window<UIEditorWindow>(windows, "CameraWindow", "SHOW_CAMERA", "Camera view").gameObject.SetActive(true);
+		MetaWindow(windows, LoadWindow(t));
+		NguiLevelList();
+	}
+
+	static LevelGenerator Generator()
+	{
+		GameObject go = new GameObject("levelGenerator");
+		go.SetActive(false);
+		LevelGenerator generator = go.AddComponent<LevelGenerator>();
+		// One ground box under the whole grid; the generator fences the floor with invisible walls.
+		generator.generatedFloorMesh = Built("GeneratedFloor", FloorLayer, "FloorPiece");
+		BoxCollider ground = generator.generatedFloorMesh.AddComponent<BoxCollider>();
+		ground.size = new Vector3(31, 1, 31);
+		ground.center = new Vector3(0, -0.5f, 0);
+		generator.generatedWallMesh = Built("GeneratedWalls", WallLayer, "Untagged");
+		generator.generatedLowWallMesh = Built("GeneratedLowWalls", WallLayer, "Untagged");
+		generator.floorPrefab = Ui.Prefab("Floor", typeof(MeshRenderer));
+		generator.wallPrefab = Ui.Prefab("Wall", typeof(MeshRenderer), typeof(BoxCollider));
+		generator.wallPrefab.tag = "Wall";
+		generator.wallPrefab.layer = WallLayer;
+		generator.invisibleWallPrefab = Ui.Prefab("InvisibleWall", typeof(MeshRenderer), typeof(BoxCollider));
+		generator.invisibleWallPrefab.layer = InvisibleWallLayer;
+		generator.textPrefab = Ui.Prefab("LevelText");
+		generator.enemyPrefabs = new[] { Ui.Prefab("Guard", typeof(MeshRenderer)) };
+		generator.propPrefabs = new[] { Ui.Prefab("levelTarget", typeof(MeshRenderer)) };
+		go.SetActive(true);
+		return generator;
+	}
+
+	static GameObject Built(string name, int layer, string tag)
+	{
+		GameObject go = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer));
+		go.layer = layer;
+		go.tag = tag;
+		return go;
+	}
+
+	// A 31 x 31 grid over the map's cells: nodes stand on the generator's floor and walls block them.
+	static void PathfindingGraph()
+	{
+		LevelGenerator generator = Controller.levelGenerator;
+		Controller.editorLayerMask = Controller.inGameLayermask = 1 << generator.generatedFloorMesh.layer;
+		GameObject go = new GameObject("AstarPath");
+		go.SetActive(false);
+		AstarPath astar = go.AddComponent<AstarPath>();
+		GridGraph grid = new GridGraph { width = 31, depth = 31, nodeSize = 1, center = Vector3.zero };
+		grid.collision.mask = (1 << generator.wallPrefab.layer) | (1 << generator.invisibleWallPrefab.layer);
+		grid.collision.diameter = 0.8f;
+		astar.astarData.graphs = new NavGraph[] { grid };
+		go.SetActive(true);
+		Controller.pathfinding = astar;
+	}
+
+	// The tool buttons, in the controller's tool order; the current tool shows arrows to the previous and next.
+	static void Tools(Transform screen)
+	{
+		string[] names = { "Floor", "Walls", "Props", "Guards", "Texts", "Player", "Light", "Camera", "Level" };
+		string[] events = { "SHOW_FLOORS", "SHOW_WALLS", "SHOW_PROP", "SHOW_NPC", "SHOW_TEXT", "SHOW_PLAYER", "SHOW_LIGHT", "SHOW_CAMERA", "SHOW_METADATA" };
+		editorState[] states = { editorState.floor, editorState.walls, editorState.prop, editorState.NPCs, editorState.textObjects, editorState.player, editorState.light, editorState.camera, editorState.metaData };
+		Transform bar = Ui.Node("EditorTools", screen).transform;
+		for (int i = 0; i < names.Length; i++)
+		{
+			GameObject tool = Ui.Inactive("btnTool" + names[i], bar);
+			tool.AddComponent<Text>().text = names[i];
+			UIBtnTriggerEvent trigger = tool.AddComponent<UIBtnTriggerEvent>();
+			trigger.EventToFire = events[i];
+			trigger.stateToOpen = states[i];
+			trigger.controller = Controller;
+			tool.AddComponent<Button>().onClick.AddPersistentListener(trigger.OnClick);
+			tool.AddComponent<UIEditorButtonArrows>();
+			Ui.Button(tool.transform, "ArrowLeft", "<", () => Controller.MoveEditorState(false)).gameObject.SetActive(false);
+			Ui.Button(tool.transform, "ArrowRight", ">", () => Controller.MoveEditorState(true)).gameObject.SetActive(false);
+			tool.SetActive(true);
+		}
+	}
+
+	// An editor window, left inactive for its fields; its first child is the panel it shows and hides.
+	static T Window<T>(Transform parent, string name, string uiEvent, string title) where T : UIEditorWindow
+	{
+		GameObject go = Ui.Inactive(name, parent);
+		T window = go.AddComponent<T>();
+		window.UIEventToListenFor = uiEvent;
+		GameObject panel = Ui.Inactive(name + "Panel", go.transform);
+		Ui.Label(panel.transform, name + "Title", title);
+		return window;
+	}
+
+	// A value slider with its number field; onChange is the window's handler the inspector holds.
+	static UICanvasVariableSlider Value(Transform parent, string name, float min, float max, UnityAction<float> onChange)
+	{
+		GameObject go = Ui.Inactive(name, parent);
+		UICanvasVariableSlider value = go.AddComponent<UICanvasVariableSlider>();
+		value.sldValue = Ui.Add<Slider>(go.transform, name + "Slider");
+		value.sldValue.minValue = min;
+		value.sldValue.maxValue = max;
+		value.sldValue.onValueChanged.AddPersistentListener(onChange);
+		value.txtValue = Ui.Add<InputField>(go.transform, name + "Value");
+		value.txtValue.textComponent = Ui.Label(value.txtValue.transform, name + "Text");
+		go.SetActive(true);
+		return value;
+	}
+
+	static void FloorWindow(Transform windows)
+	{
+		UIEditorFloorWindow floor = Window<UIEditorFloorWindow>(windows, "FloorWindow", "SHOW_FLOORS", "Floor colour");
+		Transform panel = floor.transform.GetChild(0);
+		floor.floorMaterial = new Material(Shader.Find("Standard"));
+		floor.hSlider = Value(panel, "FloorHue", 0, 360, floor.OnSliderChangeH);
+		floor.sSlider = Value(panel, "FloorSaturation", 0, 100, floor.OnSliderChangeS);
+		floor.bSlider = Value(panel, "FloorBrightness", 0, 100, floor.OnSliderChangeB);
+		floor.InitialSelectedButton = floor.hSlider.sldValue.gameObject;
+		floor.gameObject.SetActive(true);
+		Controller.floorWindow = floor;
+	}
+
+	static void WallsWindow(Transform windows)
+	{
+		UIEditorWallsWindow walls = Window<UIEditorWallsWindow>(windows, "WallsWindow", "SHOW_WALLS", "Wall colour");
+		Transform panel = walls.transform.GetChild(0);
+		walls.wallMaterial = new Material(Shader.Find("Standard"));
+		walls.hSlider = Value(panel, "WallHue", 0, 360, walls.OnSliderChangeH);
+		walls.sSlider = Value(panel, "WallSaturation", 0, 100, walls.OnSliderChangeS);
+		walls.bSlider = Value(panel, "WallBrightness", 0, 100, walls.OnSliderChangeB);
+		walls.InitialSelectedButton = walls.hSlider.sldValue.gameObject;
+		walls.gameObject.SetActive(true);
+		Controller.wallsWindow = walls;
+	}
+
+	static void NpcWindow(Transform windows)
+	{
+		UICanvasNPCEditor npc = Window<UICanvasNPCEditor>(windows, "NpcWindow", "SHOW_NPC", "Guard patrol");
+		npc.seeker = npc.gameObject.AddComponent<Seeker>();
+		npc.controllerReference = Controller;
+		npc.lineMaterial = new Material(Shader.Find("Line"));
+		// The patrol's waypoints as the inspector holds them.
+		npc.path = new List<Vector3> { new Vector3(-3, 0, 0), new Vector3(3, 0, 0), new Vector3(3, 0, 2) };
+		npc.InitialSelectedButton = Ui.Button(npc.transform.GetChild(0), "btnDrawPatrol", "Draw patrol", npc.UpdatePath).gameObject;
+		npc.gameObject.SetActive(true);
+	}
+
+	static void PlayerWindow(Transform windows)
+	{
+		UIEditorPlayerWindow player = Window<UIEditorPlayerWindow>(windows, "PlayerWindow", "SHOW_PLAYER", "Player start");
+		player.rotSlider = Value(player.transform.GetChild(0), "PlayerRotation", 0, 8, player.OnSliderChange);
+		player.rotSlider.bRatchet = true;
+		player.rotSlider.fRatchetValue = 360;
+		player.rotSlider.iNumberOfSteps = 8;
+		player.InitialSelectedButton = player.rotSlider.sldValue.gameObject;
+		player.gameObject.SetActive(true);
+		Controller.playerWindow = player;
+	}
+
+	static void LightWindow(Transform windows)
+	{
+		UIEditorLightWindow light = Window<UIEditorLightWindow>(windows, "LightWindow", "SHOW_LIGHT", "Light");
+		Transform panel = light.transform.GetChild(0);
+		light.controller = Controller;
+		light.xSlider = Value(panel, "LightX", -360, 360, light.OnSliderChangeX);
+		light.ySlider = Value(panel, "LightY", -360, 360, light.OnSliderChangeY);
+		light.hSlider = Value(panel, "LightHue", 0, 360, light.OnSliderChangeH);
+		light.sSlider = Value(panel, "LightSaturation", 0, 100, light.OnSliderChangeS);
+		light.bSlider = Value(panel, "LightBrightness", 0, 100, light.OnSliderChangeB);
+		light.InitialSelectedButton = light.xSlider.sldValue.gameObject;
+		light.gameObject.SetActive(true);
+		Controller.lightWindow = light;
+	}
+
+	static void MetaWindow(Transform windows, UIEditorLoadWindow load)
+	{
+		UIEditorMetaWindow meta = Window<UIEditorMetaWindow>(windows, "MetaWindow", "SHOW_METADATA", "Level");
+		Transform panel = meta.transform.GetChild(0);
+		meta.controller = Controller;
+		meta.uiMapTextName = Ui.Label(panel, "MapName");
+		Ui.Button(panel, "btnEditName", "Name", meta.EditMapName);
+		meta.uiMapTextDescription = Ui.Label(panel, "MapDescription");
+		Ui.Button(panel, "btnEditDescription", "Description", meta.EditMapDescription);
+		meta.uiTarget = Ui.Label(panel, "TargetLabel", "Target");
+		meta.slider = Ui.Add<UIEditorSlider>(panel, "TargetSlider");
+		meta.slider.txtTitle = Ui.Label(meta.slider.transform, "TargetName");
+		meta.slider.options = new[] { "target_The_Soldier", "target_The_Banker", "target_The_Assassin", "target_The_Deposed_Queen" };
+		meta.InitialSelectedButton = Ui.Button(panel, "btnSaveLocal", "Save", meta.SaveMapLocal).gameObject;
+		Ui.Button(panel, "btnSaveOnline", "Share online", meta.SaveMapServer);
+		Ui.Button(panel, "btnLoadLevel", "Load", () => meta.metaLoad.Show(false));
+		Ui.Button(panel, "btnClearLevel", "New level", meta.ClearLevel);
+		Ui.Button(panel, "btnPlayTest", "Play test", Controller.StartPlayEditMode);
+
+		meta.gOverwritePanel = Ui.Inactive("OverwritePanel", panel);
+		meta.uiMapFileNameOverwrite = Ui.Label(meta.gOverwritePanel.transform, "OverwriteMessage");
+		meta.btnOverwriteYes = Ui.Button(meta.gOverwritePanel.transform, "btnOverwriteYes", "Overwrite", meta.DoSaveMapLocal);
+		meta.btnOverwriteNo = Ui.Button(meta.gOverwritePanel.transform, "btnOverwriteNo", "Cancel", meta.HideOverwritePanel);
+		meta.gOverwritePanelButton = meta.btnOverwriteYes.gameObject;
+		meta.metaLoad = load;
+		load.metaWindow = load.meta = meta;
+		meta.gameObject.SetActive(true);
+		Controller.metaWindow = meta;
+	}
+
+	// The list of the user's levels: load one, delete one, or pick one to overwrite.
+	static UIEditorLoadWindow LoadWindow(Transform screen)
+	{
+		GameObject go = Ui.Inactive("LoadWindow", screen);
+		UIEditorLoadWindow load = go.AddComponent<UIEditorLoadWindow>();
+		load.group = Ui.Group(go, 0);
+		load.gameController = Controller;
+		load.tTitle = Ui.Label(go.transform, "LoadTitle");
+		load.tParent = Ui.Node("LevelList", go.transform).transform;
+		load.btnLoad = PadButton(Ui.Button(go.transform, "btnLoadClose", "Close", load.Hide), "menuBack").GetComponent<UICanvasButtonController>();
+		load.gDeleteScreen = Ui.Inactive("DeleteLevelScreen", go.transform);
+		Ui.Label(load.gDeleteScreen.transform, "DeleteLevelTitle", "Delete this level?");
+		Ui.Button(load.gDeleteScreen.transform, "btnDeleteYes", "Yes", load.DoDeleteLocalLevel);
+		Ui.Button(load.gDeleteScreen.transform, "btnDeleteNo", "No", load.HideLocalLevel);
+
+		GameObject row = Ui.Prefab("LevelLoadButton");
+		UIEditorLevelLoadButton button = row.AddComponent<UIEditorLevelLoadButton>();
+		button.leftButton = Ui.Button(row.transform, "btnLevel", "", button.OnClick);
+		button.label = button.leftButton.GetComponentInChildren<Text>(true);
+		button.rightButton = Ui.Button(row.transform, "btnLevelDelete", "", button.Delete);
+		button.txtOverwrite = button.rightButton.GetComponentInChildren<Text>(true);
+		load.gLevelSelectPrefab = row;
+		return load;
+	}
+
+	// The older NGUI list of the user's levels, opened by its button; a row loads its level into the editor.
+	static void NguiLevelList()
+	{
+		GameObject open = NguiButton(Ngui.transform, "btnEditorLoadLevel", "Load level");
+		UIEventListener.Get(open).onClick = _ => UIEditorLevelLoad.ShowLevelLoadScreen();
+		GameObject go = new GameObject("EditorLevelLoad");
+		go.SetActive(false);
+		go.transform.SetParent(Ngui.transform);
+		UIEditorLevelLoad list = go.AddComponent<UIEditorLevelLoad>();
+		list.panel = go.AddComponent<UIPanel>();
+		list.content = go.AddComponent<UIDraggablePanel>();
+		list.backButton = NguiButton(go.transform, "btnEditorLoadBack", "Back").GetComponent<UIButtonKeys>();
+		list.backButton.GetComponent<UILabel>().alpha = 0;
+		list.tParentObject = new GameObject("EditorLevelRows").transform;
+		list.tParentObject.SetParent(go.transform);
+		list.gLevelSelectPrefab = Ui.Prefab("EditorLevelRow", typeof(UIButtonKeys), typeof(UILabel));
+		list.gameController = Controller.gameObject;
+		list.loadLevelButton = open;
+		go.SetActive(true);
+	}
+
+	static GameObject NguiButton(Transform parent, string name, string text)
+	{
+		GameObject go = new GameObject(name, typeof(UIButtonKeys), typeof(UILabel));
+		go.transform.SetParent(parent);
+		go.GetComponent<UILabel>().text = text;
+		return go;
+	}
+}
