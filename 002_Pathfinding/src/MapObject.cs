@@ -1006,7 +1006,7 @@ public class MapObject
     private string GetUserCreatedMapPath()
     {
         string folder = Application.streamingAssetsPath + "/Maps/UserCreated/";
-        string path = folder + MapName + ".txt";
+        string path = folder + MapName.Replace(" ", "_") + ".txt";
         string fullFolder = Path.GetFullPath(folder);
         string fullPath = Path.GetFullPath(path);
         if (!fullPath.StartsWith(fullFolder, System.StringComparison.Ordinal) || Path.GetDirectoryName(fullPath) != Path.GetDirectoryName(fullFolder))
