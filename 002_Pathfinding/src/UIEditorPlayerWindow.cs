@@ -27,7 +27,7 @@ public class UIEditorPlayerWindow : UIEditorWindow
             iVal = ((float)(mapData.LevelPlayerSpawnRotation / rotSlider.fRatchetValue) * rotSlider.iNumberOfSteps);
 		}
 
-        val = iVal;
+        val = mapData.LevelPlayerSpawnRotation;
 
         rotSlider.SetInitalValue(iVal);
     }
