@@ -83,6 +83,8 @@ public class UIEditorLevelLoad : MonoBehaviour {
         go.transform.parent = tParentObject;
         go.transform.localPosition = new Vector3(0, fYPos,0);
         go.transform.localScale = new Vector3(1,1,1);
+        go.GetComponentInChildren<UILabel>().text = map.MapName;
+        UIEventListener.Get(go).onClick = delegate { LoadLevel(map); };
 
         m_lCreatedObjects.Add(go);
     }
