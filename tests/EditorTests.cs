@@ -1,0 +1,356 @@
+// J15 the level editor, J16 map files and J17 pathfinding; and the rules they rest on: the overwrite
+// prompt and the 20-level limit, legacy conversion, voxel spans, and paths around walls.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class EditorTests
+{
+	// A user level: floor over cells 10..20 x 12..18 with a tall wall across x = 15 up to z = 16 (world x 0, z -3..1).
+	static string Yard(string name)
+	{
+		StringBuilder cells = new StringBuilder();
+		for (int x = 10; x <= 20; x++)
+			for (int z = 12; z <= 18; z++)
+				cells.Append(x + "," + z + "," + (x == 15 && z <= 16 ? 18 : 2) + "#");
+		return string.Join("\n", "[meta]", "maker-7", name, "Maker", "A yard", "30", "1", "[structure]", "-3,0,0",
+			"90,90,110", "40,40,48", "255,255,255", "200,180,120", "255,240,220#50,-30,0", cells, "levelTarget,3,0,0,0#",
+			"0,-4,-2,-4:-2:4:-2:,0:90:,1:2:#", "0,0,-1,Mind, the #gap[@#@]", "target_The_Banker") + "\n";
+	}
+
+	static string UserLevel(string name)
+	{
+		return Game.Data("StreamingAssets/Maps/UserCreated/" + name.Replace(" ", "_") + ".txt");
+	}
+
+	// The text dialog is the menus' part: here it answers every request with what the player types.
+	static void TypeInDialog(Ref typed)
+	{
+		Messenger<TextInputDelegate, string>.AddListener(UIEvents.UI_INPUT_TEXT, (done, current) => done(typed.Text));
+	}
+
+	class Ref { public string Text; }
+
+	static void ClickRow(string name, bool delete = false)
+	{
+		UIEditorLevelLoadButton row = Object.FindObjectsOfType<UIEditorLevelLoadButton>().First(r => r.label.text == name);
+		EngineHost.Click((delete ? row.rightButton : row.leftButton).gameObject);
+		Host.Wait(1);
+	}
+
+	static void EnterEditorWithTarget()
+	{
+		Game.Start();
+		Scenes.Controller.ChangeModeEditor();
+		Host.Wait(1);
+		// Placing props is not in this code; the level's exit goes in as the prop tool would put it.
+		Scenes.Controller.mapData.LevelProps.Add(new PropData("levelTarget,2,0,0,0"));
+		Host.Click("btnToolLevel");
+	}
+
+	[Fact]
+	public void TheEditorEditsSavesLoadsSharesAndClearsALevel()
+	{
+		Game.Run(static () =>
+		{
+			Game.Put("StreamingAssets/Maps/UserCreated/Yard.txt", Yard("Yard"));
+			Game.Start();
+			Ref typed = new Ref();
+			TypeInDialog(typed);
+			Messenger.AddListener(UIEvents.SHOW_BUFFERING, () => { });  // the buffering overlay is the level selection's part
+			GameController controller = Scenes.Controller;
+			controller.ChangeModeEditor();
+			Host.Wait(1);
+			Assert.Equal(UIScreens.LevelEditor, Host.ActiveScreen);
+			Assert.Contains("Floor colour", Host.VisibleTexts());
+			Host.Press("E");
+			Host.Click("ArrowRight");
+			Assert.Contains("Place props", Host.VisibleTexts());
+			Host.Press("Q");
+			Assert.Contains("Wall colour", Host.VisibleTexts());
+			Assert.DoesNotContain("Place props", Host.VisibleTexts());
+			Host.Press("Escape");
+			Assert.Contains("Discard this level and leave the editor?", Host.VisibleTexts());
+			Host.Click("btnDiscardNo");
+			Assert.DoesNotContain("Discard this level and leave the editor?", Host.VisibleTexts());
+
+			Host.Click("btnToolLevel");
+			Host.Click("btnLoadLevel");
+			ClickRow("Yard");
+			Assert.Equal("Yard", controller.mapData.MapName);
+			Host.Click("btnToolWalls");
+			Host.Click("WallBrightnessSlider");
+			Host.Press("RightArrow");
+			Renderer tall = GameObject.FindGameObjectsWithTag("Wall").First(w => w.transform.localScale.y > 2).GetComponent<Renderer>();
+			Assert.Equal(controller.wallsWindow.color + new Color(0.05f, 0.05f, 0.05f, 0.05f), tall.material.color);
+			Host.Click("btnToolFloor");
+			Host.Click("FloorHueSlider");
+			Host.Press("RightArrow");
+			Assert.Equal(controller.floorWindow.color, GameObject.Find("GeneratedFloor").GetComponent<Renderer>().sharedMaterial.color);
+			Host.Click("btnToolLight");
+			Host.Click("LightXSlider");
+			Host.Press("LeftArrow");
+			Assert.Equal(new Vector3(-22, -30, 0), controller.mapData.LevelLightRotation);
+			Assert.True(Vector3.Distance(Quaternion.Euler(-22, -30, 0) * Vector3.forward, GameObject.Find("MainLight").transform.forward) < 0.001f);
+			Host.Click("btnToolPlayer");
+			Host.Click("PlayerRotationSlider");
+			Host.Press("RightArrow");
+			Host.Press("RightArrow");
+			Host.Click("btnToolGuards");
+			Host.Click("btnDrawPatrol");
+			Vector3[] line = GameObject.Find("Vector path").GetComponent<MeshFilter>().sharedMesh.vertices;
+			Assert.True(Vector3.Distance(new Vector3(3, 0.2f, 2), (line[^2] + line[^1]) / 2) < 0.001f);
+			Host.Click("btnToolTexts");
+			typed.Text = "Mind the gap";
+			Host.Click("btnEditText");
+			Host.Click("btnToolLevel");
+			typed.Text = "My Level";
+			Host.Click("btnEditName");
+			Host.Click("TargetSlider");
+			Host.Press("RightArrow");
+			Host.Click("btnSaveLocal");
+			Assert.Contains("Level saved.", Host.VisibleTexts());
+			Host.Click("btnDialogOk");
+
+			MapObject saved = new MapObject(UserLevel("My Level"), ELevelType.UserCreated);
+			Assert.Equal((90f, "target_The_Assassin"), (saved.LevelPlayerSpawnRotation, saved.MapTargetName));
+			Assert.Equal(new Vector3(-22, -30, 0), saved.LevelLightRotation);
+			Assert.InRange(controller.floorWindow.color.r - saved.LevelFloorColour.r, 0, 1 / 255f);
+			Assert.Contains(saved.LevelTextObjects, t => t.sText == "Mind the gap" && t.vTextPosition == Vector3.zero);
+			Assert.Equal(CommunityManager.Instance.CommunityUserID, saved.MapCreatorID);
+
+			Host.Click("btnLoadLevel");
+			ClickRow("My Level");
+			Assert.Equal(90, controller.playerWindow.val);
+			Assert.Contains("My Level", Host.VisibleTexts());
+			Host.Click("btnSaveOnline");
+			Host.Click("btnOverwriteYes");
+			Host.Wait(2);
+			Assert.Contains("Upload complete.", Host.VisibleTexts());
+			Host.Click("btnDialogOk");
+			Assert.Contains("\"My Level\"", File.ReadAllText(Path.Combine(Game.Work, "persistent/ParseServer/mapObject.json")));
+			Assert.Equal(2, Directory.GetFiles(Game.Data("StreamingAssets/Maps/UserCreated")).Length);
+
+			Host.Execute("ngui");
+			Host.Click("btnEditorLoadLevel");
+			UICamera.Notify(Object.FindObjectsOfType<UILabel>().First(l => l.text == "Yard" && l.finalAlpha > 0).gameObject, "OnClick", null);
+			Host.Wait(1);
+			Assert.Equal("Yard", controller.mapData.MapName);
+			Host.Execute("ngui");
+
+			Host.Click("btnLoadLevel");
+			ClickRow("Yard", true);
+			Host.Click("btnDeleteYes");
+			Assert.False(File.Exists(UserLevel("Yard")));
+			Assert.Contains("Load- 1/20", Host.VisibleTexts());
+			Host.Click("btnLoadClose");
+			Host.Click("btnClearLevel");
+			Assert.Equal("Unnamed Map", controller.mapData.MapName);
+			Assert.Equal(2, controller.mapData.GetDataAtMapPosition(15, 15));
+			Assert.Empty(controller.mapData.LevelProps);
+		});
+	}
+
+	[Fact]
+	public void AMapFileReadsBackWhatItWrote()
+	{
+		Game.Run(static () =>
+		{
+			Game.Put("StreamingAssets/Maps/UserCreated/Yard.txt", Yard("Yard"));
+			Game.Start();
+			MapObject map = CommunityManager.Instance.UserCreatedLevels.Single();
+			map.AddDataAtMapPosition(3, 4, 2);
+			map.AddDataAtMapPosition(3, 4, 8);
+			map.SetDataAtMapPosition(3, 5, 2);
+			map.RemoveDataAtMapPosition(3, 5, 2);
+			map.SetDataAtMapPosition(40, 0, 2);
+			Assert.Equal(10, map.GetDataAtMapPosition(3, 4));
+			Assert.Equal(0, map.GetDataAtMapPosition(3, 5));
+
+			map.LocalFilePath = UserLevel("Copy");
+			map.SaveFile();
+			new MapObject(UserLevel("Copy"), ELevelType.UserCreated).SaveFile();
+			MapObject copy = new MapObject(UserLevel("Copy"), ELevelType.UserCreated);
+			Assert.Equal(map.LevelLayout.Cast<EnumLevelObject>(), copy.LevelLayout.Cast<EnumLevelObject>());
+			Assert.Equal(("maker-7", "Maker", "Yard", "target_The_Banker"), (copy.MapCreatorID, copy.MapCreator, copy.MapName, copy.MapTargetName));
+			Assert.Equal(new[] { map.LevelWallColour, map.LevelFloorColour, map.LevelFilterColour, map.LevelPropColour, map.LevelLightColour },
+				new[] { copy.LevelWallColour, copy.LevelFloorColour, copy.LevelFilterColour, copy.LevelPropColour, copy.LevelLightColour });
+			Assert.Equal(new Color(40 / 255f, 40 / 255f, 48 / 255f), copy.LevelFloorColour);
+			Assert.Equal((new Vector3(50, -30, 0), new Vector3(-3, 0, 0), 0f), (copy.LevelLightRotation, copy.LevelPlayerSpawnLocation, copy.LevelPlayerSpawnRotation));
+			EnemyData guard = copy.LevelEnemies.Single();
+			Assert.Equal(new[] { new Vector3(-4, 0, -2), new Vector3(4, 0, -2) }, guard.vWayPointData);
+			Assert.Equal(new[] { 0f, 90f }, guard.fRotationData);
+			Assert.Equal(new[] { 1f, 2f }, guard.fPauseData);
+			Assert.Equal("levelTarget,3,0,0,0", copy.LevelProps.Single().ToString());
+			Assert.Equal(new Vector3(0, 0, -1), copy.LevelTextObjects.Single().vTextPosition);
+			Assert.Equal("Mind, the #gap", copy.LevelTextObjects.Single().sText);
+
+			Texture2D icon = new MapIconGenerator().GenerateMapIcon(copy);
+			Assert.Equal((31, 31), (icon.width, icon.height));
+			Assert.True(icon.GetPixel(10, 12) == copy.LevelFloorColour);
+			Assert.True(icon.GetPixel(15, 12) == copy.LevelWallColour);
+			Assert.True(icon.GetPixel(3, 4) == copy.LevelWallColour * 0.8f);
+			Assert.True(icon.GetPixel(0, 0) == Color.clear);
+			string code = new MapIconGenerator().GenerateCommunityMapCode(copy);
+			Assert.Equal(961, code.Length);
+			Assert.Equal(('9', '1', '5', '0'), (code[15 * 31 + 12], code[10 * 31 + 12], code[3 * 31 + 4], code[0]));
+		});
+	}
+
+	[Fact]
+	public void ThePathfindingGraphFollowsTheMapsFloorAndWalls()
+	{
+		Game.Run(static () =>
+		{
+			Game.Put("StreamingAssets/Maps/UserCreated/Yard.txt", Yard("Yard"));
+			Game.Start();
+			GameController controller = Scenes.Controller;
+			controller.ChangeModeEditor();
+			Host.Wait(1);
+			Host.Click("btnToolLevel");
+			Host.Click("btnLoadLevel");
+			ClickRow("Yard");
+			Host.Click("btnToolGuards");
+			Pathfinding.GridGraph grid = (Pathfinding.GridGraph)controller.pathfinding.graphs[0];
+			Assert.Equal(controller.editorLayerMask.value, grid.collision.heightMask.value);
+			Assert.True(grid.nodes[14 * 31 + 12].walkable);
+			Assert.False(grid.nodes[14 * 31 + 15].walkable);
+			Assert.False(grid.nodes[14 * 31 + 9].walkable);
+			controller.inGameLayermask = 0;
+			controller.ScanPathfinding();
+			Assert.Equal(0, grid.collision.heightMask.value);
+			Assert.DoesNotContain(grid.nodes, n => n.walkable);
+
+			Pathfinding.AstarSerializer settings = new Pathfinding.AstarSerializer();
+			new VolumeGenerator { controller = controller }.SerializeSettings(settings);
+			VolumeGenerator volume = new VolumeGenerator();
+			volume.DeSerializeSettings(settings);
+			volume.Scan();
+			Assert.Equal(controller, volume.controller);
+			Assert.Equal(new Vector3(-3, 0, -1), (Vector3)volume.nodes[14 * 31 + 12].position);
+			Assert.Equal(11 * 7 - 5, volume.nodes.Count(n => n.walkable));
+			Assert.Equal(3, volume.nodes[14 * 31 + 14].connections.Length);
+		});
+	}
+
+	[Fact]
+	public void SavingOverALevelAsksFirstAndAtTwentyLevelsAsksWhichToReplace()
+	{
+		Game.Run(static () =>
+		{
+			for (int i = 0; i < 19; i++) Game.Put("StreamingAssets/Maps/UserCreated/Level_" + i + ".txt", Yard("Level " + i));
+			Ref typed = new Ref { Text = "Level 3" };
+			EnterEditorWithTarget();
+			TypeInDialog(typed);
+			Host.Click("btnEditName");
+			Host.Click("btnSaveLocal");
+			Assert.Contains(Host.VisibleTexts(), t => t.StartsWith("A level named") && t.Contains("Level_3.txt"));
+			Host.Click("btnOverwriteNo");
+			Assert.Contains("maker-7", File.ReadAllText(UserLevel("Level 3")));
+			Host.Click("btnSaveLocal");
+			Host.Click("btnOverwriteYes");
+			Host.Click("btnDialogOk");
+			Assert.DoesNotContain("maker-7", File.ReadAllText(UserLevel("Level 3")));
+
+			typed.Text = "Fresh";
+			Host.Click("btnEditName");
+			Host.Click("btnSaveLocal");
+			Host.Click("btnDialogOk");
+			Assert.True(File.Exists(UserLevel("Fresh")));
+			typed.Text = "Fresher";
+			Host.Click("btnEditName");
+			Host.Click("btnSaveLocal");
+			Assert.Contains("Choose a level to overwrite", Host.VisibleTexts());
+			Assert.False(File.Exists(UserLevel("Fresher")));
+			ClickRow("Level 5");
+			Host.Click("btnDeleteYes");
+			Assert.Contains("Level saved.", Host.VisibleTexts());
+			Assert.True(File.Exists(UserLevel("Fresher")));
+			Assert.False(File.Exists(UserLevel("Level 5")));
+			Assert.Equal(20, Directory.GetFiles(Game.Data("StreamingAssets/Maps/UserCreated")).Length);
+		});
+	}
+
+	[Fact]
+	public void ALegacyLevelIsConvertedOnLoadAndRewritten()
+	{
+		Game.Run(static () =>
+		{
+			Game.Put("StreamingAssets/Maps/UserCreated/Old.txt", string.Join("\n", "metaData/3/Old Yard/From before/1/45/0.5",
+				"w_colour/0.2/0.4/0.6", "f_colour/1/0.5/0", "player/-2/1/180", "wall/0/0/2.4", "floorPiece/0/0", "floorPiece/1/0",
+				"prop/levelTarget/1/0/0/90", "camera/0/0/1/1/1", "light/45/-20/1/1/0.8", "enemy/0/2/-2/0/1/2/0/1/0/90/1/3", "text/1/0/Hello"));
+			Game.Start();
+			MapObject map = CommunityManager.Instance.UserCreatedLevels.Single();
+			string file = File.ReadAllText(UserLevel("Old"));
+			Assert.StartsWith("[meta]", file);
+			MapObject copy = new MapObject(UserLevel("Old"), ELevelType.UserCreated);
+			foreach (MapObject m in new[] { map, copy })
+			{
+				Assert.Equal(("Old Yard", "From before", 45f, CommunityManager.Instance.CommunityUserID), (m.MapName, m.MapDescription, m.MapParCompletionTime, m.MapCreatorID));
+				Assert.Equal((10, 2, 0), (m.GetDataAtMapPosition(15, 15), m.GetDataAtMapPosition(16, 15), m.GetDataAtMapPosition(14, 15)));
+				Assert.Equal((new Vector3(-2, 0, 1), 180f, new Vector3(45, -20, 0)), (m.LevelPlayerSpawnLocation, m.LevelPlayerSpawnRotation, m.LevelLightRotation));
+				Assert.Equal((1f, 0f), (m.LevelFloorColour.r, m.LevelFloorColour.b));
+				Assert.InRange(m.LevelFloorColour.g, 127 / 255f, 0.5f);
+				Assert.Equal(new[] { new Vector3(-2, 0, 1), new Vector3(2, 0, 1) }, m.LevelEnemies.Single().vWayPointData);
+				Assert.Equal(new[] { 1f, 3f }, m.LevelEnemies.Single().fPauseData);
+				Assert.True(m.CanSaveLevel);
+				Assert.Equal(("Hello", new Vector3(1, 0, 0)), (m.LevelTextObjects.Single().sText, m.LevelTextObjects.Single().vTextPosition));
+			}
+		});
+	}
+
+	static (uint, uint, int)[] Spans(VoxelCell cell)
+	{
+		List<(uint, uint, int)> spans = new List<(uint, uint, int)>();
+		for (VoxelSpan s = cell.firstSpan; s != null; s = s.next) spans.Add((s.bottom, s.top, s.area));
+		return spans.ToArray();
+	}
+
+	[Fact]
+	public void TouchingSpansMergeAndOnlyWalkableSpansWithHeadroomStay()
+	{
+		VoxelCell cell = new VoxelCell();
+		cell.AddSpan(10, 12, 2, 1);
+		cell.AddSpan(0, 4, 2, 1);
+		cell.AddSpan(4, 6, 1, 1);
+		Assert.Equal(new[] { (0u, 6u, 1), (10u, 12u, 2) }, Spans(cell));
+		cell.AddSpan(6, 7, 2, 1);
+		cell.AddSpan(13, 14, 2, 1);
+		Assert.Equal(new[] { (0u, 7u, 2), (10u, 12u, 2), (13u, 14u, 2) }, Spans(cell));
+		cell.AddSpan(5, 11, 1, 1);
+		Assert.Equal(new[] { (0u, 12u, 2), (13u, 14u, 2) }, Spans(cell));
+
+		cell = new VoxelCell();
+		foreach (uint bottom in new uint[] { 0, 6, 20, 30 }) cell.AddSpan(bottom, bottom + 2, bottom == 20 ? 1 : 2, 1);
+		cell.FilterWalkable(5);
+		Assert.Equal(new[] { (6u, 20u, 2), (30u, VoxelArea.MaxHeight, 2) }, Spans(cell));
+	}
+
+	[Fact]
+	public void APatrolPathGoesAroundAWall()
+	{
+		Game.Run(static () =>
+		{
+			Game.Put("StreamingAssets/Maps/UserCreated/Yard.txt", Yard("Yard"));
+			Game.Start();
+			GameController controller = Scenes.Controller;
+			controller.SetupEditorLevel(CommunityManager.Instance.UserCreatedLevels.Single());
+			controller.ScanPathfinding(true);
+			Vector3[] waypoints = { new Vector3(-3, 0, 0), new Vector3(3, 0, 0), new Vector3(-3, 0, -3) };
+			WaypointPath done = null;
+			WaypointPath path = new WaypointPath(waypoints, p => done = p);
+			path.StartPath(new GameObject("Patroller").AddComponent<Seeker>().OnPathComplete);
+			Assert.Same(path, done);
+			List<Vector3> points = path.vectorPath;
+			Assert.Equal(waypoints[0], points[0]);
+			Assert.Equal(waypoints[2], points[^1]);
+			Assert.Single(points, waypoints[1]);
+			Assert.DoesNotContain(points, p => p.x == 0 && p.z <= 1);
+			Assert.Contains(points, p => p.x == 0 && p.z >= 2);
+			for (int i = 1; i < points.Count; i++) Assert.True(Vector3.Distance(points[i - 1], points[i]) < 1.5f);
+		});
+	}
+}
