@@ -10,18 +10,18 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
 	// Layers of what the level generator builds: the floor the grid's nodes stand on, and the walls that block them.
-	const int FloorLayer = 8, WallLayer = 9, InvisibleWallLayer = 10;
+	const int GeneratorFloorLayer = 8, GeneratorWallLayer = 9, GeneratorInvisibleWallLayer = 10;
 
 	static partial void BuildEditor()
 	{
-		if (Controller.levelGenerator == null) Controller.levelGenerator = Generator();
-		PathfindingGraph();
+		if (Controller.levelGenerator == null) Controller.levelGenerator = EditorLevelGenerator();
+		EditorPathfindingGraph();
 
 		UICanvasEditorScreen screen = Screen<UICanvasEditorScreen>("EditorScreen", UIScreens.LevelEditor);
 		Transform t = screen.transform;
 		screen.controller = Controller;
 		Ui.Label(t, "EditorTitle", "Level editor");
-		Tools(t);
+		EditorTools(t);
 		screen.btnExit = PadButton(Ui.Button(t, "btnEditorExit", "Exit", screen.ShowDiscardScreen), "menuBack").GetComponent<UICanvasButtonController>();
 		GameObject discard = Ui.Inactive("DiscardScreen", t);
 		Ui.Label(discard.transform, "DiscardTitle", "Discard this level and leave the editor?");
@@ -30,38 +30,38 @@ public static partial class Scenes
 		screen.gDiscardScreen = discard;
 
 		Transform windows = Ui.Node("EditorWindows", t).transform;
-		FloorWindow(windows);
-		WallsWindow(windows);
-		Window<UIEditorWindow>(windows, "PropWindow", "SHOW_PROP", "Place props").gameObject.SetActive(true);
-		NpcWindow(windows);
-		UICanvasTextEditor text = Window<UICanvasTextEditor>(windows, "TextWindow", "SHOW_TEXT", "Texts");
+		EditorFloorWindow(windows);
+		EditorWallsWindow(windows);
+		EditorWindow<UIEditorWindow>(windows, "PropWindow", "SHOW_PROP", "Place props").gameObject.SetActive(true);
+		EditorNpcWindow(windows);
+		UICanvasTextEditor text = EditorWindow<UICanvasTextEditor>(windows, "TextWindow", "SHOW_TEXT", "Texts");
 		text.InitialSelectedButton = Ui.Button(text.transform.GetChild(0), "btnEditText", "Edit text", text.TriggerText).gameObject;
 		text.gameObject.SetActive(true);
-		PlayerWindow(windows);
-		LightWindow(windows);
-		Window<UIEditorWindow>(windows, "CameraWindow", "SHOW_CAMERA", "Camera view").gameObject.SetActive(true);
-		MetaWindow(windows, LoadWindow(t));
-		NguiLevelList();
+		EditorPlayerWindow(windows);
+		EditorLightWindow(windows);
+		EditorWindow<UIEditorWindow>(windows, "CameraWindow", "SHOW_CAMERA", "Camera view").gameObject.SetActive(true);
+		EditorMetaWindow(windows, EditorLoadWindow(t));
+		NguiEditorLevelList();
 	}
 
-	static LevelGenerator Generator()
+	static LevelGenerator EditorLevelGenerator()
 	{
 		GameObject go = new GameObject("levelGenerator");
 		go.SetActive(false);
 		LevelGenerator generator = go.AddComponent<LevelGenerator>();
 		// One ground box under the whole grid; the generator fences the floor with invisible walls.
-		generator.generatedFloorMesh = Built("GeneratedFloor", FloorLayer, "FloorPiece");
+		generator.generatedFloorMesh = GeneratedMesh("GeneratedFloor", GeneratorFloorLayer, "FloorPiece");
 		BoxCollider ground = generator.generatedFloorMesh.AddComponent<BoxCollider>();
 		ground.size = new Vector3(31, 1, 31);
 		ground.center = new Vector3(0, -0.5f, 0);
-		generator.generatedWallMesh = Built("GeneratedWalls", WallLayer, "Untagged");
-		generator.generatedLowWallMesh = Built("GeneratedLowWalls", WallLayer, "Untagged");
+		generator.generatedWallMesh = GeneratedMesh("GeneratedWalls", GeneratorWallLayer, "Untagged");
+		generator.generatedLowWallMesh = GeneratedMesh("GeneratedLowWalls", GeneratorWallLayer, "Untagged");
 		generator.floorPrefab = Ui.Prefab("Floor", typeof(MeshRenderer));
 		generator.wallPrefab = Ui.Prefab("Wall", typeof(MeshRenderer), typeof(BoxCollider));
 		generator.wallPrefab.tag = "Wall";
-		generator.wallPrefab.layer = WallLayer;
+		generator.wallPrefab.layer = GeneratorWallLayer;
 		generator.invisibleWallPrefab = Ui.Prefab("InvisibleWall", typeof(MeshRenderer), typeof(BoxCollider));
-		generator.invisibleWallPrefab.layer = InvisibleWallLayer;
+		generator.invisibleWallPrefab.layer = GeneratorInvisibleWallLayer;
 		generator.textPrefab = Ui.Prefab("LevelText");
 		generator.enemyPrefabs = new[] { Ui.Prefab("Guard", typeof(MeshRenderer)) };
 		generator.propPrefabs = new[] { Ui.Prefab("levelTarget", typeof(MeshRenderer)) };
@@ -69,7 +69,7 @@ public static partial class Scenes
 		return generator;
 	}
 
-	static GameObject Built(string name, int layer, string tag)
+	static GameObject GeneratedMesh(string name, int layer, string tag)
 	{
 		GameObject go = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer));
 		go.layer = layer;
@@ -78,7 +78,7 @@ public static partial class Scenes
 	}
 
 	// A 31 x 31 grid over the map's cells: nodes stand on the generator's floor and walls block them.
-	static void PathfindingGraph()
+	static void EditorPathfindingGraph()
 	{
 		LevelGenerator generator = Controller.levelGenerator;
 		Controller.editorLayerMask = Controller.inGameLayermask = 1 << generator.generatedFloorMesh.layer;
@@ -94,7 +94,7 @@ public static partial class Scenes
 	}
 
 	// The tool buttons, in the controller's tool order; the current tool shows arrows to the previous and next.
-	static void Tools(Transform screen)
+	static void EditorTools(Transform screen)
 	{
 		string[] names = { "Floor", "Walls", "Props", "Guards", "Texts", "Player", "Light", "Camera", "Level" };
 		string[] events = { "SHOW_FLOORS", "SHOW_WALLS", "SHOW_PROP", "SHOW_NPC", "SHOW_TEXT", "SHOW_PLAYER", "SHOW_LIGHT", "SHOW_CAMERA", "SHOW_METADATA" };
@@ -117,7 +117,7 @@ public static partial class Scenes
 	}
 
 	// An editor window, left inactive for its fields; its first child is the panel it shows and hides.
-	static T Window<T>(Transform parent, string name, string uiEvent, string title) where T : UIEditorWindow
+	static T EditorWindow<T>(Transform parent, string name, string uiEvent, string title) where T : UIEditorWindow
 	{
 		GameObject go = Ui.Inactive(name, parent);
 		T window = go.AddComponent<T>();
@@ -128,7 +128,7 @@ public static partial class Scenes
 	}
 
 	// A value slider with its number field; onChange is the window's handler the inspector holds.
-	static UICanvasVariableSlider Value(Transform parent, string name, float min, float max, UnityAction<float> onChange)
+	static UICanvasVariableSlider EditorValue(Transform parent, string name, float min, float max, UnityAction<float> onChange)
 	{
 		GameObject go = Ui.Inactive(name, parent);
 		UICanvasVariableSlider value = go.AddComponent<UICanvasVariableSlider>();
@@ -142,35 +142,35 @@ public static partial class Scenes
 		return value;
 	}
 
-	static void FloorWindow(Transform windows)
+	static void EditorFloorWindow(Transform windows)
 	{
-		UIEditorFloorWindow floor = Window<UIEditorFloorWindow>(windows, "FloorWindow", "SHOW_FLOORS", "Floor colour");
+		UIEditorFloorWindow floor = EditorWindow<UIEditorFloorWindow>(windows, "FloorWindow", "SHOW_FLOORS", "Floor colour");
 		Transform panel = floor.transform.GetChild(0);
 		floor.floorMaterial = new Material(Shader.Find("Standard"));
-		floor.hSlider = Value(panel, "FloorHue", 0, 360, floor.OnSliderChangeH);
-		floor.sSlider = Value(panel, "FloorSaturation", 0, 100, floor.OnSliderChangeS);
-		floor.bSlider = Value(panel, "FloorBrightness", 0, 100, floor.OnSliderChangeB);
+		floor.hSlider = EditorValue(panel, "FloorHue", 0, 360, floor.OnSliderChangeH);
+		floor.sSlider = EditorValue(panel, "FloorSaturation", 0, 100, floor.OnSliderChangeS);
+		floor.bSlider = EditorValue(panel, "FloorBrightness", 0, 100, floor.OnSliderChangeB);
 		floor.InitialSelectedButton = floor.hSlider.sldValue.gameObject;
 		floor.gameObject.SetActive(true);
 		Controller.floorWindow = floor;
 	}
 
-	static void WallsWindow(Transform windows)
+	static void EditorWallsWindow(Transform windows)
 	{
-		UIEditorWallsWindow walls = Window<UIEditorWallsWindow>(windows, "WallsWindow", "SHOW_WALLS", "Wall colour");
+		UIEditorWallsWindow walls = EditorWindow<UIEditorWallsWindow>(windows, "WallsWindow", "SHOW_WALLS", "Wall colour");
 		Transform panel = walls.transform.GetChild(0);
 		walls.wallMaterial = new Material(Shader.Find("Standard"));
-		walls.hSlider = Value(panel, "WallHue", 0, 360, walls.OnSliderChangeH);
-		walls.sSlider = Value(panel, "WallSaturation", 0, 100, walls.OnSliderChangeS);
-		walls.bSlider = Value(panel, "WallBrightness", 0, 100, walls.OnSliderChangeB);
+		walls.hSlider = EditorValue(panel, "WallHue", 0, 360, walls.OnSliderChangeH);
+		walls.sSlider = EditorValue(panel, "WallSaturation", 0, 100, walls.OnSliderChangeS);
+		walls.bSlider = EditorValue(panel, "WallBrightness", 0, 100, walls.OnSliderChangeB);
 		walls.InitialSelectedButton = walls.hSlider.sldValue.gameObject;
 		walls.gameObject.SetActive(true);
 		Controller.wallsWindow = walls;
 	}
 
-	static void NpcWindow(Transform windows)
+	static void EditorNpcWindow(Transform windows)
 	{
-		UICanvasNPCEditor npc = Window<UICanvasNPCEditor>(windows, "NpcWindow", "SHOW_NPC", "Guard patrol");
+		UICanvasNPCEditor npc = EditorWindow<UICanvasNPCEditor>(windows, "NpcWindow", "SHOW_NPC", "Guard patrol");
 		npc.seeker = npc.gameObject.AddComponent<Seeker>();
 		npc.controllerReference = Controller;
 		npc.lineMaterial = new Material(Shader.Find("Line"));
@@ -180,10 +180,10 @@ public static partial class Scenes
 		npc.gameObject.SetActive(true);
 	}
 
-	static void PlayerWindow(Transform windows)
+	static void EditorPlayerWindow(Transform windows)
 	{
-		UIEditorPlayerWindow player = Window<UIEditorPlayerWindow>(windows, "PlayerWindow", "SHOW_PLAYER", "Player start");
-		player.rotSlider = Value(player.transform.GetChild(0), "PlayerRotation", 0, 8, player.OnSliderChange);
+		UIEditorPlayerWindow player = EditorWindow<UIEditorPlayerWindow>(windows, "PlayerWindow", "SHOW_PLAYER", "Player start");
+		player.rotSlider = EditorValue(player.transform.GetChild(0), "PlayerRotation", 0, 8, player.OnSliderChange);
 		player.rotSlider.bRatchet = true;
 		player.rotSlider.fRatchetValue = 360;
 		player.rotSlider.iNumberOfSteps = 8;
@@ -192,24 +192,24 @@ public static partial class Scenes
 		Controller.playerWindow = player;
 	}
 
-	static void LightWindow(Transform windows)
+	static void EditorLightWindow(Transform windows)
 	{
-		UIEditorLightWindow light = Window<UIEditorLightWindow>(windows, "LightWindow", "SHOW_LIGHT", "Light");
+		UIEditorLightWindow light = EditorWindow<UIEditorLightWindow>(windows, "LightWindow", "SHOW_LIGHT", "Light");
 		Transform panel = light.transform.GetChild(0);
 		light.controller = Controller;
-		light.xSlider = Value(panel, "LightX", -360, 360, light.OnSliderChangeX);
-		light.ySlider = Value(panel, "LightY", -360, 360, light.OnSliderChangeY);
-		light.hSlider = Value(panel, "LightHue", 0, 360, light.OnSliderChangeH);
-		light.sSlider = Value(panel, "LightSaturation", 0, 100, light.OnSliderChangeS);
-		light.bSlider = Value(panel, "LightBrightness", 0, 100, light.OnSliderChangeB);
+		light.xSlider = EditorValue(panel, "LightX", -360, 360, light.OnSliderChangeX);
+		light.ySlider = EditorValue(panel, "LightY", -360, 360, light.OnSliderChangeY);
+		light.hSlider = EditorValue(panel, "LightHue", 0, 360, light.OnSliderChangeH);
+		light.sSlider = EditorValue(panel, "LightSaturation", 0, 100, light.OnSliderChangeS);
+		light.bSlider = EditorValue(panel, "LightBrightness", 0, 100, light.OnSliderChangeB);
 		light.InitialSelectedButton = light.xSlider.sldValue.gameObject;
 		light.gameObject.SetActive(true);
 		Controller.lightWindow = light;
 	}
 
-	static void MetaWindow(Transform windows, UIEditorLoadWindow load)
+	static void EditorMetaWindow(Transform windows, UIEditorLoadWindow load)
 	{
-		UIEditorMetaWindow meta = Window<UIEditorMetaWindow>(windows, "MetaWindow", "SHOW_METADATA", "Level");
+		UIEditorMetaWindow meta = EditorWindow<UIEditorMetaWindow>(windows, "MetaWindow", "SHOW_METADATA", "Level");
 		Transform panel = meta.transform.GetChild(0);
 		meta.controller = Controller;
 		meta.uiMapTextName = Ui.Label(panel, "MapName");
@@ -238,7 +238,7 @@ public static partial class Scenes
 	}
 
 	// The list of the user's levels: load one, delete one, or pick one to overwrite.
-	static UIEditorLoadWindow LoadWindow(Transform screen)
+	static UIEditorLoadWindow EditorLoadWindow(Transform screen)
 	{
 		GameObject go = Ui.Inactive("LoadWindow", screen);
 		UIEditorLoadWindow load = go.AddComponent<UIEditorLoadWindow>();
@@ -263,9 +263,9 @@ public static partial class Scenes
 	}
 
 	// The older NGUI list of the user's levels, opened by its button; a row loads its level into the editor.
-	static void NguiLevelList()
+	static void NguiEditorLevelList()
 	{
-		GameObject open = NguiButton(Ngui.transform, "btnEditorLoadLevel", "Load level");
+		GameObject open = EditorNguiButton(Ngui.transform, "btnEditorLoadLevel", "Load level");
 		UIEventListener.Get(open).onClick = _ => UIEditorLevelLoad.ShowLevelLoadScreen();
 		GameObject go = new GameObject("EditorLevelLoad");
 		go.SetActive(false);
@@ -273,7 +273,7 @@ public static partial class Scenes
 		UIEditorLevelLoad list = go.AddComponent<UIEditorLevelLoad>();
 		list.panel = go.AddComponent<UIPanel>();
 		list.content = go.AddComponent<UIDraggablePanel>();
-		list.backButton = NguiButton(go.transform, "btnEditorLoadBack", "Back").GetComponent<UIButtonKeys>();
+		list.backButton = EditorNguiButton(go.transform, "btnEditorLoadBack", "Back").GetComponent<UIButtonKeys>();
 		list.backButton.GetComponent<UILabel>().alpha = 0;
 		list.tParentObject = new GameObject("EditorLevelRows").transform;
 		list.tParentObject.SetParent(go.transform);
@@ -283,7 +283,7 @@ public static partial class Scenes
 		go.SetActive(true);
 	}
 
-	static GameObject NguiButton(Transform parent, string name, string text)
+	static GameObject EditorNguiButton(Transform parent, string name, string text)
 	{
 		GameObject go = new GameObject(name, typeof(UIButtonKeys), typeof(UILabel));
 		go.transform.SetParent(parent);
