@@ -9,12 +9,9 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-	// Layers of what the level generator builds: the floor the grid's nodes stand on, and the walls that block them.
-	const int GeneratorFloorLayer = 8, GeneratorWallLayer = 9, GeneratorInvisibleWallLayer = 10;
 
 	static partial void BuildEditor()
 	{
-		if (Controller.levelGenerator == null) Controller.levelGenerator = EditorLevelGenerator();
 		EditorPathfindingGraph();
 
 		UICanvasEditorScreen screen = Screen<UICanvasEditorScreen>("EditorScreen", UIScreens.LevelEditor);
@@ -44,49 +41,15 @@ public static partial class Scenes
 		NguiEditorLevelList();
 	}
 
-	static LevelGenerator EditorLevelGenerator()
-	{
-		GameObject go = new GameObject("levelGenerator");
-		go.SetActive(false);
-		LevelGenerator generator = go.AddComponent<LevelGenerator>();
-		// One ground box under the whole grid; the generator fences the floor with invisible walls.
-		generator.generatedFloorMesh = GeneratedMesh("GeneratedFloor", GeneratorFloorLayer, "FloorPiece");
-		BoxCollider ground = generator.generatedFloorMesh.AddComponent<BoxCollider>();
-		ground.size = new Vector3(31, 1, 31);
-		ground.center = new Vector3(0, -0.5f, 0);
-		generator.generatedWallMesh = GeneratedMesh("GeneratedWalls", GeneratorWallLayer, "Untagged");
-		generator.generatedLowWallMesh = GeneratedMesh("GeneratedLowWalls", GeneratorWallLayer, "Untagged");
-		generator.floorPrefab = Ui.Prefab("Floor", typeof(MeshRenderer));
-		generator.wallPrefab = Ui.Prefab("Wall", typeof(MeshRenderer), typeof(BoxCollider));
-		generator.wallPrefab.tag = "Wall";
-		generator.wallPrefab.layer = GeneratorWallLayer;
-		generator.invisibleWallPrefab = Ui.Prefab("InvisibleWall", typeof(MeshRenderer), typeof(BoxCollider));
-		generator.invisibleWallPrefab.layer = GeneratorInvisibleWallLayer;
-		generator.textPrefab = Ui.Prefab("LevelText");
-		generator.enemyPrefabs = new[] { Ui.Prefab("Guard", typeof(MeshRenderer)) };
-		generator.propPrefabs = new[] { Ui.Prefab("levelTarget", typeof(MeshRenderer)) };
-		go.SetActive(true);
-		return generator;
-	}
-
-	static GameObject GeneratedMesh(string name, int layer, string tag)
-	{
-		GameObject go = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer));
-		go.layer = layer;
-		go.tag = tag;
-		return go;
-	}
-
 	// A 31 x 31 grid over the map's cells: nodes stand on the generator's floor and walls block them.
 	static void EditorPathfindingGraph()
 	{
-		LevelGenerator generator = Controller.levelGenerator;
-		Controller.editorLayerMask = Controller.inGameLayermask = 1 << generator.generatedFloorMesh.layer;
+		Controller.editorLayerMask = Controller.inGameLayermask = 1 << FloorLayer;
 		GameObject go = new GameObject("AstarPath");
 		go.SetActive(false);
 		AstarPath astar = go.AddComponent<AstarPath>();
 		GridGraph grid = new GridGraph { width = 31, depth = 31, nodeSize = 1, center = Vector3.zero };
-		grid.collision.mask = (1 << generator.wallPrefab.layer) | (1 << generator.invisibleWallPrefab.layer);
+		grid.collision.mask = (1 << WallLayer) | (1 << InvisibleWallLayer);
 		grid.collision.diameter = 0.8f;
 		astar.astarData.graphs = new NavGraph[] { grid };
 		go.SetActive(true);

@@ -5,7 +5,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	// Walls on this layer cut a guard's view.
-	public const int ShadowLayer = 8;
+	public const int ShadowLayer = WallLayer;
 
 	static partial void BuildExtras()
 	{

@@ -22,17 +22,25 @@ public static partial class Scenes
 		CutsceneMovie("Vol_Cutscene03", cutscene, 225);
 	}
 
+	// Layers of what the level generator builds: the floor the pathfinding grid stands on, the walls
+	// that block it and cut a guard's view, and the invisible walls fencing the floor.
+	public const int FloorLayer = 8, WallLayer = 9, InvisibleWallLayer = 10;
+
 	static void LevelBuilder()
 	{
 		GameObject go = new GameObject("LevelGenerator");
 		go.SetActive(false);
 		LevelGenerator generator = go.AddComponent<LevelGenerator>();
-		generator.generatedFloorMesh = Tagged(Ui.Node("GeneratedFloor", go.transform), "FloorPiece", typeof(MeshFilter), typeof(MeshRenderer));
-		generator.generatedWallMesh = Tagged(Ui.Node("GeneratedWalls", go.transform), "Wall", typeof(MeshFilter), typeof(MeshRenderer));
-		generator.generatedLowWallMesh = Tagged(Ui.Node("GeneratedLowWalls", go.transform), "Wall", typeof(MeshFilter), typeof(MeshRenderer));
-		generator.floorPrefab = Tagged(EngineHost.CreatePrefab("floor"), "FloorPiece", typeof(MeshFilter), typeof(MeshRenderer));
-		generator.wallPrefab = Tagged(EngineHost.CreatePrefab("wall"), "Wall", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
-		generator.invisibleWallPrefab = Ui.Prefab("invisibleWall", typeof(MeshRenderer), typeof(BoxCollider));
+		// One ground box under the whole 31 x 31 map, its top at height 0.
+		generator.generatedFloorMesh = Tagged(Ui.Node("GeneratedFloor", go.transform), "FloorPiece", FloorLayer, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
+		BoxCollider ground = generator.generatedFloorMesh.GetComponent<BoxCollider>();
+		ground.size = new Vector3(31, 1, 31);
+		ground.center = new Vector3(0, -0.5f, 0);
+		generator.generatedWallMesh = Tagged(Ui.Node("GeneratedWalls", go.transform), "Wall", WallLayer, typeof(MeshFilter), typeof(MeshRenderer));
+		generator.generatedLowWallMesh = Tagged(Ui.Node("GeneratedLowWalls", go.transform), "Wall", WallLayer, typeof(MeshFilter), typeof(MeshRenderer));
+		generator.floorPrefab = Tagged(EngineHost.CreatePrefab("floor"), "FloorPiece", FloorLayer, typeof(MeshFilter), typeof(MeshRenderer));
+		generator.wallPrefab = Tagged(EngineHost.CreatePrefab("wall"), "Wall", WallLayer, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
+		generator.invisibleWallPrefab = Tagged(EngineHost.CreatePrefab("invisibleWall"), "Untagged", InvisibleWallLayer, typeof(MeshRenderer), typeof(BoxCollider));
 		generator.textPrefab = Ui.Prefab("levelText");
 		// Enemies by their id in the map; props by name: the target and what the tutorials tell of.
 		generator.enemyPrefabs = Array.ConvertAll(new[] { "AI_Archer", "AI_Knight", "AI_Pawn", "AI_Rogue" }, n => Ui.Prefab(n, typeof(MeshRenderer), typeof(BoxCollider)));
@@ -43,9 +51,10 @@ public static partial class Scenes
 		Controller.levelGenerator = generator;
 	}
 
-	static GameObject Tagged(GameObject go, string tag, params Type[] components)
+	static GameObject Tagged(GameObject go, string tag, int layer, params Type[] components)
 	{
 		go.tag = tag;
+		go.layer = layer;
 		foreach (Type t in components) go.AddComponent(t);
 		return go;
 	}

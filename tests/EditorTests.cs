@@ -324,9 +324,9 @@ public class EditorTests
 		Assert.Equal(new[] { (0u, 12u, 2), (13u, 14u, 2) }, Spans(cell));
 
 		cell = new VoxelCell();
-		foreach (uint bottom in new uint[] { 0, 6, 20, 30 }) cell.AddSpan(bottom, bottom + 2, bottom == 20 ? 1 : 2, 1);
+		foreach (uint bottom in new uint[] { 0, 4, 20, 30 }) cell.AddSpan(bottom, bottom + 2, bottom == 20 ? 1 : 2, 1);
 		cell.FilterWalkable(5);
-		Assert.Equal(new[] { (6u, 20u, 2), (30u, VoxelArea.MaxHeight, 2) }, Spans(cell));
+		Assert.Equal(new[] { (4u, 20u, 2), (30u, VoxelArea.MaxHeight, 2) }, Spans(cell));
 	}
 
 	[Fact]

@@ -106,19 +106,17 @@ public struct VoxelCell {
 				}
 			} else {
 				
-				// The floor is this span's top; the free height above it reaches the next span's
-				// bottom. With top 4, next bottom 9 and walkableHeight 6, the height is 5, which is
-				// too low, so the span is dropped.
-				uint floor = node.top;
-
 				//Use the next layer's bottom as top of this layer since they should be connected
 				if ( node.next != null ) {
+					// After this, top minus bottom is the free height above the floor. With bottom
+					// 4, next bottom 9 and walkableHeight 6, the height is 5, which is too low, so
+					// the span is dropped.
 					node.top = node.next.bottom;
 				} else {
 					node.top = VoxelArea.MaxHeight;
 				}
 				
-				uint spanHeight = node.top - floor;
+				uint spanHeight = node.top - node.bottom;
 				if ( node.top < node.bottom ) {
 					Debug.Log ( node.top - node.bottom );
 				}
