@@ -56,10 +56,12 @@ namespace UnityEngine
 		public static Resolution currentResolution { get { return cur; } }
 		public static bool fullScreen { get { return full; } set { full = value; } }
 		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
-		// A refresh rate of 0 keeps the current one.
+		// A refresh rate of 0 keeps the current one; one the display does not list for that size gives the highest it lists.
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
 		{
-			cur = Res(width, height, preferredRefreshRate > 0 ? preferredRefreshRate : cur.refreshRate);
+			int rate = preferredRefreshRate > 0 ? preferredRefreshRate : cur.refreshRate, best = 0;
+			foreach (var r in all) if (r.width == width && r.height == height) best = r.refreshRate == rate || best == rate ? rate : Math.Max(best, r.refreshRate);
+			cur = Res(width, height, best > 0 ? best : rate);
 			full = fullscreen;
 		}
 	}
