@@ -18,9 +18,9 @@ public class UICanvasCustomizationScreen : UICanvasScreen
 
 	public override void ShowScreen ()
 	{
-		discardData = SettingsManager.Settings;
+		discardData = SettingsManager.Settings.Clone();
 		Messenger.Broadcast(UIEvents.SHOW_CHARACTER_CUSTOMIZATION);
-		switch(controller.playerPrefab.name)
+		switch(controller.playerPrefab.name.ToLower())
 		{
 		case "alan":
 		{

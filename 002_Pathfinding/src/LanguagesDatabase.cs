@@ -25,9 +25,9 @@ public class LanguagesDatabase {
     {
         Messenger.Broadcast(UIEvents.LANGUAGE_CHANGED, MessengerMode.DONT_REQUIRE_LISTENER);
 
-        if(labels != null)
-            foreach(UILanguageAndResizer label in labels)
-                label.ChangeLanguage();
+        labels = GameObject.FindObjectsOfType<UILanguageAndResizer>();
+        foreach(UILanguageAndResizer label in labels)
+            label.ChangeLanguage();
 
         if(SubtitleManager.Instance!= null)
             SubtitleManager.Instance.Rebuild();

@@ -37,9 +37,9 @@ public class UICharacterCustomizationController : MonoBehaviour {
 		}
 
 		// Show/hide objects based on unlocks
-		alanButton = GameObject.Find("1 - Alan_Your_Buddy");
-		midgeButton = GameObject.Find("2 - Midge");
-		gisborneButton = GameObject.Find("3 - Gisborn");
+		if (alanButton == null) alanButton = GameObject.Find("1 - Alan_Your_Buddy");
+		if (midgeButton == null) midgeButton = GameObject.Find("2 - Midge");
+		if (gisborneButton == null) gisborneButton = GameObject.Find("3 - Gisborn");
 
 		alanButton.SetActive( ProgressionManager.CharacterUnlocked(ECharacter.Alan) );
 		midgeButton.SetActive( ProgressionManager.CharacterUnlocked(ECharacter.Midge) );
@@ -97,6 +97,11 @@ public class UICharacterCustomizationController : MonoBehaviour {
 	void ToggleColourPanels(bool bShow) {
 		foreach (GameObject g in colouringPanels) {
 			g.SetActive(bShow);
+		}
+		if (bShow) {
+			foreach (UIBodyPartColouring c in Coloring) {
+				c.SetInitial();
+			}
 		}
 	}
 
