@@ -1,0 +1,295 @@
+// J3-J7: basic and advanced settings, controls, character customisation and languages, played from
+// the settings hub; and the rules they rest on.
+using System.IO;
+using System.Linq;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SettingsTests
+{
+	// The settings hub (the main menu opens it), then one of its screens.
+	static void Open(string button)
+	{
+		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
+		Host.Wait(1);
+		Host.Click(button);
+	}
+
+	static string SettingsFile()
+	{
+		return File.ReadAllText(Game.Data("StreamingAssets/Settings.xml"));
+	}
+
+	static string ProgressionFile
+	{
+		get { return Path.Combine(Game.Work, "persistent/Steam/remote/progression.vol"); }
+	}
+
+	// The save of a player whom the story has given Alan and Midge.
+	static void UnlockAlanAndMidge()
+	{
+		JSONNode progression = JSONNode.LoadFromBase64(EncryptionManager.GetString(File.ReadAllBytes(ProgressionFile)));
+		progression["CharactersUnlocked"]["Alan"].AsBool = true;
+		File.WriteAllBytes(ProgressionFile, EncryptionManager.GetBytes(progression.SaveToBase64()));
+	}
+
+	static string Text(string path)
+	{
+		return Host.Find(path).GetComponent<Text>().text;
+	}
+
+	static Color Colour(GameObject character, string prop)
+	{
+		return character.GetComponent<MeshRenderer>().sharedMaterial.GetColor(prop);
+	}
+
+	[Fact]
+	public void BasicSettingsChangeTheVolumesAndOptionsAndResetTheStory()
+	{
+		string work = Game.NewFolder();
+		Game.Run(static () => Game.Start(), work);
+		Game.Run(static () =>
+		{
+			UnlockAlanAndMidge();
+			Game.Start();
+			Open("btnBasicSettings");
+			Host.Click("MusicVolume");
+			Host.Press("LeftArrow");
+			Host.Press("LeftArrow");
+			Assert.Equal(0.8f, AudioController.GetCategoryVolume("Music"), 3);
+			Host.Click("Subtitles");
+			Host.Click("Checkpoints");
+			Host.Press("RightArrow");
+			Host.Click("btnRight");
+			Host.Click("btnKeep");
+			Assert.Equal(UIScreens.SettingsScreen, Host.ActiveScreen);
+			Assert.Contains("<MusicVolume>80</MusicVolume>", SettingsFile());
+			Assert.Contains("<ShowSubtitles>false</ShowSubtitles>", SettingsFile());
+			Assert.Contains("<CheckpointMode>2</CheckpointMode>", SettingsFile());
+
+			Host.Click("btnBasicSettings");
+			Host.Click("VoiceVolume");
+			Host.Press("LeftArrow");
+			Assert.Equal(0.9f, AudioController.GetCategoryVolume("Voiceover"), 3);
+			Host.Click("btnLeft");
+			Host.Click("btnYes");
+			Assert.Equal(1f, AudioController.GetCategoryVolume("Voiceover"), 3);
+
+			Host.Click("btnBasicSettings");
+			Host.Click("btnResetStory");
+			Assert.True(ProgressionManager.CharacterUnlocked(ECharacter.Alan));
+			Host.Click("btnYes");
+			Assert.False(ProgressionManager.CharacterUnlocked(ECharacter.Alan));
+			JSONNode saved = JSONNode.LoadFromBase64(EncryptionManager.GetString(File.ReadAllBytes(ProgressionFile)));
+			Assert.False(saved["CharactersUnlocked"]["Alan"].AsBool);
+		}, work);
+		Directory.Delete(work, true);
+	}
+
+	[Fact]
+	public void AdvancedSettingsSetTheScreenAndTheQuality()
+	{
+		Game.Run(static () =>
+		{
+			EngineHost.SetResolutions(new Resolution { width = 1280, height = 720, refreshRate = 60 },
+				new Resolution { width = 1920, height = 1080, refreshRate = 60 }, new Resolution { width = 2560, height = 1440, refreshRate = 144 });
+			Game.Start();
+			Assert.Equal(2560, Screen.width);
+			Open("btnAdvancedSettings");
+			Assert.Contains("2560 x 1440 @ 144HZ", Host.VisibleTexts());
+			Host.Click("Resolution");
+			Host.Press("LeftArrow");
+			Host.Click("Fullscreen");
+			Host.Click("Shadows");
+			Host.Press("LeftArrow");
+			Host.Click("AntiAliasing");
+			Host.Press("RightArrow");
+			Host.Click("FpsCap");
+			Host.Press("LeftArrow");
+			Host.Click("btnRight");
+			Host.Click("btnKeep");
+			Assert.Equal(UIScreens.SettingsScreen, Host.ActiveScreen);
+			Assert.Equal(1920, Screen.width);
+			Assert.False(Screen.fullScreen);
+			Assert.Equal(LightShadows.Hard, GameObject.FindGameObjectWithTag("MainLight").GetComponent<Light>().shadows);
+			Assert.Equal(4, QualitySettings.antiAliasing);
+			Assert.Equal(60, Application.targetFrameRate);
+			Assert.Contains("<ScreenWidth>1920</ScreenWidth>", SettingsFile());
+			Assert.Contains("<Fullscreen>false</Fullscreen>", SettingsFile());
+		});
+	}
+
+	[Fact]
+	public void AControlIsReboundFromTheNextKeyAndResetToItsDefault()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Open("btnControls");
+			Host.Click("Whistle/btnSecondary");
+			Assert.Equal("...", Text("Whistle/btnSecondary/Key"));
+			Host.Press("V");
+			Assert.Equal("V", cInput.GetText("whistle", 2));
+			Assert.Equal("V", Text("Whistle/btnSecondary/Key"));
+			// The first Reset after a binding is swallowed, so the key that was bound cannot reset.
+			Host.Click("btnRight");
+			Host.Click("btnRight");
+			Assert.Equal("C", cInput.GetText("whistle", 2));
+			Assert.Equal("C", Text("Whistle/btnSecondary/Key"));
+			Host.Click("btnLeft");
+			Assert.Equal(UIScreens.SettingsScreen, Host.ActiveScreen);
+		});
+	}
+
+	[Fact]
+	public void APadBindingWaitsForAPadInputAndIgnoresKeys()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Open("btnControls");
+			Host.Click("Whistle/btnPrimary");
+			Host.Press("V");
+			Assert.Equal("...", Text("Whistle/btnPrimary/Key"));
+			Assert.Equal("Joystick1Button2", cInput.GetText("whistle", 1));
+			Host.Press("Joystick1Button5");
+			Assert.Equal("Joystick1Button5", cInput.GetText("whistle", 1));
+			Assert.Equal("Joystick1Button5", Text("Whistle/btnPrimary/Key"));
+			Assert.Equal("C", cInput.GetText("whistle", 2));
+		});
+	}
+
+	[Fact]
+	public void ACharacterIsChosenAndColouredThenKeptOrDiscarded()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Open("btnCustomization");
+			Assert.Null(Host.Find("Colour1"));
+			Host.Click("btnGisborne");
+			Assert.Equal("Gisborne", Scenes.Controller.playerPrefab.name);
+			Host.Click("Colour1/Red");
+			Assert.Equal(Color.red, Colour(Scenes.Controller.gisborne, "_ColorOne"));
+			Host.Click("btnRight");
+			Assert.Equal(UIScreens.SettingsScreen, Host.ActiveScreen);
+			Assert.Contains("<SelectedCharacter>gisborne</SelectedCharacter>", SettingsFile());
+
+			Host.Click("btnCustomization");
+			Host.Click("Colour1/Blue");
+			Host.Click("btnRob");
+			Assert.Equal("Rob", Scenes.Controller.playerPrefab.name);
+			Host.Click("btnLeft");
+			Assert.Equal("Gisborne", Scenes.Controller.playerPrefab.name);
+			Assert.Equal(Color.red, Colour(Scenes.Controller.gisborne, "_ColorOne"));
+			Assert.Equal(Color.red, SettingsManager.Settings.GetCharacterCustomization("Gisborne").ColorOne);
+			Assert.Contains("<SelectedCharacter>gisborne</SelectedCharacter>", SettingsFile());
+		});
+	}
+
+	[Fact]
+	public void ALanguageSwitchRelabelsTheScreensAndSubtitles()
+	{
+		Game.Run(static () =>
+		{
+			string[] english = File.ReadAllLines(Path.Combine(Host.Root, "Assets/StreamingAssets/Languages/English.lang"));
+			Game.Put("StreamingAssets/Languages/Second.lang", string.Join("\n", english.Skip(1).Select(l => l.Insert(l.IndexOf('=') + 1, "2:")).Prepend("SECOND")));
+			Game.Start();
+			Host.Execute("ngui");
+			Host.Click("btnCustomize");
+			Open("btnBasicSettings");
+			Host.Click("Language");
+			Host.Press("RightArrow");
+			Assert.Equal("SECOND", LanguagesDatabase.GetActiveLanguage());
+			Assert.Contains("2:Apply", Host.VisibleTexts());
+			Assert.Contains("2:Back", Host.VisibleTexts());
+			Assert.StartsWith("2:", SubtitleManager.Instance.GetSubtitlesForDialogue("VO_FULL_STORYDIALOGUE1")[0].SubtitleText);
+			Host.Click("btnRight");
+			Host.Click("btnKeep");
+			Assert.Contains("<ActiveLanguage>SECOND</ActiveLanguage>", SettingsFile());
+		});
+	}
+
+	[Fact]
+	public void AppliedSettingsRevertWhenTheCountdownEnds()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Open("btnBasicSettings");
+			Host.Click("MusicVolume");
+			Host.Press("LeftArrow");
+			Host.Click("btnRight");
+			Host.Wait(7.5f);
+			Assert.Contains("Reverting in 1", Host.VisibleTexts());
+			Assert.Contains("<MusicVolume>90</MusicVolume>", SettingsFile());
+			Host.Wait(2);
+			Assert.DoesNotContain("Reverting in 0", Host.VisibleTexts());
+			Assert.Contains("<MusicVolume>100</MusicVolume>", SettingsFile());
+			Assert.Equal(1f, AudioController.GetCategoryVolume("Music"), 3);
+			Assert.Equal(UIScreens.BasicSettings, Host.ActiveScreen);
+		});
+	}
+
+	[Fact]
+	public void AlanAndMidgeCanBeChosenOnlyOnceTheStoryUnlocksThem()
+	{
+		string work = Game.NewFolder();
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Open("btnCustomization");
+			Host.Click("btnAlan");
+			Host.Click("btnMidge");
+			Assert.Equal("Rob", Scenes.Controller.playerPrefab.name);
+			Host.Execute("ngui");
+			Host.Click("btnCustomize");
+			Host.Click("btnCustomizationBack");
+			Host.Click("btnCustomize");
+			Assert.NotNull(Host.Find("0 - RobLocksley"));
+			Assert.Null(Host.Find("1 - Alan_Your_Buddy"));
+			Assert.Null(Host.Find("2 - Midge"));
+		}, work);
+		Game.Run(static () =>
+		{
+			UnlockAlanAndMidge();
+			Game.Start();
+			Open("btnCustomization");
+			Host.Click("btnMidge");
+			Assert.Equal("Midge", Scenes.Controller.playerPrefab.name);
+			Host.Click("btnRight");
+			// The older panel offers them too; its Discard puts back the colour it found.
+			Host.Execute("ngui");
+			Host.Click("btnCustomize");
+			Host.Click("1 - Alan_Your_Buddy");
+			Assert.Equal("Alan", Scenes.Controller.playerPrefab.name);
+			Color before = Colour(Scenes.Controller.alan, "_ColorTwo");
+			Host.Click("NguiColour2/Green");
+			Assert.Equal(Color.green, Colour(Scenes.Controller.alan, "_ColorTwo"));
+			Host.Click("btnCustomizationDiscard");
+			Assert.Equal(before, Colour(Scenes.Controller.alan, "_ColorTwo"));
+			Assert.Null(Host.Find("CharacterPanel"));
+		}, work);
+		Directory.Delete(work, true);
+	}
+
+	[Fact]
+	public void DiscardingSettingsKeepsTheChosenCharacter()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Open("btnCustomization");
+			Host.Click("btnGisborne");
+			Host.Click("btnRight");
+			Host.Click("btnAdvancedSettings");
+			Host.Click("btnLeft");
+			Host.Click("btnYes");
+			Assert.Equal("gisborne", SettingsManager.Settings.SelectedCharacter);
+			Assert.Equal("Gisborne", Scenes.Controller.playerPrefab.name);
+			Assert.Contains("<SelectedCharacter>gisborne</SelectedCharacter>", SettingsFile());
+		});
+	}
+}
