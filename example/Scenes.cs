@@ -95,10 +95,10 @@ public static partial class Scenes
 		gc.SetActive(false);
 		Controller = gc.AddComponent<GameController>();
 		Controller.cameraObject = camera;
-		Controller.locksley = Character("Rob");
-		Controller.alan = Character("Alan");
-		Controller.midge = Character("Midge");
-		Controller.gisborne = Character("Gisborne");
+		Controller.locksley = Character("rob");
+		Controller.alan = Character("alan");
+		Controller.midge = Character("midge");
+		Controller.gisborne = Character("gisborne");
 		Controller.alanMaterials = new[] { new Material(Shader.Find("Character")) };
 		Controller.midgeMaterials = new[] { new Material(Shader.Find("Character")) };
 		Controller.floorCursor = new GameObject("floorCursor");

@@ -14,10 +14,6 @@ public static partial class Scenes
 
 	static partial void BuildSettings()
 	{
-		// The bar's button labels, which CommonOptions looks up while the bar is still inactive.
-		UICommonOptions bar = Canvas.Find("CommonOptions").GetComponent<UICommonOptions>();
-		if (bar.txtLeft == null) bar.txtLeft = bar.btnLeft.GetComponentInChildren<Text>(true);
-		if (bar.txtRight == null) bar.txtRight = bar.btnRight.GetComponentInChildren<Text>(true);
 		SettingsHub();
 		BasicSettings();
 		AdvancedSettings();
@@ -261,6 +257,7 @@ public static partial class Scenes
 		T picker = go.AddComponent<T>();
 		picker.txtTitle = Ui.Label(go.transform, "Option");
 		picker.bTranslate = false;
+		picker.navigation = new Navigation { mode = Navigation.Mode.Vertical };
 		go.SetActive(true);
 		return Placed(picker);
 	}

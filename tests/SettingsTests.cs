@@ -170,7 +170,7 @@ public class SettingsTests
 			Open("btnCustomization");
 			Assert.Null(Host.Find("Colour1"));
 			Host.Click("btnGisborne");
-			Assert.Equal("Gisborne", Scenes.Controller.playerPrefab.name);
+			Assert.Equal("gisborne", Scenes.Controller.playerPrefab.name);
 			Host.Click("Colour1/Red");
 			Assert.Equal(Color.red, Colour(Scenes.Controller.gisborne, "_ColorOne"));
 			Host.Click("btnRight");
@@ -180,9 +180,9 @@ public class SettingsTests
 			Host.Click("btnCustomization");
 			Host.Click("Colour1/Blue");
 			Host.Click("btnRob");
-			Assert.Equal("Rob", Scenes.Controller.playerPrefab.name);
+			Assert.Equal("rob", Scenes.Controller.playerPrefab.name);
 			Host.Click("btnLeft");
-			Assert.Equal("Gisborne", Scenes.Controller.playerPrefab.name);
+			Assert.Equal("gisborne", Scenes.Controller.playerPrefab.name);
 			Assert.Equal(Color.red, Colour(Scenes.Controller.gisborne, "_ColorOne"));
 			Assert.Equal(Color.red, SettingsManager.Settings.GetCharacterCustomization("Gisborne").ColorOne);
 			Assert.Contains("<SelectedCharacter>gisborne</SelectedCharacter>", SettingsFile());
@@ -243,7 +243,7 @@ public class SettingsTests
 			Open("btnCustomization");
 			Host.Click("btnAlan");
 			Host.Click("btnMidge");
-			Assert.Equal("Rob", Scenes.Controller.playerPrefab.name);
+			Assert.Equal("rob", Scenes.Controller.playerPrefab.name);
 			Host.Execute("ngui");
 			Host.Click("btnCustomize");
 			Host.Click("btnCustomizationBack");
@@ -258,13 +258,13 @@ public class SettingsTests
 			Game.Start();
 			Open("btnCustomization");
 			Host.Click("btnMidge");
-			Assert.Equal("Midge", Scenes.Controller.playerPrefab.name);
+			Assert.Equal("midge", Scenes.Controller.playerPrefab.name);
 			Host.Click("btnRight");
 			// The older panel offers them too; its Discard puts back the colour it found.
 			Host.Execute("ngui");
 			Host.Click("btnCustomize");
 			Host.Click("1 - Alan_Your_Buddy");
-			Assert.Equal("Alan", Scenes.Controller.playerPrefab.name);
+			Assert.Equal("alan", Scenes.Controller.playerPrefab.name);
 			Color before = Colour(Scenes.Controller.alan, "_ColorTwo");
 			Host.Click("NguiColour2/Green");
 			Assert.Equal(Color.green, Colour(Scenes.Controller.alan, "_ColorTwo"));
@@ -288,7 +288,7 @@ public class SettingsTests
 			Host.Click("btnLeft");
 			Host.Click("btnYes");
 			Assert.Equal("gisborne", SettingsManager.Settings.SelectedCharacter);
-			Assert.Equal("Gisborne", Scenes.Controller.playerPrefab.name);
+			Assert.Equal("gisborne", Scenes.Controller.playerPrefab.name);
 			Assert.Contains("<SelectedCharacter>gisborne</SelectedCharacter>", SettingsFile());
 		});
 	}

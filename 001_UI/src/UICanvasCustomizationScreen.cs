@@ -20,7 +20,7 @@ public class UICanvasCustomizationScreen : UICanvasScreen
 	{
 		discardData = SettingsManager.Settings.Clone();
 		Messenger.Broadcast(UIEvents.SHOW_CHARACTER_CUSTOMIZATION);
-		switch(controller.playerPrefab.name.ToLower())
+		switch(controller.playerPrefab.name)
 		{
 		case "alan":
 		{
