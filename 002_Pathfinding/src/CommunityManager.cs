@@ -43,6 +43,8 @@ public class CommunityManager : MonoBehaviour
         public void AddMap()
         {
             this.TotalMaps++;
+            if (SourceObject == null)
+                SourceObject = new ParseObject("communityStats");
             if (SourceObject != null)
             {
                 SourceObject["TotalMaps"] = TotalMaps;
@@ -197,6 +199,7 @@ public class CommunityManager : MonoBehaviour
             if(!bPreventSubmit)
                 LeaderboardManager.Instance.SubmitUserTimeForLevel(map, completionTime);
         }
+        SaveBestTimes();
     }
 
     UserObject[] UpdateFriends()
@@ -1255,7 +1258,7 @@ public class CommunityManager : MonoBehaviour
 
                     if (result.Count == 20)
                     {
-                        if ((resultsStart + 20) <= CommunityStatistics.TotalMaps)
+                        if ((resultsStart + 20) < CommunityStatistics.TotalMaps)
                         {
                             isFinalPage = false;
                         }
@@ -1483,6 +1486,8 @@ public class CommunityManager : MonoBehaviour
                     string finalOutput = fileDownload.text;
 
                         metaObject.GrabServerFile(finalOutput);
+                        metaObject.LocalFilePath = Application.streamingAssetsPath + "/Maps/Community/" + metaObject.ObjectID + ".txt";
+                        File.WriteAllText(metaObject.LocalFilePath, finalOutput);
 
                         OnLevelDownloaded(true, metaObject, ERequestResult.Success);
                 }
