@@ -161,6 +161,7 @@ public class LeaderboardManager : MonoBehaviour
         if (map.IsCoreLevel && CommunityManager.SteamEnabled)
         {
             SteamIntegration.GetSurroundingTimes(map);
+            _steamMapRequest = map;
         }
         else
         {
@@ -250,7 +251,7 @@ public class LeaderboardManager : MonoBehaviour
     {
         if (OnLevelTimesReceived != null)
         {
-            OnLevelTimesReceived(true, _steamMapRequest, ELevelRequestType.TopResults, ELBRequestResult.Success, results.ToArray());
+            OnLevelTimesReceived(results.Count > 0, _steamMapRequest, ELevelRequestType.TopResults, results.Count > 0 ? ELBRequestResult.Success : ELBRequestResult.NoResultsFound, results.ToArray());
         }
     }
 
@@ -579,7 +580,7 @@ public class LeaderboardManager : MonoBehaviour
 
 
             query = query.OrderBy("levelTime");
-            otherQuery = otherQuery.OrderBy("levelTime");
+            otherQuery = otherQuery.OrderByDescending("levelTime");
 
             Task<IEnumerable<ParseObject>> tA = query.FindAsync();
 
