@@ -101,7 +101,7 @@ public class UILevelSelectScreen : MonoBehaviour {
 
         int iIndex = 0;
         int iLoadedCount;
-        for(iLoadedCount = 0; iLoadedCount < lFavMaps.Count && iLoadedCount < ProgressionManager.CoreMapsCompleted; iLoadedCount ++) {
+        for(iLoadedCount = 0; iLoadedCount < lFavMaps.Count && iLoadedCount <= ProgressionManager.CoreMapsCompleted; iLoadedCount ++) {
             MapObject map = lFavMaps[iLoadedCount];
             if(map.MapName != "Unknown") {
                 
