@@ -81,10 +81,6 @@ public static partial class Scenes
 		ReportScreen = BuildReportScreen();
 		NguiLevelSelect();
 
-		// The common bar's button labels, which Scenes.CommonOptions looks up while the bar is inactive.
-		UICommonOptions bar = Canvas.GetComponentInChildren<UICommonOptions>(true);
-		bar.txtLeft = bar.txtLeft ?? bar.btnLeft.GetComponentInChildren<Text>(true);
-		bar.txtRight = bar.txtRight ?? bar.btnRight.GetComponentInChildren<Text>(true);
 	}
 
 	// A tab button with its "Selection" highlight, shown while the tab is open.
