@@ -348,6 +348,7 @@ public class PlayTests
 			Start();
 			Assert.True(ProgressionManager.IsMapComplete(CommunityManager.Instance.CoreLevels[0]));
 			Assert.Equal(1, ProgressionManager.TotalMapsCompleted);
+			Assert.True(CommunityManager.Instance.GetBestTime(CommunityManager.Instance.CoreLevels[0]) > 0);
 			Assert.True(ProgressionManager.HasCutsceneBeenPlayed("Vol_Cutscene01"));
 			Messenger<MapObject>.Broadcast(UIEvents.LOAD_LEVEL, CommunityManager.Instance.CoreLevels[1]);
 			Host.Wait(0.5f);

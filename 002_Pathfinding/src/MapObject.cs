@@ -231,11 +231,11 @@ public class MapObject
         {
             if (this.IsUserCreatedLevel)
             {
-                return "UGC_" + this.MapName.GetHashCode();
+                return "UGC_" + CommunityManager.CreateMD5Hash(this.MapName);
             }
             else
             {
-                return this.LeaderboardName.GetHashCode().ToString();
+                return CommunityManager.CreateMD5Hash(this.LeaderboardName);
             }
         }
     }
