@@ -43,19 +43,24 @@ public static class Host
 		}
 	}
 
-	// An active object by name or path; the last one found, as later objects sit on top.
+	// An active object by name or path, else a shown label with that text (an NGUI label stands for
+	// the button it is on); the last one found, as later objects sit on top.
 	public static GameObject Find(string name)
 	{
 		GameObject found = GameObject.Find(name);
 		if (found != null) return found;
-		return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).Select(t => t.gameObject).LastOrDefault();
+		found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).Select(t => t.gameObject).LastOrDefault();
+		if (found != null) return found;
+		found = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.text == name && Opacity(t.transform) > 0).Select(t => t.gameObject).LastOrDefault();
+		if (found != null) return found;
+		return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.text == name && l.finalAlpha > 0).Select(l => l.transform.parent.gameObject).LastOrDefault();
 	}
 
 	// A uGUI object gets a pointer click through the EventSystem; an NGUI widget gets NGUI's press
 	// and click messages.
 	public static void Click(string name)
 	{
-		GameObject target = Find(name) ?? throw new ArgumentException("Nothing called " + name + " is on the screen.");
+		GameObject target = Find(name) ?? throw new ArgumentException("Nothing called or labelled " + name + " is on the screen.");
 		if (target.GetComponentInParent<IEventSystemHandler>() != null)
 			EngineHost.Click(target);
 		else
