@@ -1,4 +1,7 @@
-// The game's Steam wrapper (missing from the first commit): starts Steam and the community manager, then serves cloud files, achievements, friends and the core levels' leaderboards
+/*
+ * The game's Steam wrapper: starts Steam and the community manager, then serves cloud files,
+ * achievements, friends and the core levels' leaderboards.
+ */
 using UnityEngine;
 using System.Collections.Generic;
 using Steamworks;
