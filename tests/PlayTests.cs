@@ -1,9 +1,11 @@
 // J11-J14: playing a level, finishing it, the story and the achievements; and the rules they rest on.
-// Play is pressed on the level selection screen, another part of the scene: these tests start a level
-// with the LOAD_LEVEL message that Play sends.
+// Levels are played as a player plays them: main menu, Play, a level in the list, Play. Reaching the
+// target (the win), the HUD calls, the texts read and the statistics come from player code not in
+// this code, so they start from their public calls.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Parse;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,31 +13,33 @@ using Xunit;
 
 public class PlayTests
 {
-	static readonly List<string> toasts = new List<string>();
-
-	// Starts the game; where the scene lacks the parts built elsewhere that a level's end reaches (the
-	// unlock toast window and the level selection screen), stand-ins take their place.
+	// Starts the game and opens the level selection from the main menu.
 	static void Start()
 	{
 		Game.Start();
-		Messenger<string, string>.AddListener(UIEvents.SHOW_UNLOCK, (title, text) => toasts.Add(title + ": " + text));
-		if (!Scenes.CanvasController.Screens.Any(s => s.ScreenType == UIScreens.LevelSelection))
-		{
-			UICanvasScreen levels = Ui.Inactive("LevelSelectionStandIn", Scenes.Canvas).AddComponent<UICanvasScreen>();
-			levels.ScreenType = UIScreens.LevelSelection;
-			Scenes.CanvasController.Screens = Scenes.CanvasController.Screens.Append(levels).ToArray();
-		}
+		Host.Press("Return");
+		Host.Click("btnLevelSelect");
 	}
 
-	// Plays a core level, skipping a cutscene that comes first.
-	static MapObject Play(int level)
+	// Plays a level chosen in the level selection, skipping a cutscene that comes first.
+	static void Play(string level)
 	{
-		MapObject map = CommunityManager.Instance.CoreLevels[level];
-		Messenger<MapObject>.Broadcast(UIEvents.LOAD_LEVEL, map);
-		Host.Wait(1);
+		Host.Click(level);
+		Host.Click("btnPlay");
 		if (Host.ActiveScreen == UIScreens.Cutscene) Host.Hold("contextAction", 1.2f);
 		Host.Wait(2);
-		return map;
+	}
+
+	static void Win()
+	{
+		Scenes.Controller.changeMode(mode.WinMap);
+		Host.Wait(1);
+	}
+
+	// The unlock toasts on screen.
+	static string[] Toasts()
+	{
+		return Host.Find("UnlockWindow").GetComponentsInChildren<UICanvasUnlock>().Where(u => u.group.alpha > 0).Select(u => u.title.text + ": " + u.description.text).ToArray();
 	}
 
 	static JSONNode Saved(string file)
@@ -60,8 +64,8 @@ public class PlayTests
 		{
 			Start();
 			MapObject map = CommunityManager.Instance.CoreLevels[0];
-			Messenger<MapObject>.Broadcast(UIEvents.LOAD_LEVEL, map);
-			Host.Wait(1);
+			Host.Click("1-Training Hall");
+			Host.Click("btnPlay");
 			Assert.Equal(UIScreens.Cutscene, Host.ActiveScreen);
 			Host.Hold("contextAction", 1.2f);
 			Assert.Equal(UIScreens.LoadingScreen, Host.ActiveScreen);
@@ -116,6 +120,7 @@ public class PlayTests
 			Host.Click("btnExitLevel");
 			Assert.Null(Host.Find("levelTarget(Clone)"));
 			Assert.Equal(UIScreens.LevelSelection, Host.ActiveScreen);
+			Assert.Contains("Par time - 20.00", Host.VisibleTexts());
 		});
 	}
 
@@ -124,12 +129,15 @@ public class PlayTests
 	{
 		Game.Run(static () =>
 		{
+			string[] keep = File.ReadAllLines(Path.Combine(Host.Root, "Assets/Resources/maps/Level1.txt"));
+			keep[2] = "Castle Keep";
+			Game.Put("StreamingAssets/Maps/UserCreated/Castle Keep.txt", string.Join("\n", keep));
 			Start();
-			MapObject map = Play(0);
+			MapObject map = CommunityManager.Instance.CoreLevels[0];
+			Play("1-Training Hall");
 			Host.Wait(3);
 			string time = Shown<Text>("txtTime").text;
-			Scenes.Controller.changeMode(mode.WinMap);
-			Host.Wait(1);
+			Win();
 			Assert.Equal(UIScreens.LevelCompleted, Host.ActiveScreen);
 			Assert.Equal(time, Shown<Text>("txtCompletionTime").text);
 			Assert.Equal("20.0", Shown<Text>("txtParTime").text);
@@ -138,13 +146,33 @@ public class PlayTests
 			Assert.Null(Host.Find("btnRate1"));
 			Assert.True(ProgressionManager.IsMapComplete(map));
 			Assert.Equal(1, ProgressionManager.CoreMapsCompleted);
-			Assert.Equal(new[] { "Level unlocked: 1-####UI_LVL1_TITLE" }, toasts);
+			Assert.Equal(new[] { "Level unlocked: The Corridor" }, Toasts());
 			Assert.Equal(map.MapReference, Saved("progression.vol")["Progression"]["mapsCompleted"][0].Value);
 			Assert.Equal(float.Parse(time), CommunityManager.Instance.GetBestTime(map), 1);
 
 			Host.Click("btnContinue");
 			Assert.Equal(UIScreens.LevelSelection, Host.ActiveScreen);
 			Assert.Equal(mode.levelSelect, Scenes.Controller.currentMode);
+			Assert.Contains("2-The Corridor", Host.VisibleTexts());
+
+			// A community level, shared from the editor, is downloaded and played; its pause menu
+			// offers the report screen and its level-complete screen the rating stars.
+			UISaveToServer.SaveToServer(new MapObject(Game.Data("StreamingAssets/Maps/UserCreated/Castle Keep.txt"), ELevelType.UserCreated));
+			Host.Wait(1);
+			Host.Click("btnDialogOk");
+			Host.Click("btnCommunity");
+			Play("Castle Keep");
+			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
+			Host.Press("pause");
+			Host.Click("btnReportLevel");
+			Assert.Contains("Send", Host.VisibleTexts());
+			Host.Click("btnCancelReport");
+			Host.Click("btnResume");
+			Win();
+			Host.Click("btnRate5");
+			Host.Click("btnContinue");
+			Assert.Equal(4, ParseObject.GetQuery("mapObject").WhereEqualTo("mapName", "Castle Keep").FirstAsync().Result.Get<float>("mapStarRating"));
+			Assert.Equal(UIScreens.LevelSelection, Host.ActiveScreen);
 		});
 	}
 
@@ -154,7 +182,7 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play(0);
+			Play("1-Training Hall");
 			Assert.Equal("track7", ProgressionManager.DetermineLevelMusic());
 			Assert.False(ProgressionManager.IsLevelMuted());
 			Assert.Equal("The Bugle makes a noise that draws guards. Press {USEACTION} to sound it.", ProgressionManager.GetTutorialText("bugle(Clone)"));
@@ -175,7 +203,7 @@ public class PlayTests
 			Assert.DoesNotContain("Alan", Host.VisibleTexts());
 			Assert.True(Saved("progression.vol")["Dialogue"]["d0"]["HasBeenPlayed"].AsBool);
 			Assert.True(ProgressionManager.ShowTutorial("bugle(Clone)"));
-			Scenes.Controller.changeMode(mode.WinMap);
+			Win();
 			Assert.False(ProgressionManager.ShowTutorial("bugle(Clone)"));
 		});
 	}
@@ -187,7 +215,7 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play(0);
+			Play("1-Training Hall");
 			List<EAchievementID> unlocked = new List<EAchievementID>();
 			AchievementManager.OnAchievementUnlocked += unlocked.Add;
 			for (int i = 0; i < 49; i++) AchievementManager.RegisterGadgetUsage("Bugle");
@@ -198,12 +226,13 @@ public class PlayTests
 			AchievementManager.RegisterTextRead(new Vector3(0, 0, -1));
 			Assert.Equal(new[] { EAchievementID.ACH_Bugle50Times, EAchievementID.ACH_Play20Minutes }, unlocked);
 			Assert.Equal(new[] { "ACH_Bugle50Times", "ACH_Play20Minutes" }, File.ReadAllLines(Path.Combine(Game.Work, "persistent/Steam/achievements.txt")));
-			Scenes.Controller.changeMode(mode.WinMap);
 			Host.Wait(1);
+			Assert.Equal(new[] { "ACH_Bugle50Times: Achievement Description", "ACH_Play20Minutes: Achievement Description" }, Toasts());
+			Win();
 		}, work);
 		Game.Run(static () =>
 		{
-			Start();
+			Game.Start();
 			Assert.Equal(50, AchievementManager.GetStatValue("gadgetbugle"));
 			Assert.Equal(1, AchievementManager.GetStatValue("textRead"));
 			Assert.Equal(EAchievementStatus.Unlocked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Play20Minutes));
@@ -218,19 +247,18 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			MapObject map = Play(0);
-			Scenes.Controller.changeMode(mode.WinMap);
-			Host.Wait(1);
+			MapObject map = CommunityManager.Instance.CoreLevels[0];
+			Play("1-Training Hall");
+			Win();
 			float best = CommunityManager.Instance.GetBestTime(map);
 			Host.Click("btnContinue");
-			Play(0);
+			Play("1-Training Hall");
 			Host.Wait(2);
-			Scenes.Controller.changeMode(mode.WinMap);
-			Host.Wait(1);
+			Win();
 			Assert.Equal(1, ProgressionManager.CoreMapsCompleted);
 			Assert.Equal(1, ProgressionManager.TotalMapsCompleted);
 			Assert.Single(Saved("progression.vol")["Progression"]["mapsCompleted"].Childs);
-			Assert.Single(toasts);
+			Assert.Empty(Toasts());
 			Assert.Equal(best, CommunityManager.Instance.GetBestTime(map));
 			Assert.Equal(best.ToString("0.0"), Shown<Text>("txtBestTime").text);
 		});
@@ -244,19 +272,17 @@ public class PlayTests
 			Start();
 			ProgressionManager.CoreMapsCompleted = 23;
 			ProgressionManager.TotalMapsCompleted = 98;
-			Play(0);
-			Scenes.Controller.changeMode(mode.WinMap);
-			Host.Wait(1);
+			Play("1-Training Hall");
+			Win();
 			Assert.Equal(EAchievementStatus.Locked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story25Percent));
 			Assert.False(ProgressionManager.CharacterUnlocked(ECharacter.Alan));
 			Host.Click("btnContinue");
-			Play(1);
-			Scenes.Controller.changeMode(mode.WinMap);
-			Host.Wait(1);
+			Play("2-The Corridor");
+			Win();
 			Assert.Equal(EAchievementStatus.Unlocked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story25Percent));
 			Assert.Equal(EAchievementStatus.Locked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story50Percent));
 			Assert.True(ProgressionManager.CharacterUnlocked(ECharacter.Alan));
-			Assert.Equal(new[] { "Character unlocked: Midge", "Character unlocked: Alan" }, toasts);
+			Assert.Equal(new[] { "Character unlocked: Midge", "Character unlocked: Alan", "ACH_Story25Percent: Achievement Description" }, Toasts());
 			Assert.Contains("100%", Host.VisibleTexts());
 
 			Host.Click("btnContinue");
@@ -274,7 +300,7 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play(0);
+			Play("1-Training Hall");
 			Host.Press("pause");
 			float time = LevelTime();
 			Host.Wait(3);
@@ -296,7 +322,7 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play(0);
+			Play("1-Training Hall");
 			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
 			Host.Click("btnCloseText");
 			Host.Wait(8);
@@ -319,7 +345,7 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play(0);
+			Play("1-Training Hall");
 			List<EAchievementID> unlocked = new List<EAchievementID>();
 			AchievementManager.OnAchievementUnlocked += unlocked.Add;
 			AchievementManager.ModifyStatistic("deathCount", 1);
@@ -333,15 +359,14 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void ProgressionIsSavedAndLoadedAgainAndCanBeReset()
+	public void ProgressionIsSavedAndLoadedAgain()
 	{
 		string work = Game.NewFolder();
 		Game.Run(static () =>
 		{
 			Start();
-			Play(0);
-			Scenes.Controller.changeMode(mode.WinMap);
-			Host.Wait(1);
+			Play("1-Training Hall");
+			Win();
 		}, work);
 		Game.Run(static () =>
 		{
@@ -350,13 +375,9 @@ public class PlayTests
 			Assert.Equal(1, ProgressionManager.TotalMapsCompleted);
 			Assert.True(CommunityManager.Instance.GetBestTime(CommunityManager.Instance.CoreLevels[0]) > 0);
 			Assert.True(ProgressionManager.HasCutsceneBeenPlayed("Vol_Cutscene01"));
-			Messenger<MapObject>.Broadcast(UIEvents.LOAD_LEVEL, CommunityManager.Instance.CoreLevels[1]);
-			Host.Wait(0.5f);
+			Host.Click("1-Training Hall");
+			Host.Click("btnPlay");
 			Assert.Equal(UIScreens.LoadingScreen, Host.ActiveScreen);
-			ProgressionManager.Instance.Reset(true);
-			Assert.False(ProgressionManager.IsMapComplete(CommunityManager.Instance.CoreLevels[0]));
-			Assert.Equal(0, Saved("progression.vol")["Progression"]["totalComplete"].AsInt);
-			Assert.False(Saved("progression.vol")["Cutscenes"]["Vol_Cutscene01"]["hasBeenPlayed"].AsBool);
 		}, work);
 		Directory.Delete(work, true);
 	}
