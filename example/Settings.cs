@@ -146,6 +146,7 @@ public static partial class Scenes
 		for (int i = 0; i < parts.Length; i++)
 		{
 			GameObject go = Ui.Inactive(prefix + "Colour" + (i + 1), Placed(Ui.Node(prefix + "Part" + (i + 1), scroll.content).transform));
+			Ui.Label(go.transform.parent, "Title", go.name + ": " + string.Join(" ", swatchNames));
 			UIBodyPartColouring part = parts[i] = go.AddComponent<UIBodyPartColouring>();
 			part.controller = Controller;
 			part.targetShaderProp = colourProps[i];
@@ -286,9 +287,16 @@ public static partial class Scenes
 	{
 		GameObject go = Ui.Inactive(name, parent);
 		Ui.Label(go.transform, "Message", message);
-		Ui.Button(go.transform, "btn" + yes, yes, onYes);
-		Ui.Button(go.transform, "btn" + no, no, onNo);
+		DialogButton(go.transform, yes, onYes, "menuAction");
+		DialogButton(go.transform, no, onNo, "menuBack");
 		return go;
+	}
+
+	// The pad answers a question too, though the screen blocks input and menu actions while it asks.
+	static void DialogButton(Transform parent, string label, UnityAction onClick, string action)
+	{
+		UICanvasButtonController pad = PadButton(Ui.Button(parent, "btn" + label, label, onClick), action).GetComponent<UICanvasButtonController>();
+		pad.IgnoreGlobalOverride = pad.bPreventBlock = true;
 	}
 }
 
