@@ -9,11 +9,11 @@ using Xunit;
 
 public class SettingsTests
 {
-	// The settings hub (the main menu opens it), then one of its screens.
+	// From the logo screen to the main menu's settings hub, then one of its screens.
 	static void Open(string button)
 	{
-		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.SettingsScreen);
-		Host.Wait(1);
+		Host.Press("Return");
+		Host.Click("btnSettings");
 		Host.Click(button);
 	}
 
@@ -73,8 +73,8 @@ public class SettingsTests
 			Host.Click("VoiceVolume");
 			Host.Press("LeftArrow");
 			Assert.Equal(0.9f, AudioController.GetCategoryVolume("Voiceover"), 3);
-			Host.Click("btnLeft");
-			Host.Click("btnYes");
+			Host.Press("Escape");
+			Host.Press("Return");
 			Assert.Equal(1f, AudioController.GetCategoryVolume("Voiceover"), 3);
 
 			Host.Click("btnBasicSettings");
@@ -139,7 +139,8 @@ public class SettingsTests
 			Assert.Equal("C", cInput.GetText("whistle", 2));
 			Assert.Equal("C", Text("Whistle/btnSecondary/Key"));
 			Host.Click("btnLeft");
-			Assert.Equal(UIScreens.SettingsScreen, Host.ActiveScreen);
+			Host.Click("btnSettingsBack");
+			Assert.Equal(UIScreens.MainMenu, Host.ActiveScreen);
 		});
 	}
 
