@@ -311,6 +311,7 @@ public class GameController : MonoBehaviour {
 
 			case mode.exitMap : 
 				ClearLevel () ; 
+				mapData = null ; 
 				ShowLevelSelectScreen () ; 
 			break ; 
 
