@@ -1,6 +1,5 @@
 // The level editor's part of the main scene: the editor screen with its tool bar, tool windows,
-// load window and discard prompt; the pathfinding graph; the older NGUI level list; and a level
-// generator while no other part has given one.
+// load window and discard prompt; the pathfinding graph; and the older NGUI level list.
 using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
@@ -21,7 +20,7 @@ public static partial class Scenes
 		EditorTools(t);
 		screen.btnExit = PadButton(Ui.Button(t, "btnEditorExit", "Exit", screen.ShowDiscardScreen), "menuBack").GetComponent<UICanvasButtonController>();
 		GameObject discard = Ui.Inactive("DiscardScreen", t);
-		Ui.Label(discard.transform, "DiscardTitle", "Discard this level and leave the editor?");
+		Ui.Label(discard.transform, "DiscardTitle", "Leave the editor without saving?");
 		Ui.Button(discard.transform, "btnDiscardYes", "Discard", screen.DoSwitchToMainMenu);
 		Ui.Button(discard.transform, "btnDiscardNo", "Keep editing", screen.HideDiscardScreen);
 		screen.gDiscardScreen = discard;
@@ -237,20 +236,22 @@ public static partial class Scenes
 		list.panel = go.AddComponent<UIPanel>();
 		list.content = go.AddComponent<UIDraggablePanel>();
 		list.backButton = EditorNguiButton(go.transform, "btnEditorLoadBack", "Back").GetComponent<UIButtonKeys>();
-		list.backButton.GetComponent<UILabel>().alpha = 0;
+		list.backButton.GetComponentInChildren<UILabel>(true).alpha = 0;
 		list.tParentObject = new GameObject("EditorLevelRows").transform;
 		list.tParentObject.SetParent(go.transform);
-		list.gLevelSelectPrefab = Ui.Prefab("EditorLevelRow", typeof(UIButtonKeys), typeof(UILabel));
+		list.gLevelSelectPrefab = Ui.Prefab("EditorLevelRow", typeof(UIButtonKeys));
+		Ui.Add<UILabel>(list.gLevelSelectPrefab.transform, "EditorLevelRowName");
 		list.gameController = Controller.gameObject;
 		list.loadLevelButton = open;
 		go.SetActive(true);
 	}
 
+	// An NGUI button with its label on a child, as a player clicks it by its text.
 	static GameObject EditorNguiButton(Transform parent, string name, string text)
 	{
-		GameObject go = new GameObject(name, typeof(UIButtonKeys), typeof(UILabel));
+		GameObject go = new GameObject(name, typeof(UIButtonKeys));
 		go.transform.SetParent(parent);
-		go.GetComponent<UILabel>().text = text;
+		Ui.Add<UILabel>(go.transform, name + "Label").text = text;
 		return go;
 	}
 }

@@ -26,29 +26,31 @@ public class EditorTests
 		return Game.Data("StreamingAssets/Maps/UserCreated/" + name.Replace(" ", "_") + ".txt");
 	}
 
-	// The text dialog is the menus' part: here it answers every request with what the player types.
-	static void TypeInDialog(Ref typed)
-	{
-		Messenger<TextInputDelegate, string>.AddListener(UIEvents.UI_INPUT_TEXT, (done, current) => done(typed.Text));
-	}
-
-	class Ref { public string Text; }
-
-	static void ClickRow(string name, bool delete = false)
-	{
-		UIEditorLevelLoadButton row = Object.FindObjectsOfType<UIEditorLevelLoadButton>().First(r => r.label.text == name);
-		EngineHost.Click((delete ? row.rightButton : row.leftButton).gameObject);
-		Host.Wait(1);
-	}
-
-	static void EnterEditorWithTarget()
+	// The editor from the main menu, with the level loaded through the load window.
+	static void EditLevel(string name)
 	{
 		Game.Start();
-		Scenes.Controller.ChangeModeEditor();
-		Host.Wait(1);
-		// Placing props is not in this code; the level's exit goes in as the prop tool would put it.
-		Scenes.Controller.mapData.LevelProps.Add(new PropData("levelTarget,2,0,0,0"));
+		Host.Press("Return");
+		Host.Click("btnEditor");
 		Host.Click("btnToolLevel");
+		Host.Click("btnLoadLevel");
+		Host.Click(name);
+	}
+
+	// Text typed into the text dialog that the button opens.
+	static void TypeAt(string button, string text)
+	{
+		Host.Click(button);
+		Host.Type(text);
+		Host.Click("btnInputDone");
+	}
+
+	// The Delete button on the load window's row of that level.
+	static void DeleteRow(string name)
+	{
+		EngineHost.Click(Host.Find(name).GetComponentInParent<UIEditorLevelLoadButton>().rightButton.gameObject);
+		Host.Wait(1);
+		Host.Click("btnDeleteYes");
 	}
 
 	[Fact]
@@ -58,12 +60,9 @@ public class EditorTests
 		{
 			Game.Put("StreamingAssets/Maps/UserCreated/Yard.txt", Yard("Yard"));
 			Game.Start();
-			Ref typed = new Ref();
-			TypeInDialog(typed);
-			Messenger.AddListener(UIEvents.SHOW_BUFFERING, () => { });  // the buffering overlay is the level selection's part
 			GameController controller = Scenes.Controller;
-			controller.ChangeModeEditor();
-			Host.Wait(1);
+			Host.Press("Return");
+			Host.Click("btnEditor");
 			Assert.Equal(UIScreens.LevelEditor, Host.ActiveScreen);
 			Assert.Contains("Floor colour", Host.VisibleTexts());
 			Host.Press("E");
@@ -73,13 +72,13 @@ public class EditorTests
 			Assert.Contains("Wall colour", Host.VisibleTexts());
 			Assert.DoesNotContain("Place props", Host.VisibleTexts());
 			Host.Press("Escape");
-			Assert.Contains("Discard this level and leave the editor?", Host.VisibleTexts());
+			Assert.Contains("Leave the editor without saving?", Host.VisibleTexts());
 			Host.Click("btnDiscardNo");
-			Assert.DoesNotContain("Discard this level and leave the editor?", Host.VisibleTexts());
+			Assert.DoesNotContain("Leave the editor without saving?", Host.VisibleTexts());
 
 			Host.Click("btnToolLevel");
 			Host.Click("btnLoadLevel");
-			ClickRow("Yard");
+			Host.Click("Yard");
 			Assert.Equal("Yard", controller.mapData.MapName);
 			Host.Click("btnToolWalls");
 			Host.Click("WallBrightnessSlider");
@@ -104,11 +103,10 @@ public class EditorTests
 			Vector3[] line = GameObject.Find("Vector path").GetComponent<MeshFilter>().sharedMesh.vertices;
 			Assert.True(Vector3.Distance(new Vector3(3, 0.2f, 2), (line[^2] + line[^1]) / 2) < 0.001f);
 			Host.Click("btnToolTexts");
-			typed.Text = "Mind the gap";
-			Host.Click("btnEditText");
+			TypeAt("btnEditText", "Mind the gap");
 			Host.Click("btnToolLevel");
-			typed.Text = "My Level";
-			Host.Click("btnEditName");
+			TypeAt("btnEditName", "My Level");
+			TypeAt("btnEditDescription", "A small yard");
 			Host.Click("TargetSlider");
 			Host.Press("RightArrow");
 			Host.Click("btnSaveLocal");
@@ -116,14 +114,14 @@ public class EditorTests
 			Host.Click("btnDialogOk");
 
 			MapObject saved = new MapObject(UserLevel("My Level"), ELevelType.UserCreated);
-			Assert.Equal((90f, "target_The_Assassin"), (saved.LevelPlayerSpawnRotation, saved.MapTargetName));
+			Assert.Equal((90f, "target_The_Assassin", "A small yard"), (saved.LevelPlayerSpawnRotation, saved.MapTargetName, saved.MapDescription));
 			Assert.Equal(new Vector3(-22, -30, 0), saved.LevelLightRotation);
 			Assert.InRange(controller.floorWindow.color.r - saved.LevelFloorColour.r, 0, 1 / 255f);
 			Assert.Contains(saved.LevelTextObjects, t => t.sText == "Mind the gap" && t.vTextPosition == Vector3.zero);
 			Assert.Equal(CommunityManager.Instance.CommunityUserID, saved.MapCreatorID);
 
 			Host.Click("btnLoadLevel");
-			ClickRow("My Level");
+			Host.Click("My Level");
 			Assert.Equal(90, controller.playerWindow.val);
 			Assert.Contains("My Level", Host.VisibleTexts());
 			Host.Click("btnSaveOnline");
@@ -134,23 +132,39 @@ public class EditorTests
 			Assert.Contains("\"My Level\"", File.ReadAllText(Path.Combine(Game.Work, "persistent/ParseServer/mapObject.json")));
 			Assert.Equal(2, Directory.GetFiles(Game.Data("StreamingAssets/Maps/UserCreated")).Length);
 
+			Host.Click("btnPlayTest");
+			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
+			Host.Click("btnBackToEditor");
+			Assert.Equal(UIScreens.LevelEditor, Host.ActiveScreen);
+			Assert.Equal("My Level", controller.mapData.MapName);
+
 			Host.Execute("ngui");
-			Host.Click("btnEditorLoadLevel");
-			UICamera.Notify(Object.FindObjectsOfType<UILabel>().First(l => l.text == "Yard" && l.finalAlpha > 0).gameObject, "OnClick", null);
-			Host.Wait(1);
+			Host.Click("Load level");
+			Host.Click("Yard");
 			Assert.Equal("Yard", controller.mapData.MapName);
 			Host.Execute("ngui");
+			// Leaving a play-test for level selection leaves the map: the editor starts a new one.
+			Host.Click("btnToolLevel");
+			Host.Click("btnPlayTest");
+			Host.Press("Escape");
+			Host.Click("btnExitLevel");
+			Host.Press("Escape");
+			Host.Click("btnEditor");
+			Assert.Equal("Unnamed Map", controller.mapData.MapName);
 
+			Host.Click("btnToolLevel");
 			Host.Click("btnLoadLevel");
-			ClickRow("Yard", true);
-			Host.Click("btnDeleteYes");
+			DeleteRow("Yard");
 			Assert.False(File.Exists(UserLevel("Yard")));
 			Assert.Contains("Load- 1/20", Host.VisibleTexts());
-			Host.Click("btnLoadClose");
+			Host.Click("My Level");
 			Host.Click("btnClearLevel");
 			Assert.Equal("Unnamed Map", controller.mapData.MapName);
 			Assert.Equal(2, controller.mapData.GetDataAtMapPosition(15, 15));
 			Assert.Empty(controller.mapData.LevelProps);
+			Host.Click("btnEditorExit");
+			Host.Click("btnDiscardYes");
+			Assert.Equal(UIScreens.MainMenu, Host.ActiveScreen);
 		});
 	}
 
@@ -206,13 +220,8 @@ public class EditorTests
 		Game.Run(static () =>
 		{
 			Game.Put("StreamingAssets/Maps/UserCreated/Yard.txt", Yard("Yard"));
-			Game.Start();
+			EditLevel("Yard");
 			GameController controller = Scenes.Controller;
-			controller.ChangeModeEditor();
-			Host.Wait(1);
-			Host.Click("btnToolLevel");
-			Host.Click("btnLoadLevel");
-			ClickRow("Yard");
 			Host.Click("btnToolGuards");
 			Pathfinding.GridGraph grid = (Pathfinding.GridGraph)controller.pathfinding.graphs[0];
 			Assert.Equal(controller.editorLayerMask.value, grid.collision.heightMask.value);
@@ -242,10 +251,8 @@ public class EditorTests
 		Game.Run(static () =>
 		{
 			for (int i = 0; i < 19; i++) Game.Put("StreamingAssets/Maps/UserCreated/Level_" + i + ".txt", Yard("Level " + i));
-			Ref typed = new Ref { Text = "Level 3" };
-			EnterEditorWithTarget();
-			TypeInDialog(typed);
-			Host.Click("btnEditName");
+			EditLevel("Level 0");
+			TypeAt("btnEditName", "Level 3");
 			Host.Click("btnSaveLocal");
 			Assert.Contains(Host.VisibleTexts(), t => t.StartsWith("A level named") && t.Contains("Level_3.txt"));
 			Host.Click("btnOverwriteNo");
@@ -255,17 +262,15 @@ public class EditorTests
 			Host.Click("btnDialogOk");
 			Assert.DoesNotContain("maker-7", File.ReadAllText(UserLevel("Level 3")));
 
-			typed.Text = "Fresh";
-			Host.Click("btnEditName");
+			TypeAt("btnEditName", "Fresh");
 			Host.Click("btnSaveLocal");
 			Host.Click("btnDialogOk");
 			Assert.True(File.Exists(UserLevel("Fresh")));
-			typed.Text = "Fresher";
-			Host.Click("btnEditName");
+			TypeAt("btnEditName", "Fresher");
 			Host.Click("btnSaveLocal");
 			Assert.Contains("Choose a level to overwrite", Host.VisibleTexts());
 			Assert.False(File.Exists(UserLevel("Fresher")));
-			ClickRow("Level 5");
+			Host.Click("Level 5");
 			Host.Click("btnDeleteYes");
 			Assert.Contains("Level saved.", Host.VisibleTexts());
 			Assert.True(File.Exists(UserLevel("Fresher")));
@@ -335,10 +340,8 @@ public class EditorTests
 		Game.Run(static () =>
 		{
 			Game.Put("StreamingAssets/Maps/UserCreated/Yard.txt", Yard("Yard"));
-			Game.Start();
-			GameController controller = Scenes.Controller;
-			controller.SetupEditorLevel(CommunityManager.Instance.UserCreatedLevels.Single());
-			controller.ScanPathfinding(true);
+			EditLevel("Yard");
+			Host.Click("btnToolGuards");
 			Vector3[] waypoints = { new Vector3(-3, 0, 0), new Vector3(3, 0, 0), new Vector3(-3, 0, -3) };
 			WaypointPath done = null;
 			WaypointPath path = new WaypointPath(waypoints, p => done = p);
