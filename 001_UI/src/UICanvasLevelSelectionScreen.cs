@@ -938,6 +938,9 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
         EventSystem.current.SetSelectedGameObject(newSelect);
 
+        if (newSelect == null)
+            ShowInfoData(null, null);
+        gNoLevels.SetActive(btnList.Count == 0);
     }
 
     public void ShowSearchBox()

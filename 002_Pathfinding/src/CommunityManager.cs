@@ -1336,11 +1336,11 @@ public class CommunityManager : MonoBehaviour
                 {
                     List<MapObject> mapObj = ConvertToMapObjects(result);
 
-                    OnLevelRequestComplete(true, mapObj, ERequestType.SearchLevelsByName, ERequestResult.Success, false);
+                    OnLevelRequestComplete(true, mapObj, ERequestType.SearchLevelsByName, ERequestResult.Success, true);
                 }
                 else
                 {
-                    OnLevelRequestComplete(false, null, ERequestType.SearchLevelsByName, ERequestResult.NoResults, false);
+                    OnLevelRequestComplete(false, null, ERequestType.SearchLevelsByName, ERequestResult.NoResults, true);
                 }
             }
         }
@@ -1348,7 +1348,7 @@ public class CommunityManager : MonoBehaviour
         {
             OnNoInternetDetected();
 
-            OnLevelRequestComplete(false, null, ERequestType.SearchLevelsByName, ERequestResult.NoResults, false);
+            OnLevelRequestComplete(false, null, ERequestType.SearchLevelsByName, ERequestResult.NoResults, true);
         }
     }
 
