@@ -1,10 +1,11 @@
-// J8 level selection, J9 community levels and J10 best times and leaderboards; and the rules they
-// rest on: paging, search, rating, best times and reports.
+// J8 level selection, J9 community levels and J10 best times and leaderboards, played from the main
+// menu; and the rules they rest on: paging, search, rating, best times and reports.
 using System;
 using System.IO;
 using System.Linq;
 using Parse;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class LevelSelectionTests
@@ -16,13 +17,14 @@ public class LevelSelectionTests
 		{
 			Game.Put("StreamingAssets/Maps/UserCreated/Hideout.txt", MapText("Hideout", "Quiet rooms"));
 			Game.Start();
-			OtherParts();
-			Win(0, 42);
 			Open();
+			Assert.Equal(new[] { "1-Training Hall" }, Listed());
+			Play();
+			Win();
 			Assert.Equal(new[] { "2-The Corridor", "1-Training Hall" }, Listed());
 			Assert.True(Entry("1-Training Hall").gCompleted.activeSelf);
 			Assert.False(Entry("2-The Corridor").gCompleted.activeSelf);
-			Choose("1-Training Hall");
+			Host.Click("1-Training Hall");
 			Assert.Contains("Par time - 20.00", Host.VisibleTexts());
 			Assert.Contains("Learn to move unseen and reach the target.", Host.VisibleTexts());
 			Texture2D icon = LevelSelect.MapLayoutImage.sprite.texture;
@@ -32,15 +34,18 @@ public class LevelSelectionTests
 			Host.Click("btnLocal");
 			Assert.Equal(new[] { "Hideout" }, Listed());
 			Assert.Contains("By Marian\n\rPar time - 30.00", Host.VisibleTexts());
-			Host.Click("btnRight");
+			Host.Click("Delete");
 			Host.Click("btnDeleteYes");
 			Assert.Empty(Listed());
+			Assert.Equal(new[] { "Local", "No levels" }, Host.VisibleTexts().Intersect(new[] { "Local", "No levels", "Hideout", "Play" }));
 			Assert.False(File.Exists(Game.Data("StreamingAssets/Maps/UserCreated/Hideout.txt")));
 
 			Host.Click("btnCore");
-			Choose("2-The Corridor");
-			EngineHost.PressKey(KeyCode.Return);
-			Assert.Equal("1-####UI_LVL1_TITLE", Played().MapName);
+			Host.Click("2-The Corridor");
+			Host.Press("Return");
+			Host.Wait(1);
+			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
+			Assert.Equal("1-####UI_LVL1_TITLE", Scenes.Controller.currentMapObject.MapName);
 		});
 	}
 
@@ -50,7 +55,6 @@ public class LevelSelectionTests
 		Game.Run(static () =>
 		{
 			Game.Start();
-			OtherParts();
 			MapObject mill = Upload("Old Mill", "Quiet in the forest");
 			Upload("Castle Keep", "Guards at the gate");
 			ParseObject keep = Record("Castle Keep");
@@ -65,57 +69,52 @@ public class LevelSelectionTests
 			keep.SaveAsync();
 
 			Open();
-			Host.Click("btnCommunity");
+			EngineHost.Click(Host.Find("btnCommunity"));
+			EngineHost.Step();
+			Assert.Contains("Please wait", Host.VisibleTexts());
+			Host.Wait(1);
 			Assert.Equal(new[] { "Castle Keep" }, Listed());
-			Assert.True(buffering > 0);
 			Host.Click("btnStaffPicks");
 			Assert.Equal(new[] { "Castle Keep" }, Listed());
-			int loads = 0;
-			Messenger<MapObject>.AddListener(UIEvents.LOAD_LEVEL, map => loads++);
-			EngineHost.Click(GameObject.Find("btnPlay"));
-			Assert.Equal("Castle Keep", Played().MapName);
-			Assert.Equal(1, loads);
-			Assert.Equal("Download complete", GameObject.Find("DownloadStatus").GetComponent<UnityEngine.UI.Text>().text);
+			Play();
+			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
+			Assert.Equal("Castle Keep", Scenes.Controller.currentMapObject.MapName);
 			Assert.True(File.Exists(Game.Data("StreamingAssets/Maps/Community/" + keep.ObjectId + ".txt")));
 		});
 	}
 
 	[Fact]
-	public void ABestTimeIsKeptAndTheLeaderboardShowsTopNearbyAndFriendsTimes()
+	public void AWonLevelsBestTimeIsKeptAndShownWithTheTopNearbyAndFriendsTimes()
 	{
 		Game.Run(static () =>
 		{
 			string steam = Path.Combine(Game.Work, "persistent/Steam/");
 			Directory.CreateDirectory(steam + "leaderboards");
 			File.WriteAllText(steam + "friends.txt", "76561190000000002 Marian\n");
-			File.WriteAllLines(steam + "leaderboards/lbCore_level0.txt", new[] { "k_ELeaderboardSortMethodAscending" }.Concat(Enumerable.Range(1, 7).Select(i => "7656119000000000" + i + " " + i * 10000)));
+			File.WriteAllLines(steam + "leaderboards/lbCore_level0.txt", new[] { "k_ELeaderboardSortMethodAscending" }.Concat(Enumerable.Range(1, 7).Select(i => "7656119000000000" + i + " " + i * 600)));
 			Game.Start();
-			OtherParts();
-			Win(0, 42.5f);
-			Assert.Equal(42.5f, BestTimes()["Core"][CommunityManager.Instance.CoreLevels[0].MapID].AsFloat);
 			Open();
-			Assert.Equal(new[] { "No times yet" }, Times(s => s.txtName));
-			Choose("1-Training Hall");
-			Assert.Equal(new[] { "10.0", "20.0", "30.0", "40.0", "42.5" }, Times(s => s.txtTime));
+			Play();
+			string time = Win();
+			Assert.Equal(time, BestTimes()["Core"][CommunityManager.Instance.CoreLevels[0].MapID].AsFloat.ToString("0.0"));
+			Host.Click("1-Training Hall");
+			Assert.Equal(new[] { "0.6", "1.2", "1.8", "2.4", time }, Times(s => s.txtTime));
 			Host.Click("btnLeaderboardFilter");
-			Assert.Equal(new[] { "30.0", "40.0", "42.5", "50.0", "60.0" }, Times(s => s.txtTime));
-			Choose("2-The Corridor");
-			Assert.Equal(new[] { "No times yet" }, Times(s => s.txtName));
-			Choose("1-Training Hall");
+			Assert.Equal(new[] { "1.8", "2.4", time, "3.0", "3.6" }, Times(s => s.txtTime));
 			Host.Click("btnLeaderboardFilter");
 			Assert.Equal(new[] { "Marian", "Player" }, Times(s => s.txtName));
+			Host.Click("2-The Corridor");
+			Assert.Equal(new[] { "No times yet" }, Times(s => s.txtName));
 
 			// A community level's times are on the community server, beside other players' times.
 			Upload("Castle Keep", "");
 			ParseObject keep = Record("Castle Keep");
-			foreach (int i in new[] { 1, 2, 3, 6 }) OtherPlayersTime(keep, "7656119000000000" + i, i * 10);
-			CommunityManager.Instance.SetTime(new MapObject(keep), 42.5f);
+			foreach (int i in new[] { 1, 2, 3, 6 }) OtherPlayersTime(keep, "7656119000000000" + i, i);
 			Host.Click("btnCommunity");
-			Assert.Equal(new[] { "20.0" }, Times(s => s.txtTime));
 			Host.Click("btnLeaderboardFilter");
-			Assert.Equal(new[] { "10.0", "20.0", "30.0", "42.5", "60.0" }, Times(s => s.txtTime));
-			Host.Click("btnLeaderboardFilter");
-			Assert.Equal(new[] { "30.0", "42.5", "60.0" }, Times(s => s.txtTime));
+			Play();
+			Assert.Equal(time = Win(), BestTimes()["Downloaded"][new MapObject(keep).MapID].AsFloat.ToString("0.0"));
+			Assert.Equal(new[] { "1.0", "2.0", time, "3.0", "6.0" }, Times(s => s.txtTime));
 		});
 	}
 
@@ -126,13 +125,11 @@ public class LevelSelectionTests
 		Game.Run(static () =>
 		{
 			Game.Start();
-			OtherParts();
 			for (int i = 1; i <= 40; i++) Upload("Level " + i.ToString("00"), "");
 		}, work);
 		Game.Run(static () =>
 		{
 			Game.Start();
-			OtherParts();
 			Open();
 			Host.Click("btnCommunity");
 			Assert.Equal(Enumerable.Range(21, 20).Reverse().Select(i => "Level " + i), Listed());
@@ -156,23 +153,22 @@ public class LevelSelectionTests
 			Environment.SetEnvironmentVariable("STEAM_USER_NAME", "Marian");
 			try { Game.Start(); }
 			finally { Environment.SetEnvironmentVariable("STEAM_USER_NAME", null); }
-			OtherParts();
 			Upload("Sherwood Camp", "Tall trees");
 		}, work);
 		Game.Run(static () =>
 		{
 			Game.Start();
-			OtherParts();
 			Upload("Castle Keep", "Guards at the gate");
 			Upload("Old Mill", "Quiet in the forest");
 			Open();
 			Host.Click("btnCommunity");
-			// What the text dialog (issue 3) answers to the Search button.
 			foreach (var (query, found) in new[] { ("KEEP", "Castle Keep"), ("Marian", "Sherwood Camp"), ("forest", "Old Mill"), ("nowhere", null) })
 			{
-				LevelSelect.OnSearch(query);
-				Host.Wait(1);
+				Host.Click("btnSearch");
+				Host.Type(query);
+				Host.Click("btnInputDone");
 				Assert.Equal(found == null ? new string[0] : new[] { found }, Listed());
+				Assert.False(LevelSelect.gNext.activeSelf);
 			}
 			Assert.True(LevelSelect.gNoLevels.activeSelf);
 		}, work);
@@ -185,13 +181,12 @@ public class LevelSelectionTests
 		Game.Run(static () =>
 		{
 			Game.Start();
-			OtherParts();
 			Upload("Castle Keep", "");
 			Open();
 			Host.Click("btnCommunity");
 			foreach (string star in new[] { "btnStar5", "btnStar2" })
 			{
-				Host.Click("btnRight");
+				Host.Click("Rate");
 				Host.Click(star);
 				Host.Click("btnRate");
 			}
@@ -208,20 +203,20 @@ public class LevelSelectionTests
 		Game.Run(static () =>
 		{
 			Game.Start();
-			OtherParts();
-			Win(0, 40);
-			Win(0, 55);
-			Assert.Equal(40, BestTimes()["Core"][CommunityManager.Instance.CoreLevels[0].MapID].AsFloat);
-			Assert.EndsWith(" 40000", File.ReadAllLines(Path.Combine(Game.Work, "persistent/Steam/leaderboards/lbCore_level0.txt"))[1]);
-
+			// What the win (player code) hands on: the level and its time.
+			MapObject core = CommunityManager.Instance.CoreLevels[0];
 			Upload("Castle Keep", "");
 			MapObject keep = new MapObject(Record("Castle Keep"));
-			CommunityManager.Instance.SetTime(keep, 50);
-			Host.Wait(0.5f);
-			CommunityManager.Instance.SetTime(keep, 70);
-			Host.Wait(0.5f);
-			Assert.Equal(50, BestTimes()["Downloaded"][keep.MapID].AsFloat);
-			Assert.Equal(new[] { 50f }, ParseObject.GetQuery("lbCommunityLeaderboard").FindAsync().Result.Select(r => r.Get<float>("levelTime")));
+			foreach (MapObject map in new[] { core, keep })
+				foreach (float time in new[] { 40f, 55f })
+				{
+					CommunityManager.Instance.SetTime(map, time);
+					Host.Wait(0.5f);
+				}
+			Assert.Equal(40, BestTimes()["Core"][core.MapID].AsFloat);
+			Assert.EndsWith(" 40000", File.ReadAllLines(Path.Combine(Game.Work, "persistent/Steam/leaderboards/lbCore_level0.txt"))[1]);
+			Assert.Equal(40, BestTimes()["Downloaded"][keep.MapID].AsFloat);
+			Assert.Equal(new[] { 40f }, ParseObject.GetQuery("lbCommunityLeaderboard").FindAsync().Result.Select(r => r.Get<float>("levelTime")));
 		});
 	}
 
@@ -231,17 +226,18 @@ public class LevelSelectionTests
 		Game.Run(static () =>
 		{
 			Game.Start();
-			OtherParts("Wall missing");
 			Upload("Castle Keep", "");
 			Upload("Old Mill", "");
 			Open();
 			Host.Click("btnCommunity");
-			// The pause menu of the level being played opens the report screen (issue 6).
-			Scenes.Controller.currentMapObject = Entry("Castle Keep").m_map;
-			Scenes.ReportScreen.SetActive(true);
-			Host.Wait(0.5f);
+			Host.Click("Castle Keep");
+			Play();
+			Host.Press("Escape");
+			Host.Click("btnReportLevel");
 			Host.Press("RightArrow");
 			Host.Click("btnReportComment");
+			Host.Type("Wall missing");
+			Host.Click("btnInputDone");
 			Host.Click("btnSendReport");
 			Assert.False(Scenes.ReportScreen.activeSelf);
 
@@ -270,24 +266,9 @@ public class LevelSelectionTests
 			Assert.Equal(new[] { "Hideout" }, NguiListed());
 			Host.Click("NguiLevelButton(Clone)");
 			Assert.Contains("Quiet rooms", Host.VisibleTexts());
-			UICamera.Notify(GameObject.Find("btnPlay"), "OnClick", null);
+			Host.Click("Play");
 			Assert.Equal("Hideout", Scenes.Controller.currentMapObject.MapName);
 		});
-	}
-
-	static int buffering;
-
-	// What other parts put in the scene, standing in here: the buffering overlay, which also
-	// answers the community manager's rating, report and delete events, the text input dialog
-	// (issue 3) typing the given text, and the unlock toast of a completed level.
-	static void OtherParts(string typed = "")
-	{
-		Messenger.AddListener(UIEvents.SHOW_BUFFERING, () => buffering++);
-		Messenger<TextInputDelegate, string>.AddListener(UIEvents.UI_INPUT_TEXT, (answer, initial) => answer(typed));
-		Messenger<string, string>.AddListener(UIEvents.SHOW_UNLOCK, (title, text) => { });
-		CommunityManager.OnLevelRatingComplete += (ok, map, result) => { };
-		CommunityManager.OnLevelReported += (ok, map, result) => { };
-		CommunityManager.OnLevelDeleted += (ok, map, result) => { };
 	}
 
 	static string MapText(string name, string description)
@@ -299,7 +280,7 @@ public class LevelSelectionTests
 		return string.Join("\n", lines);
 	}
 
-	// A level saved in the editor and sent to the community server, as the editor's Save online does.
+	// A level on the community server, sent as the editor's Share online sends it.
 	static MapObject Upload(string name, string description)
 	{
 		string path = Game.Data("StreamingAssets/Maps/UserCreated/" + name + ".txt");
@@ -307,6 +288,7 @@ public class LevelSelectionTests
 		MapObject map = new MapObject(path, ELevelType.UserCreated);
 		UISaveToServer.SaveToServer(map);
 		Host.Wait(0.2f);
+		Host.Click("btnDialogOk");
 		return map;
 	}
 
@@ -327,24 +309,36 @@ public class LevelSelectionTests
 		return ParseObject.GetQuery("mapObject").WhereEqualTo("mapName", name).FirstOrDefaultAsync().Result;
 	}
 
-	// A won level, as GameController.WinMap records it (its level-complete screen is issue 6's).
-	static void Win(int level, float time)
-	{
-		MapObject map = CommunityManager.Instance.CoreLevels[level];
-		ProgressionManager.PrepareForNewLevel(map);
-		ProgressionManager.CheckMapProgression(map, time);
-		Host.Wait(0.5f);
-	}
-
 	static SimpleJSON.JSONNode BestTimes()
 	{
 		return SimpleJSON.JSONNode.LoadFromBase64(File.ReadAllText(Path.Combine(Game.Work, "persistent/par.vol")));
 	}
 
+	// From the title screen to the main menu's Play.
 	static void Open()
 	{
-		Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.LevelSelection);
+		Host.Press("Return");
+		Host.Click("btnLevelSelect");
+	}
+
+	// Play on the selected level, holding to skip the story's opening cutscene when it comes first.
+	static void Play()
+	{
+		Host.Click("btnPlay");
+		if (Host.ActiveScreen == UIScreens.Cutscene) Host.Hold("contextAction", 1.2f);
+		Host.Wait(3);
+	}
+
+	// The win (reaching the target is player code, not here), then Continue back to the level
+	// selection; gives the time shown.
+	static string Win()
+	{
+		Scenes.Controller.changeMode(mode.WinMap);
 		Host.Wait(1);
+		string time = Host.Find("txtCompletionTime").GetComponent<Text>().text;
+		Host.Click("btnContinue");
+		Host.Wait(1);
+		return time;
 	}
 
 	static UICanvasLevelSelectionScreen LevelSelect
@@ -362,22 +356,7 @@ public class LevelSelectionTests
 		return GameObject.Find("LevelList").GetComponentsInChildren<UIBtnLevelSelection>().Single(b => b.mapName.text == name);
 	}
 
-	// A level picked with the mouse: its list entry is clicked.
-	static void Choose(string name)
-	{
-		EngineHost.Click(Entry(name).gameObject);
-		Host.Wait(1);
-	}
-
-	// The level handed to GameController by Play (its loading screen and level building are issue 6's,
-	// so the frames stop there).
-	static MapObject Played()
-	{
-		for (int i = 0; i < 10 && Scenes.Controller.currentMapObject == null; i++) EngineHost.Step();
-		return Scenes.Controller.currentMapObject;
-	}
-
-	static string[] Times(Func<UILeaderboardValue, UnityEngine.UI.Text> column)
+	static string[] Times(Func<UILeaderboardValue, Text> column)
 	{
 		return LevelSelect.LeaderboardSlots.Where(s => s.gameObject.activeSelf).Select(s => column(s).text).ToArray();
 	}
