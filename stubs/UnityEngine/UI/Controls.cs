@@ -152,7 +152,7 @@ namespace UnityEngine.UI
 		[SerializeField] protected string m_Text = "";
 		[SerializeField] OnChangeEvent m_OnValueChange = new OnChangeEvent();
 		[SerializeField] SubmitEvent m_EndEdit = new SubmitEvent();
-		bool m_Focused;
+		bool m_Focused, m_AllSelected;
 
 		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
 		public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
@@ -182,7 +182,8 @@ namespace UnityEngine.UI
 			if (m_Placeholder != null) m_Placeholder.enabled = m_Text.Length == 0;
 		}
 
-		public void ActivateInputField() { if (IsActive() && IsInteractable()) m_Focused = true; }
+		// Focusing selects all the text, so the first character typed replaces it.
+		public void ActivateInputField() { if (IsActive() && IsInteractable() && !m_Focused) m_Focused = m_AllSelected = true; }
 
 		// Ends the edit: onEndEdit hears the text.
 		public void DeactivateInputField()
@@ -210,8 +211,9 @@ namespace UnityEngine.UI
 			foreach (char c in s)
 			{
 				if (c == '\n' || c == '\r') { DeactivateInputField(); break; }
-				if (c == '\b') { if (m_Text.Length > 0) text = m_Text.Substring(0, m_Text.Length - 1); }
-				else if (!char.IsControl(c)) text = m_Text + c;
+				if (c == '\b') { if (m_Text.Length > 0) text = m_AllSelected ? "" : m_Text.Substring(0, m_Text.Length - 1); }
+				else if (!char.IsControl(c)) text = (m_AllSelected ? "" : m_Text) + c;
+				m_AllSelected = false;
 			}
 			eventData.Use();
 		}
