@@ -131,9 +131,11 @@ namespace UnityEngine
 			}
 			foreach (var k in g.tr.kids.ToArray()) if (k.go.activeSelf && g.activeInHierarchy) Activate(k.go);
 		}
-		// Leaving the active hierarchy: OnDisable, and coroutines stop.
+		// Leaving the active hierarchy: OnDisable, and coroutines stop. The children that were active go
+		// too, even if an OnDisable switches them off on the way.
 		internal static void Deactivate(GameObject g)
 		{
+			var kids = g.tr.kids.FindAll(k => k.go.activeSelf);
 			foreach (var c in g.comps.ToArray())
 			{
 				var b = c as Behaviour;
@@ -141,7 +143,7 @@ namespace UnityEngine
 				if (b.live) b.Disable();
 				b.Halt(false);
 			}
-			foreach (var k in g.tr.kids.ToArray()) if (k.go.activeSelf) Deactivate(k.go);
+			foreach (var k in kids) Deactivate(k.go);
 		}
 	}
 }
