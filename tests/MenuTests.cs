@@ -8,7 +8,7 @@ using Xunit;
 public class MenuTests
 {
 	[Fact]
-	public void TheMenusLeadFromTheLogoToTheCreditsAndOut()
+	public void TheMenusLeadFromTheLogoToEveryScreenAndBackAndOut()
 	{
 		Game.Run(static () =>
 		{
@@ -17,6 +17,17 @@ public class MenuTests
 			Assert.Equal(UIScreens.MainMenu, Host.ActiveScreen);
 			Assert.Contains("Back", Host.VisibleTexts());
 			Assert.Contains("Scroll", Host.VisibleTexts());
+			Host.Click("btnSettings");
+			Assert.Equal(UIScreens.SettingsScreen, Host.ActiveScreen);
+			Host.Press("Escape");
+			Host.Click("btnLevelSelect");
+			Assert.Equal(UIScreens.LevelSelection, Host.ActiveScreen);
+			Host.Press("Escape");
+			Host.Click("btnEditor");
+			Assert.Equal(UIScreens.LevelEditor, Host.ActiveScreen);
+			Host.Press("Escape");
+			Host.Click("btnDiscardYes");
+			Assert.Equal(UIScreens.MainMenu, Host.ActiveScreen);
 			EngineHost.Click(Host.Find("btnCredits"));
 			EngineHost.Step();
 			Assert.Contains(AudioController.GetPlayingAudioObjects(), a => a.audioID == "sfx_hud_select");
@@ -40,52 +51,51 @@ public class MenuTests
 		Game.Run(static () =>
 		{
 			Game.Start();
-			int closed = 0;
-			UIEventManager.ShowDialog("Saved", "Your level was saved.", () => closed++);
-			Host.Wait(0.5f);
-			Assert.Contains("Your level was saved.", Host.VisibleTexts());
 			Host.Press("Return");
-			Assert.Equal(1, closed);
-			Assert.DoesNotContain("Your level was saved.", Host.VisibleTexts());
-			Assert.Equal(UIScreens.LogoScreen, Host.ActiveScreen);
-
-			// The text input blocks the pad buttons until Done hands the text over.
-			string typed = null;
-			Messenger<TextInputDelegate, string>.Broadcast(UIEvents.UI_INPUT_TEXT, s => typed = s, "");
+			Host.Click("btnEditor");
+			Host.Click("Level");
+			// Typing replaces the name; the editor's keys wait until Done hands the text over.
+			Host.Click("btnEditName");
 			Host.Type("Night Watch");
-			Host.Press("Return");
-			Assert.Equal(UIScreens.LogoScreen, Host.ActiveScreen);
+			Host.Press("Escape");
+			Assert.DoesNotContain("Discard this level and leave the editor?", Host.VisibleTexts());
 			Host.Click("btnInputDone");
-			Assert.Equal("Night Watch", typed);
-			Assert.DoesNotContain("Night Watch", Host.VisibleTexts());
+			Assert.Equal("Night Watch", Scenes.Controller.mapData.MapName);
+			Assert.Contains("Night Watch", Host.VisibleTexts());
+			Host.Click("btnSaveLocal");
+			Assert.Contains("Add an exit to the level before saving.", Host.VisibleTexts());
+			Host.Press("Return");
+			Assert.DoesNotContain("Add an exit to the level before saving.", Host.VisibleTexts());
+			Assert.Equal("btnSaveLocal", EventSystem.current.currentSelectedGameObject.name);
+			Host.Press("Escape");
+			Host.Click("btnDiscardYes");
 
-			Transform toasts = Host.Find("UnlockWindow").transform;
-			UIEventManager.ShowUnlock("Unlocked", "The Banker");
-			AchievementManager.UnlockAchievement(EAchievementID.ACH_Story25Percent);
+			// The NGUI level select's request shows a wait box, then a timed error box.
+			Host.Execute("ngui");
+			Host.Click("tabCommunity");
+			Assert.Contains("ERROR\nNo levels with that name", Host.VisibleTexts());
 			Host.Wait(1.5f);
-			Assert.Equal(2, toasts.childCount);
-			Assert.Contains("The Banker", Host.VisibleTexts());
-			Assert.Contains("ACH_Story25Percent", Host.VisibleTexts());
-			Host.Wait(2);
-			Assert.Equal(0, toasts.childCount);
+			Assert.DoesNotContain("ERROR\nNo levels with that name", Host.VisibleTexts());
+			Host.Execute("ngui");
 
-			CanvasGroup buffering = Host.Find("BufferingScreen").GetComponent<CanvasGroup>();
-			CommunityManager.Instance.RequestAllLevels();
+			Host.Click("btnLevelSelect");
+			EngineHost.Click(Host.Find("btnCommunity"));
 			EngineHost.Step();
 			Assert.Contains("Please wait", Host.VisibleTexts());
 			Host.Wait(2);
-			Assert.Equal(0, buffering.alpha);
+			Assert.Equal(0, Host.Find("BufferingScreen").GetComponent<CanvasGroup>().alpha);
 
-			Scenes.Ngui.SetActive(true);
-			UIEventManager.ShowDialog("Error", "Map already exists", 1f);
-			Host.Wait(0.5f);
-			Assert.Contains("ERROR\nMap already exists", Host.VisibleTexts());
-			Host.Wait(1);
-			Assert.DoesNotContain("ERROR\nMap already exists", Host.VisibleTexts());
-			UIEventManager.ShowDialog("Please Wait", "Requesting Levels", 30f);
-			UIEventManager.HideDialog();
-			Host.Wait(0.5f);
-			Assert.DoesNotContain("PLEASE WAIT\nRequesting Levels", Host.VisibleTexts());
+			Transform toasts = Host.Find("UnlockWindow").transform;
+			Host.Click("btnCore");
+			PlayTheFirstLevel();
+			AchievementManager.UnlockAchievement(EAchievementID.ACH_Story25Percent); // as the statistics unlock one
+			Scenes.Controller.changeMode(mode.WinMap); // the player's reaching the target, not in this code
+			Host.Wait(1.5f);
+			Assert.Equal(2, toasts.childCount);
+			Assert.Contains("The Corridor", Host.VisibleTexts());
+			Assert.Contains("ACH_Story25Percent", Host.VisibleTexts());
+			Host.Wait(2);
+			Assert.Equal(0, toasts.childCount);
 		});
 	}
 
@@ -166,7 +176,7 @@ public class MenuTests
 			EngineHost.Step();
 			Assert.Equal(new Color(1, 1, 0, guide.alpha), GUI.color);
 
-			Scenes.Ngui.SetActive(true);
+			Host.Execute("ngui");
 			ContextTutorialUI hint = Host.Find("TutorialHint").GetComponent<ContextTutorialUI>();
 			hint.SetTutorialDisplay("Press Space to hide");
 			Assert.Contains("Press Space to hide", Host.VisibleTexts());
@@ -189,6 +199,7 @@ public class MenuTests
 		return v;
 	}
 
+	// Resuming from the pause menu asks for the in-game screen, which is open: it keeps its item icon.
 	[Fact]
 	public void AScreenThatIsAlreadyOpenIsNotOpenedAgain()
 	{
@@ -196,13 +207,22 @@ public class MenuTests
 		{
 			Game.Start();
 			Host.Press("Return");
-			Host.Press("DownArrow");
-			Assert.Equal("btnEditor", EventSystem.current.currentSelectedGameObject.name);
-			Messenger<UIScreens>.Broadcast(UIEvents.SHOW_SCREEN, UIScreens.MainMenu);
-			Host.Wait(1);
-			Assert.Equal("btnEditor", EventSystem.current.currentSelectedGameObject.name);
-			Assert.Contains("Back", Host.VisibleTexts());
+			Host.Click("btnLevelSelect");
+			PlayTheFirstLevel();
+			UIEventTriggers.InGameSetActionIcon("BUGLE"); // the player's picking up a gadget
+			Host.Press("pause");
+			Host.Click("btnResume");
+			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
+			Assert.Equal("Item_BUGLE", Host.Find("ItemIcon").GetComponent<Image>().sprite.name);
 		});
+	}
+
+	// Play on the level selection, then a hold of the context key skips the opening cutscene.
+	static void PlayTheFirstLevel()
+	{
+		Host.Click("btnPlay");
+		Host.Hold("contextAction", 1.2f);
+		Host.Wait(2);
 	}
 
 	[Fact]
@@ -218,7 +238,7 @@ public class MenuTests
 			UIEventManager.ShowDialog("Uploading", "Please wait", null);
 			UIEventManager.HideDialog();
 			Assert.Equal(1, runs);
-			Scenes.Ngui.SetActive(true);
+			Host.Execute("ngui");
 			UIEventManager.ShowDialog("Uploading", "Please wait", null);
 			UIEventManager.HideDialog();
 			UIEventManager.HideDialog();
@@ -228,17 +248,12 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ATimedDialogHidesItselfAfterItsTimeButNotALaterDialog()
+	public void ATimedDialogsTimeDoesNotHideALaterDialog()
 	{
 		Game.Run(static () =>
 		{
 			Game.Start();
-			Scenes.Ngui.SetActive(true);
-			UIEventManager.ShowDialog("Error", "Level Download Failed", 2f);
-			Host.Wait(1);
-			Assert.Contains("ERROR\nLevel Download Failed", Host.VisibleTexts());
-			Host.Wait(1.5f);
-			Assert.DoesNotContain("ERROR\nLevel Download Failed", Host.VisibleTexts());
+			Host.Execute("ngui");
 			UIEventManager.ShowDialog("Error", "No levels with that name", 1f);
 			UIEventManager.ShowDialog("Saved", "Your level was saved.", () => { });
 			Host.Wait(2);
