@@ -155,7 +155,7 @@ public static partial class Scenes
 		report.gInitialSelection = slider;
 		report.txtReport = Ui.Button(go.transform, "btnReportComment", "", report.OnReportButtonPressed).GetComponentInChildren<Text>(true);
 		Ui.Button(go.transform, "btnSendReport", "Send", report.SendReport);
-		Ui.Button(go.transform, "btnCancelReport", "Cancel", report.HideReport);
+		PadButton(Ui.Button(go.transform, "btnCancelReport", "Cancel", report.HideReport), "menuBack");
 		return go;
 	}
 
