@@ -64,6 +64,30 @@ static class Game
 		Host.Start(Work);
 	}
 
+	// From the title screen through the main menu's Play to the level selection.
+	public static void OpenLevelSelection()
+	{
+		Host.Press("Return");
+		Host.Click("btnLevelSelect");
+	}
+
+	// Play on the level selection (on the given level, if any), holding to skip a story cutscene that
+	// comes first.
+	public static void Play(string level = null)
+	{
+		if (level != null) Host.Click(level);
+		Host.Click("btnPlay");
+		if (Host.ActiveScreen == UIScreens.Cutscene) Host.Hold("contextAction", 1.2f);
+		Host.Wait(3);
+	}
+
+	// The win: reaching the target is player code, not in this code.
+	public static void Win()
+	{
+		Scenes.Controller.changeMode(mode.WinMap);
+		Host.Wait(1);
+	}
+
 	public static string Data(string path)
 	{
 		return Path.Combine(Work, "Assets", path);

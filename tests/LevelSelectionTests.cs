@@ -17,9 +17,9 @@ public class LevelSelectionTests
 		{
 			Game.Put("StreamingAssets/Maps/UserCreated/Hideout.txt", MapText("Hideout", "Quiet rooms"));
 			Game.Start();
-			Open();
+			Game.OpenLevelSelection();
 			Assert.Equal(new[] { "1-Training Hall" }, Listed());
-			Play();
+			Game.Play();
 			Win();
 			Assert.Equal(new[] { "2-The Corridor", "1-Training Hall" }, Listed());
 			Assert.True(Entry("1-Training Hall").gCompleted.activeSelf);
@@ -68,7 +68,7 @@ public class LevelSelectionTests
 			keep["staffPick"] = true; // as the staff mark a level on the server
 			keep.SaveAsync();
 
-			Open();
+			Game.OpenLevelSelection();
 			EngineHost.Click(Host.Find("btnCommunity"));
 			EngineHost.Step();
 			Assert.Contains("Please wait", Host.VisibleTexts());
@@ -76,7 +76,7 @@ public class LevelSelectionTests
 			Assert.Equal(new[] { "Castle Keep" }, Listed());
 			Host.Click("btnStaffPicks");
 			Assert.Equal(new[] { "Castle Keep" }, Listed());
-			Play();
+			Game.Play();
 			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
 			Assert.Equal("Castle Keep", Scenes.Controller.currentMapObject.MapName);
 			Assert.True(File.Exists(Game.Data("StreamingAssets/Maps/Community/" + keep.ObjectId + ".txt")));
@@ -93,8 +93,8 @@ public class LevelSelectionTests
 			File.WriteAllText(steam + "friends.txt", "76561190000000002 Marian\n");
 			File.WriteAllLines(steam + "leaderboards/lbCore_level0.txt", new[] { "k_ELeaderboardSortMethodAscending" }.Concat(Enumerable.Range(1, 7).Select(i => "7656119000000000" + i + " " + i * 600)));
 			Game.Start();
-			Open();
-			Play();
+			Game.OpenLevelSelection();
+			Game.Play();
 			string time = Win();
 			Assert.Equal(time, BestTimes()["Core"][CommunityManager.Instance.CoreLevels[0].MapID].AsFloat.ToString("0.0"));
 			Host.Click("1-Training Hall");
@@ -112,7 +112,7 @@ public class LevelSelectionTests
 			foreach (int i in new[] { 1, 2, 3, 6 }) OtherPlayersTime(keep, "7656119000000000" + i, i);
 			Host.Click("btnCommunity");
 			Host.Click("btnLeaderboardFilter");
-			Play();
+			Game.Play();
 			Assert.Equal(time = Win(), BestTimes()["Downloaded"][new MapObject(keep).MapID].AsFloat.ToString("0.0"));
 			Assert.Equal(new[] { "1.0", "2.0", time, "3.0", "6.0" }, Times(s => s.txtTime));
 		});
@@ -130,7 +130,7 @@ public class LevelSelectionTests
 		Game.Run(static () =>
 		{
 			Game.Start();
-			Open();
+			Game.OpenLevelSelection();
 			Host.Click("btnCommunity");
 			Assert.Equal(Enumerable.Range(21, 20).Reverse().Select(i => "Level " + i), Listed());
 			Assert.True(LevelSelect.gNext.activeSelf);
@@ -160,7 +160,7 @@ public class LevelSelectionTests
 			Game.Start();
 			Upload("Castle Keep", "Guards at the gate");
 			Upload("Old Mill", "Quiet in the forest");
-			Open();
+			Game.OpenLevelSelection();
 			Host.Click("btnCommunity");
 			foreach (var (query, found) in new[] { ("KEEP", "Castle Keep"), ("Marian", "Sherwood Camp"), ("forest", "Old Mill"), ("nowhere", null) })
 			{
@@ -182,7 +182,7 @@ public class LevelSelectionTests
 		{
 			Game.Start();
 			Upload("Castle Keep", "");
-			Open();
+			Game.OpenLevelSelection();
 			Host.Click("btnCommunity");
 			foreach (string star in new[] { "btnStar5", "btnStar2" })
 			{
@@ -228,10 +228,10 @@ public class LevelSelectionTests
 			Game.Start();
 			Upload("Castle Keep", "");
 			Upload("Old Mill", "");
-			Open();
+			Game.OpenLevelSelection();
 			Host.Click("btnCommunity");
 			Host.Click("Castle Keep");
-			Play();
+			Game.Play();
 			Host.Press("Escape");
 			Host.Click("btnReportLevel");
 			Host.Press("RightArrow");
@@ -314,27 +314,11 @@ public class LevelSelectionTests
 		return SimpleJSON.JSONNode.LoadFromBase64(File.ReadAllText(Path.Combine(Game.Work, "persistent/par.vol")));
 	}
 
-	// From the title screen to the main menu's Play.
-	static void Open()
-	{
-		Host.Press("Return");
-		Host.Click("btnLevelSelect");
-	}
-
-	// Play on the selected level, holding to skip the story's opening cutscene when it comes first.
-	static void Play()
-	{
-		Host.Click("btnPlay");
-		if (Host.ActiveScreen == UIScreens.Cutscene) Host.Hold("contextAction", 1.2f);
-		Host.Wait(3);
-	}
-
 	// The win (reaching the target is player code, not here), then Continue back to the level
 	// selection; gives the time shown.
 	static string Win()
 	{
-		Scenes.Controller.changeMode(mode.WinMap);
-		Host.Wait(1);
+		Game.Win();
 		string time = Host.Find("txtCompletionTime").GetComponent<Text>().text;
 		Host.Click("btnContinue");
 		Host.Wait(1);

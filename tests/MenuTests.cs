@@ -87,7 +87,7 @@ public class MenuTests
 
 			Transform toasts = Host.Find("UnlockWindow").transform;
 			Host.Click("btnCore");
-			PlayTheFirstLevel();
+			Game.Play();
 			AchievementManager.UnlockAchievement(EAchievementID.ACH_Story25Percent); // as the statistics unlock one
 			Scenes.Controller.changeMode(mode.WinMap); // the player's reaching the target, not in this code
 			Host.Wait(1.5f);
@@ -208,21 +208,13 @@ public class MenuTests
 			Game.Start();
 			Host.Press("Return");
 			Host.Click("btnLevelSelect");
-			PlayTheFirstLevel();
+			Game.Play();
 			UIEventTriggers.InGameSetActionIcon("BUGLE"); // the player's picking up a gadget
 			Host.Press("pause");
 			Host.Click("btnResume");
 			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
 			Assert.Equal("Item_BUGLE", Host.Find("ItemIcon").GetComponent<Image>().sprite.name);
 		});
-	}
-
-	// Play on the level selection, then a hold of the context key skips the opening cutscene.
-	static void PlayTheFirstLevel()
-	{
-		Host.Click("btnPlay");
-		Host.Hold("contextAction", 1.2f);
-		Host.Wait(2);
 	}
 
 	[Fact]

@@ -17,23 +17,7 @@ public class PlayTests
 	static void Start()
 	{
 		Game.Start();
-		Host.Press("Return");
-		Host.Click("btnLevelSelect");
-	}
-
-	// Plays a level chosen in the level selection, skipping a cutscene that comes first.
-	static void Play(string level)
-	{
-		Host.Click(level);
-		Host.Click("btnPlay");
-		if (Host.ActiveScreen == UIScreens.Cutscene) Host.Hold("contextAction", 1.2f);
-		Host.Wait(2);
-	}
-
-	static void Win()
-	{
-		Scenes.Controller.changeMode(mode.WinMap);
-		Host.Wait(1);
+		Game.OpenLevelSelection();
 	}
 
 	// The unlock toasts on screen.
@@ -134,10 +118,10 @@ public class PlayTests
 			Game.Put("StreamingAssets/Maps/UserCreated/Castle Keep.txt", string.Join("\n", keep));
 			Start();
 			MapObject map = CommunityManager.Instance.CoreLevels[0];
-			Play("1-Training Hall");
+			Game.Play("1-Training Hall");
 			Host.Wait(3);
 			string time = Shown<Text>("txtTime").text;
-			Win();
+			Game.Win();
 			Assert.Equal(UIScreens.LevelCompleted, Host.ActiveScreen);
 			Assert.Equal(time, Shown<Text>("txtCompletionTime").text);
 			Assert.Equal("20.0", Shown<Text>("txtParTime").text);
@@ -161,14 +145,14 @@ public class PlayTests
 			Host.Wait(1);
 			Host.Click("btnDialogOk");
 			Host.Click("btnCommunity");
-			Play("Castle Keep");
+			Game.Play("Castle Keep");
 			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
 			Host.Press("pause");
 			Host.Click("btnReportLevel");
 			Assert.Contains("Send", Host.VisibleTexts());
 			Host.Click("btnCancelReport");
 			Host.Click("btnResume");
-			Win();
+			Game.Win();
 			Host.Click("btnRate5");
 			Host.Click("btnContinue");
 			Assert.Equal(4, ParseObject.GetQuery("mapObject").WhereEqualTo("mapName", "Castle Keep").FirstAsync().Result.Get<float>("mapStarRating"));
@@ -182,7 +166,7 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play("1-Training Hall");
+			Game.Play("1-Training Hall");
 			Assert.Equal("track7", ProgressionManager.DetermineLevelMusic());
 			Assert.False(ProgressionManager.IsLevelMuted());
 			Assert.Equal("The Bugle makes a noise that draws guards. Press {USEACTION} to sound it.", ProgressionManager.GetTutorialText("bugle(Clone)"));
@@ -203,7 +187,7 @@ public class PlayTests
 			Assert.DoesNotContain("Alan", Host.VisibleTexts());
 			Assert.True(Saved("progression.vol")["Dialogue"]["d0"]["HasBeenPlayed"].AsBool);
 			Assert.True(ProgressionManager.ShowTutorial("bugle(Clone)"));
-			Win();
+			Game.Win();
 			Assert.False(ProgressionManager.ShowTutorial("bugle(Clone)"));
 		});
 	}
@@ -215,7 +199,7 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play("1-Training Hall");
+			Game.Play("1-Training Hall");
 			List<EAchievementID> unlocked = new List<EAchievementID>();
 			AchievementManager.OnAchievementUnlocked += unlocked.Add;
 			for (int i = 0; i < 49; i++) AchievementManager.RegisterGadgetUsage("Bugle");
@@ -228,7 +212,7 @@ public class PlayTests
 			Assert.Equal(new[] { "ACH_Bugle50Times", "ACH_Play20Minutes" }, File.ReadAllLines(Path.Combine(Game.Work, "persistent/Steam/achievements.txt")));
 			Host.Wait(1);
 			Assert.Equal(new[] { "ACH_Bugle50Times: Achievement Description", "ACH_Play20Minutes: Achievement Description" }, Toasts());
-			Win();
+			Game.Win();
 		}, work);
 		Game.Run(static () =>
 		{
@@ -248,13 +232,13 @@ public class PlayTests
 		{
 			Start();
 			MapObject map = CommunityManager.Instance.CoreLevels[0];
-			Play("1-Training Hall");
-			Win();
+			Game.Play("1-Training Hall");
+			Game.Win();
 			float best = CommunityManager.Instance.GetBestTime(map);
 			Host.Click("btnContinue");
-			Play("1-Training Hall");
+			Game.Play("1-Training Hall");
 			Host.Wait(2);
-			Win();
+			Game.Win();
 			Assert.Equal(1, ProgressionManager.CoreMapsCompleted);
 			Assert.Equal(1, ProgressionManager.TotalMapsCompleted);
 			Assert.Single(Saved("progression.vol")["Progression"]["mapsCompleted"].Childs);
@@ -272,13 +256,13 @@ public class PlayTests
 			Start();
 			ProgressionManager.CoreMapsCompleted = 23;
 			ProgressionManager.TotalMapsCompleted = 98;
-			Play("1-Training Hall");
-			Win();
+			Game.Play("1-Training Hall");
+			Game.Win();
 			Assert.Equal(EAchievementStatus.Locked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story25Percent));
 			Assert.False(ProgressionManager.CharacterUnlocked(ECharacter.Alan));
 			Host.Click("btnContinue");
-			Play("2-The Corridor");
-			Win();
+			Game.Play("2-The Corridor");
+			Game.Win();
 			Assert.Equal(EAchievementStatus.Unlocked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story25Percent));
 			Assert.Equal(EAchievementStatus.Locked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Story50Percent));
 			Assert.True(ProgressionManager.CharacterUnlocked(ECharacter.Alan));
@@ -300,7 +284,7 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play("1-Training Hall");
+			Game.Play("1-Training Hall");
 			Host.Press("pause");
 			float time = LevelTime();
 			Host.Wait(3);
@@ -322,7 +306,7 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play("1-Training Hall");
+			Game.Play("1-Training Hall");
 			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
 			Host.Click("btnCloseText");
 			Host.Wait(8);
@@ -345,7 +329,7 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play("1-Training Hall");
+			Game.Play("1-Training Hall");
 			List<EAchievementID> unlocked = new List<EAchievementID>();
 			AchievementManager.OnAchievementUnlocked += unlocked.Add;
 			AchievementManager.ModifyStatistic("deathCount", 1);
@@ -365,8 +349,8 @@ public class PlayTests
 		Game.Run(static () =>
 		{
 			Start();
-			Play("1-Training Hall");
-			Win();
+			Game.Play("1-Training Hall");
+			Game.Win();
 		}, work);
 		Game.Run(static () =>
 		{
