@@ -24,6 +24,23 @@ namespace UnityEngine
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 		public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
 		public bool ignoreParentGroups { get { return m_IgnoreParentGroups; } set { m_IgnoreParentGroups = value; } }
+
+		// Whether every enabled group from t upwards (up to one that ignores its parents) allows what is asked.
+		internal static bool AllAllow(Transform t, System.Func<CanvasGroup, bool> allows)
+		{
+			for (; t != null; t = t.parent)
+			{
+				bool stop = false;
+				foreach (var g in t.GetComponents<CanvasGroup>())
+				{
+					if (!g.enabled) continue;
+					if (!allows(g)) return false;
+					stop |= g.ignoreParentGroups;
+				}
+				if (stop) break;
+			}
+			return true;
+		}
 	}
 }
 

@@ -37,18 +37,7 @@ namespace UnityEngine.EventSystems
 			for (UI.Graphic g; go != null && (g = go.GetComponent<UI.Graphic>()) != null && !g.raycastTarget; )
 				go = go.transform.parent != null ? go.transform.parent.gameObject : null;
 			if (go == null || !go.activeInHierarchy) return null;
-			for (var t = go.transform; t != null; t = t.parent)
-			{
-				bool stop = false;
-				foreach (var g in t.GetComponents<CanvasGroup>())
-				{
-					if (!g.enabled) continue;
-					if (!g.blocksRaycasts) return null;
-					stop |= g.ignoreParentGroups;
-				}
-				if (stop) break;
-			}
-			return go;
+			return CanvasGroup.AllAllow(go.transform, g => g.blocksRaycasts) ? go : null;
 		}
 
 		// Moves the hover to over (exit for objects left, enter for objects newly under the pointer, parents included).

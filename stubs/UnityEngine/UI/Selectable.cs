@@ -59,19 +59,7 @@ namespace UnityEngine.UI
 		// Own flag, and every enabled CanvasGroup above up to one that ignores its parents.
 		public virtual bool IsInteractable()
 		{
-			if (!m_Interactable) return false;
-			for (var t = transform; t != null; t = t.parent)
-			{
-				bool stop = false;
-				foreach (var g in t.GetComponents<CanvasGroup>())
-				{
-					if (!g.enabled) continue;
-					if (!g.interactable) return false;
-					stop |= g.ignoreParentGroups;
-				}
-				if (stop) break;
-			}
-			return true;
+			return m_Interactable && CanvasGroup.AllAllow(transform, g => g.interactable);
 		}
 
 		protected override void Awake() { base.Awake(); if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>(); }
