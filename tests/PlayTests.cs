@@ -109,6 +109,29 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void AStoryResetPlaysTheOpeningCutsceneAgain()
+	{
+		Game.Run(static () =>
+		{
+			Start();
+			Game.Play("1-Training Hall");
+			Host.Press("pause");
+			Host.Click("btnExitLevel");
+			Host.Press("Escape");
+			Host.Click("btnSettings");
+			Host.Click("btnBasicSettings");
+			Host.Click("btnResetStory");
+			Host.Click("btnYes");
+			Host.Press("Escape");
+			Host.Press("Return");
+			Host.Press("Escape");
+			Host.Click("btnLevelSelect");
+			Host.Click("btnPlay");
+			Assert.Equal(UIScreens.Cutscene, Host.ActiveScreen);
+		});
+	}
+
+	[Fact]
 	public void WinningALevelRecordsItAndOpensTheLevelCompleteScreen()
 	{
 		Game.Run(static () =>
@@ -275,6 +298,7 @@ public class PlayTests
 			Assert.Equal(UIScreens.LevelSelection, Host.ActiveScreen);
 			Assert.True(ProgressionManager.HasCutsceneBeenPlayed("Vol_Cutscene03"));
 			Assert.True(Saved("progression.vol")["FinalCutscenePlayed"].AsBool);
+			Assert.Equal((Color)new Color32(224, 224, 224, 255), SettingsManager.Settings.GetCharacterCustomization("Alan").ColorThree);
 		});
 	}
 
@@ -335,10 +359,11 @@ public class PlayTests
 			AchievementManager.ModifyStatistic("deathCount", 1);
 			AchievementManager.ModifyStatistic("deathCount", 1);
 			for (int i = 0; i < 30; i++) AchievementManager.RegisterGadgetUsage("Veil");
-			Assert.Equal(new[] { EAchievementID.ACH_DieOnce, EAchievementID.ACH_Invisible30Times }, unlocked);
+			for (int i = 0; i < 40; i++) AchievementManager.RegisterGadgetUsage("Figment");
+			Assert.Equal(new[] { EAchievementID.ACH_DieOnce, EAchievementID.ACH_Invisible30Times, EAchievementID.ACH_Fire40Figments }, unlocked);
 			Assert.Equal(EAchievementStatus.Unlocked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_DieOnce));
 			Assert.Equal(EAchievementStatus.Locked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Disguise100Times));
-			Assert.Equal(new[] { EAchievementID.ACH_DieOnce, EAchievementID.ACH_Invisible30Times }, AchievementManager.GetUnlockedAchievements());
+			Assert.Equal(new[] { EAchievementID.ACH_DieOnce, EAchievementID.ACH_Invisible30Times, EAchievementID.ACH_Fire40Figments }, AchievementManager.GetUnlockedAchievements());
 		});
 	}
 

@@ -193,6 +193,7 @@ public class SettingsTests
 	[Fact]
 	public void ALanguageSwitchRelabelsTheScreensAndSubtitles()
 	{
+		string work = Game.NewFolder();
 		Game.Run(static () =>
 		{
 			string[] english = File.ReadAllLines(Path.Combine(Host.Root, "Assets/StreamingAssets/Languages/English.lang"));
@@ -200,17 +201,31 @@ public class SettingsTests
 			Game.Start();
 			Host.Execute("ngui");
 			Host.Click("btnCustomize");
-			Open("btnBasicSettings");
+			Open("btnControls");
+			Host.Click("btnLeft");
+			Host.Click("btnBasicSettings");
 			Host.Click("Language");
 			Host.Press("RightArrow");
 			Assert.Equal("SECOND", LanguagesDatabase.GetActiveLanguage());
 			Assert.Contains("2:Apply", Host.VisibleTexts());
 			Assert.Contains("2:Back", Host.VisibleTexts());
+			Assert.Contains("2:Limited 2:(fewer checkpoints)", Host.VisibleTexts());
 			Assert.StartsWith("2:", SubtitleManager.Instance.GetSubtitlesForDialogue("VO_FULL_STORYDIALOGUE1")[0].SubtitleText);
 			Host.Click("btnRight");
 			Host.Click("btnKeep");
 			Assert.Contains("<ActiveLanguage>SECOND</ActiveLanguage>", SettingsFile());
-		});
+			Host.Click("btnControls");
+			Assert.Contains("2:Pause", Host.VisibleTexts());
+		}, work);
+		// The older panel, never shown while the language changed, is labelled when it first shows.
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Host.Execute("ngui");
+			Host.Click("btnCustomize");
+			Assert.Equal("2:Back", Host.Find("btnCustomizationBack/Label").GetComponent<UILabel>().text);
+		}, work);
+		Directory.Delete(work, true);
 	}
 
 	[Fact]
@@ -272,6 +287,12 @@ public class SettingsTests
 			Host.Click("btnCustomizationDiscard");
 			Assert.Equal(before, Colour(Scenes.Controller.alan, "_ColorTwo"));
 			Assert.Null(Host.Find("CharacterPanel"));
+			// Its Back keeps the colour in the saved settings.
+			Host.Click("btnCustomize");
+			Host.Click("NguiColour2/Green");
+			Host.Click("btnCustomizationBack");
+			SettingsManager.LoadSettings();
+			Assert.Equal(Color.green, SettingsManager.Settings.GetCharacterCustomization("Alan").ColorTwo);
 		}, work);
 		Directory.Delete(work, true);
 	}

@@ -37,7 +37,7 @@ public class UICanvasBasicSettingsScreen : UICanvasScreen
 	public Toggle tShowSubtitles;
 
     /// <summary>
-    /// While enabled, a language change relabels the hints and the bottom buttons.
+    /// While enabled, a language change relabels the hints, the bottom buttons and the checkpoint options.
     /// </summary>
     void OnEnable()
     {
@@ -57,6 +57,11 @@ public class UICanvasBasicSettingsScreen : UICanvasScreen
 	    UICanvasIcons.Instance.GetSprite("contextAction"));
         SetupLeftButton(BackToSettingsScreen, LanguagesDatabase.GetLanguageValue("UI_DISCARD_CHANGES"), true);
         SetupRightButton(ApplySettings, LanguagesDatabase.GetLanguageValue("UI_OPTIONS_APPLY"), true);
+        checkpointSlider.options = new string[]{
+            LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_NORMAL") + " " + LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_NORMAL_DESC"),
+            LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_LIMITED") + " " + LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_LIMITED_DESC"),
+            LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_NONE") + " " + LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_NONE_DESC")};        
+        checkpointSlider.Setup();
     }
 
     /// <summary>
@@ -77,10 +82,6 @@ public class UICanvasBasicSettingsScreen : UICanvasScreen
         languageSlider.options = LanguagesDatabase.GetLanguages();
         languageSlider.SetIndexFromName(LanguagesDatabase.GetActiveLanguage());
 
-        checkpointSlider.options = new string[]{
-            LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_NORMAL") + " " + LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_NORMAL_DESC"),
-            LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_LIMITED") + " " + LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_LIMITED_DESC"),
-            LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_NONE") + " " + LanguagesDatabase.GetLanguageValue("UI_OPTION_CHECKPOINT_NONE_DESC")};        
         // CheckpointMode is used directly as the index, so modes 0, 1 and 2 match the normal,
         // limited and none options in that order.
         checkpointSlider.iOffset = SettingsManager.Settings.CheckpointMode;

@@ -82,6 +82,13 @@ public class UICanvasControlSettingsScreen : UICanvasScreen
                 }
             }
         }
+        else
+        {
+            foreach (UICanvasControlScreenBinding _binding in Bindings)
+            {
+                _binding.Reset();
+            }
+        }
     }
 
     void Update()

@@ -140,6 +140,9 @@ public class AchievementManager : MonoBehaviour
             case "gadgetveil":
                 CheckToUnlock(EAchievementID.ACH_Invisible30Times);
                 break;
+            case "gadgetfigment":
+                CheckToUnlock(EAchievementID.ACH_Fire40Figments);
+                break;
             case "deathCount":
                 CheckToUnlock(EAchievementID.ACH_DieOnce);
                 CheckToUnlock(EAchievementID.ACH_Die200Times);

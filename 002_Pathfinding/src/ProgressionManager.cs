@@ -636,7 +636,7 @@ public class ProgressionManager : MonoBehaviour
             scr_GameControllerObject.GetComponent<GameController>().ChangeCharacter("alan"); //synconsave
 
             //Set new character values for all the stuffs
-            SettingsManager.Settings.SetCharacterCustomization("alan", new Color(185, 185, 185), new Color(184, 184, 184), new Color(224, 224, 224), new Color(224, 224, 224)); //synconsave
+            SettingsManager.Settings.SetCharacterCustomization("alan", new Color32(185, 185, 185, 255), new Color32(184, 184, 184, 255), new Color32(224, 224, 224, 255), new Color32(224, 224, 224, 255)); //synconsave
 
             _progressionJSON["FinalCutscenePlayed"] = new JSONData(true); //synconsave
             FinalCutscenePlaying = false;
@@ -1372,6 +1372,7 @@ public class ProgressionManager : MonoBehaviour
         _progressionJSON["CharactersUnlocked"]["Midge"] = new JSONData(false);
         InitialiseDialogue();
         InitialiseCutscenes();
+        CanPlayCutscene = true;
 
         if (bSaveFile)
             SaveProgressionSettings();

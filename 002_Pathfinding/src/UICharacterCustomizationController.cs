@@ -115,6 +115,7 @@ public class UICharacterCustomizationController : MonoBehaviour {
 		foreach (UIBodyPartColouring c in Coloring) {
 			c.Save();
 		}
+		SettingsManager.SaveSettings();
 	}
 
 	void DoDiscard() {

@@ -39,6 +39,7 @@ public class UILanguageAndResizer : MonoBehaviour
                 labelText = transform.FindChild("label").GetComponent<UILabel>();
             }
         }
+        ChangeLanguage();
     }
 
     public void ChangeLanguage()
