@@ -112,11 +112,15 @@ public class EditorTests
 			Host.Click("btnSaveLocal");
 			Assert.Contains("Level saved.", Host.VisibleTexts());
 			Host.Click("btnDialogOk");
+			Host.Execute("ngui");
+			Host.Click("Load level");
+			Assert.Contains("My Level", Object.FindObjectOfType<UIEditorLevelLoad>().tParentObject.GetComponentsInChildren<UILabel>().Select(l => l.text));
+			Host.Execute("ngui");
 
 			MapObject saved = new MapObject(UserLevel("My Level"), ELevelType.UserCreated);
 			Assert.Equal((90f, "target_The_Assassin", "A small yard"), (saved.LevelPlayerSpawnRotation, saved.MapTargetName, saved.MapDescription));
 			Assert.Equal(new Vector3(-22, -30, 0), saved.LevelLightRotation);
-			Assert.InRange(controller.floorWindow.color.r - saved.LevelFloorColour.r, 0, 1 / 255f);
+			Assert.Equal(Mathf.RoundToInt(controller.floorWindow.color.r * 255), Mathf.RoundToInt(saved.LevelFloorColour.r * 255));
 			Assert.Contains(saved.LevelTextObjects, t => t.sText == "Mind the gap" && t.vTextPosition == Vector3.zero);
 			Assert.Equal(CommunityManager.Instance.CommunityUserID, saved.MapCreatorID);
 
@@ -124,6 +128,11 @@ public class EditorTests
 			Host.Click("My Level");
 			Assert.Equal(90, controller.playerWindow.val);
 			Assert.Contains("My Level", Host.VisibleTexts());
+			string file = File.ReadAllText(UserLevel("My Level"));
+			Host.Click("btnSaveLocal");
+			Host.Click("btnOverwriteYes");
+			Host.Click("btnDialogOk");
+			Assert.Equal(file, File.ReadAllText(UserLevel("My Level")));
 			Host.Click("btnSaveOnline");
 			Host.Click("btnOverwriteYes");
 			Host.Wait(2);
@@ -132,11 +141,17 @@ public class EditorTests
 			Assert.Contains("\"My Level\"", File.ReadAllText(Path.Combine(Game.Work, "persistent/ParseServer/mapObject.json")));
 			Assert.Equal(2, Directory.GetFiles(Game.Data("StreamingAssets/Maps/UserCreated")).Length);
 
+			// A play-test keeps the unsaved edits.
+			Host.Click("btnToolPlayer");
+			Host.Click("PlayerRotationSlider");
+			Host.Press("RightArrow");
+			Host.Click("btnToolLevel");
 			Host.Click("btnPlayTest");
 			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
 			Host.Click("btnBackToEditor");
 			Assert.Equal(UIScreens.LevelEditor, Host.ActiveScreen);
 			Assert.Equal("My Level", controller.mapData.MapName);
+			Assert.Equal(135, controller.playerWindow.val);
 
 			Host.Execute("ngui");
 			Host.Click("Load level");
@@ -162,9 +177,12 @@ public class EditorTests
 			Assert.Equal("Unnamed Map", controller.mapData.MapName);
 			Assert.Equal(2, controller.mapData.GetDataAtMapPosition(15, 15));
 			Assert.Empty(controller.mapData.LevelProps);
+			TypeAt("btnEditName", "Yard Draft");
 			Host.Click("btnEditorExit");
 			Host.Click("btnDiscardYes");
 			Assert.Equal(UIScreens.MainMenu, Host.ActiveScreen);
+			Host.Click("btnEditor");
+			Assert.Equal("Unnamed Map", controller.mapData.MapName);
 		});
 	}
 
@@ -206,7 +224,7 @@ public class EditorTests
 			Assert.Equal((31, 31), (icon.width, icon.height));
 			Assert.True(icon.GetPixel(10, 12) == copy.LevelFloorColour);
 			Assert.True(icon.GetPixel(15, 12) == copy.LevelWallColour);
-			Assert.True(icon.GetPixel(3, 4) == copy.LevelWallColour * 0.8f);
+			Assert.True(icon.GetPixel(3, 4) == new Color(copy.LevelWallColour.r * 0.8f, copy.LevelWallColour.g * 0.8f, copy.LevelWallColour.b * 0.8f));
 			Assert.True(icon.GetPixel(0, 0) == Color.clear);
 			string code = new MapIconGenerator().GenerateCommunityMapCode(copy);
 			Assert.Equal(961, code.Length);
@@ -298,7 +316,8 @@ public class EditorTests
 				Assert.Equal((10, 2, 0), (m.GetDataAtMapPosition(15, 15), m.GetDataAtMapPosition(16, 15), m.GetDataAtMapPosition(14, 15)));
 				Assert.Equal((new Vector3(-2, 0, 1), 180f, new Vector3(45, -20, 0)), (m.LevelPlayerSpawnLocation, m.LevelPlayerSpawnRotation, m.LevelLightRotation));
 				Assert.Equal((1f, 0f), (m.LevelFloorColour.r, m.LevelFloorColour.b));
-				Assert.InRange(m.LevelFloorColour.g, 127 / 255f, 0.5f);
+				Assert.InRange(m.LevelFloorColour.g, 0.5f, 128 / 255f);
+				Assert.Equal("target_The_Soldier", m.MapTargetName);
 				Assert.Equal(new[] { new Vector3(-2, 0, 1), new Vector3(2, 0, 1) }, m.LevelEnemies.Single().vWayPointData);
 				Assert.Equal(new[] { 1f, 3f }, m.LevelEnemies.Single().fPauseData);
 				Assert.True(m.CanSaveLevel);

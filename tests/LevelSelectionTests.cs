@@ -59,6 +59,7 @@ public class LevelSelectionTests
 			Upload("Castle Keep", "Guards at the gate");
 			ParseObject keep = Record("Castle Keep");
 			Assert.Equal(961, keep.Get<string>("mapIconCode").Length);
+			Assert.Equal("target_The_Soldier", keep.Get<string>("mapTargetName"));
 			Assert.StartsWith("[meta]", File.ReadAllText(keep.Get<ParseFile>("mapDataFile").Url.LocalPath));
 			Assert.Equal("Player", ParseObject.GetQuery("userObject").FirstAsync().Result.Get<string>("username"));
 
@@ -76,6 +77,8 @@ public class LevelSelectionTests
 			Assert.Equal(new[] { "Castle Keep" }, Listed());
 			Host.Click("btnStaffPicks");
 			Assert.Equal(new[] { "Castle Keep" }, Listed());
+			Host.Click("Castle Keep");
+			Assert.Contains(LevelSelect.MapLayoutImage.sprite.texture.GetPixels(), c => c.a > 0);
 			Game.Play();
 			Assert.Equal(UIScreens.InGameScreen, Host.ActiveScreen);
 			Assert.Equal("Castle Keep", Scenes.Controller.currentMapObject.MapName);
@@ -101,6 +104,7 @@ public class LevelSelectionTests
 			Assert.Equal(new[] { "0.6", "1.2", "1.8", "2.4", time }, Times(s => s.txtTime));
 			Host.Click("btnLeaderboardFilter");
 			Assert.Equal(new[] { "1.8", "2.4", time, "3.0", "3.6" }, Times(s => s.txtTime));
+			Assert.Equal(new[] { "3", "4", "5", "6", "7" }, Times(s => s.txtRank));
 			Host.Click("btnLeaderboardFilter");
 			Assert.Equal(new[] { "Marian", "Player" }, Times(s => s.txtName));
 			Host.Click("2-The Corridor");
@@ -171,6 +175,8 @@ public class LevelSelectionTests
 				Assert.False(LevelSelect.gNext.activeSelf);
 			}
 			Assert.True(LevelSelect.gNoLevels.activeSelf);
+			Host.Click("btnCommunity");
+			Assert.Equal(new[] { "Old Mill", "Castle Keep", "Sherwood Camp" }, Listed());
 		}, work);
 		Directory.Delete(work, true);
 	}
@@ -261,7 +267,9 @@ public class LevelSelectionTests
 			Game.Start();
 			Host.Execute("ngui");
 			Host.Click("tabCore");
-			Assert.Equal(new[] { "0-####UI_LVL0_TITLE" }, NguiListed());
+			Assert.Equal(new[] { "1-Training Hall" }, NguiListed());
+			Host.Click("1-Training Hall");
+			Assert.Contains("Learn to move unseen and reach the target.", Host.VisibleTexts());
 			Host.Click("tabLocal");
 			Assert.Equal(new[] { "Hideout" }, NguiListed());
 			Host.Click("NguiLevelButton(Clone)");

@@ -85,6 +85,8 @@ public class UICanvasEditorScreen : UICanvasScreen
 	public void DoSwitchToMainMenu()
 	{
 		btnExit.bIsBlocked = false;
+		controller.ClearLevel();
+		controller.mapData = null;
 		controller.ShowMainMenuScreen();
 	}
 }

@@ -581,8 +581,11 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
         ClearButtons();
         _bCommunityRequestActive = false;
 
-        _onlineCache = results;
-        _lastReceivedTime = Time.time;
+        if (requestType == ERequestType.RequestAllLevels && results != null)
+        {
+            _onlineCache = results;
+            _lastReceivedTime = Time.time;
+        }
 
         if (result == ERequestResult.Success)
         {

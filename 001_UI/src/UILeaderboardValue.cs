@@ -14,7 +14,7 @@ public class UILeaderboardValue : MonoBehaviour
 	public void Setup(LeaderboardData data, int iRank)
 	{
 		gameObject.SetActive(true);
-		txtRank.text = (iRank + 1).ToString();
+		txtRank.text = (data.Rank < 0 ? iRank + 1 : data.Rank).ToString();
 		txtName.text = data.PlayerName;
 		txtTime.text = string.Format("{0:0.0}", data.ParTime);
 	}

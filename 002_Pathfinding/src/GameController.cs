@@ -540,6 +540,7 @@ protected bool bIsCutomizingCharacter ;
 	//Starts Edit playability
 	public void  StartPlayEditMode ()
 	{
+		SaveLevel () ; 
 		changeMode ( mode.playEditable ) ; 		
 	}		
 

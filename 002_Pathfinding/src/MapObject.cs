@@ -927,9 +927,9 @@ public class MapObject
 
     private string PackColour(Color input)
     {
-        int r = (int)(input.r * 255);
-        int g = (int)(input.g * 255);
-        int b = (int)(input.b * 255);
+        int r = Mathf.RoundToInt(input.r * 255);
+        int g = Mathf.RoundToInt(input.g * 255);
+        int b = Mathf.RoundToInt(input.b * 255);
 
         string s = r + "," + g + "," + b;
         return s;
@@ -1132,7 +1132,7 @@ public class MapObject
 
         if (lines.Length > 18)
         {
-            _mapTargetName = lines[18];
+            MapTargetName = lines[18];
         }
     }
 
@@ -1246,6 +1246,7 @@ public class MapObject
         _lightColour = _mapLevelData.cLightColor;
         _filterColour = _mapLevelData.cFilterColor;
         _propColour = _mapLevelData.cPropColor;
+        MapTargetName = "target_The_Soldier";
     }
 
 	public void DeleteLocally()

@@ -36,6 +36,7 @@ public class UIEditorLevelLoad : MonoBehaviour {
     void ShowScreen() {
         ClearLevelButtons();
 
+        CommunityManager.Instance.LoadUserCreated();
         List<MapObject> list = CommunityManager.Instance.UserCreatedLevels;
 
         int iIndex = 0;

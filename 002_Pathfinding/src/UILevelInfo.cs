@@ -17,7 +17,7 @@ public class UILevelInfo : MonoBehaviour {
         }
         else {
             uiCreatorName.text = map.MapCreator;
-            uiDescription.text = map.MapDescription;
+            uiDescription.text = map.MapDescription.Contains("####") ? LanguagesDatabase.GetLanguageValue(map.MapDescription) : map.MapDescription;
         }
 
         UIButtonKeys play = GameObject.Find("btnPlay").GetComponent<UIButtonKeys>();
@@ -28,7 +28,7 @@ public class UILevelInfo : MonoBehaviour {
 
         image.spriteName = validNames[Random.Range(0, validNames.Length)];
 
-        uiTitle.text = map.MapName;
+        uiTitle.text = map.MapName.Contains("####") ? (int.Parse(map.MapName.Substring(0, map.MapName.IndexOf('-'))) + 1) + "-" + LanguagesDatabase.GetLanguageValue(map.MapName) : map.MapName;
         loadBtn.map = map;
 
         if(map.MapParCompletionTime > 0) {

@@ -11,7 +11,7 @@ public class UILevelSelectButton : MonoBehaviour {
 	
 	// Use this for initialization
 	public void Setup (MapObject map, UILevelSelectScreen uiScreen) {
-		labelObj.text = map.MapName;
+		labelObj.text = map.MapName.Contains("####") ? (int.Parse(map.MapName.Substring(0, map.MapName.IndexOf('-'))) + 1) + "-" + LanguagesDatabase.GetLanguageValue(map.MapName) : map.MapName;
 		m_map = map;
 		levelSelectScreen = uiScreen;
 		
