@@ -28,7 +28,7 @@ public class UILevelInfo : MonoBehaviour {
 
         image.spriteName = validNames[Random.Range(0, validNames.Length)];
 
-        uiTitle.text = map.MapName.Contains("####") ? (int.Parse(map.MapName.Substring(0, map.MapName.IndexOf('-'))) + 1) + "-" + LanguagesDatabase.GetLanguageValue(map.MapName) : map.MapName;
+        uiTitle.text = UILevelSelectButton.DisplayName(map);
         loadBtn.map = map;
 
         if(map.MapParCompletionTime > 0) {

@@ -11,7 +11,7 @@ public class UILevelSelectButton : MonoBehaviour {
 	
 	// Use this for initialization
 	public void Setup (MapObject map, UILevelSelectScreen uiScreen) {
-		labelObj.text = map.MapName.Contains("####") ? (int.Parse(map.MapName.Substring(0, map.MapName.IndexOf('-'))) + 1) + "-" + LanguagesDatabase.GetLanguageValue(map.MapName) : map.MapName;
+		labelObj.text = DisplayName(map);
 		m_map = map;
 		levelSelectScreen = uiScreen;
 		
@@ -21,6 +21,11 @@ public class UILevelSelectButton : MonoBehaviour {
 			keys.selectOnRight = transitionButton.GetComponent<UIButtonKeys>();
 			keys.selectOnClick = keys.selectOnRight; 
 		}
+	}
+	
+	// A core level's name is its number from one and its translated title.
+	public static string DisplayName (MapObject map) {
+		return map.MapName.Contains("####") ? (int.Parse(map.MapName.Substring(0, map.MapName.IndexOf('-'))) + 1) + "-" + LanguagesDatabase.GetLanguageValue(map.MapName) : map.MapName;
 	}
 	
 	void OnClick () {
