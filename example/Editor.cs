@@ -209,6 +209,7 @@ public static partial class Scenes
 		load.tTitle = Ui.Label(go.transform, "LoadTitle");
 		load.tParent = Ui.Node("LevelList", go.transform).transform;
 		load.btnLoad = PadButton(Ui.Button(go.transform, "btnLoadClose", "Close", load.Hide), "menuBack").GetComponent<UICanvasButtonController>();
+		load.btnLoad.bPreventBlock = true; // the window blocks the other pad buttons, not its own
 		load.gDeleteScreen = Ui.Inactive("DeleteLevelScreen", go.transform);
 		Ui.Label(load.gDeleteScreen.transform, "DeleteLevelTitle", "Delete this level?");
 		Ui.Button(load.gDeleteScreen.transform, "btnDeleteYes", "Yes", load.DoDeleteLocalLevel);
@@ -237,6 +238,7 @@ public static partial class Scenes
 		list.content = go.AddComponent<UIDraggablePanel>();
 		list.backButton = EditorNguiButton(go.transform, "btnEditorLoadBack", "Back").GetComponent<UIButtonKeys>();
 		list.backButton.GetComponentInChildren<UILabel>(true).alpha = 0;
+		UIEventListener.Get(list.backButton.gameObject).onClick = _ => go.SendMessage("Hide");
 		list.tParentObject = new GameObject("EditorLevelRows").transform;
 		list.tParentObject.SetParent(go.transform);
 		list.gLevelSelectPrefab = Ui.Prefab("EditorLevelRow", typeof(UIButtonKeys));

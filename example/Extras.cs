@@ -14,16 +14,17 @@ public static partial class Scenes
 		Water();
 	}
 
-	// The enemy code is not in this project: a guard placeholder carries the cone its code would
-	// update. The cone's XY plane lies on the floor, its sweep (45 to 135 degrees) looking ahead.
+	// The enemy code is not in this project: a guard placeholder updates its cone every frame, as
+	// that code would. The cone's XY plane lies on the floor, its sweep (45 to 135 degrees) looking ahead.
 	static void Guard()
 	{
 		GameObject guard = new GameObject("Guard");
+		GuardPlaceholder placeholder = guard.AddComponent<GuardPlaceholder>();
 		GameObject go = new GameObject("VisionCone");
 		go.SetActive(false);
 		go.transform.SetParent(guard.transform);
 		go.transform.localRotation = Quaternion.Euler(90, 0, 0);
-		VisionCone cone = go.AddComponent<VisionCone>();
+		VisionCone cone = placeholder.cone = go.AddComponent<VisionCone>();
 		cone.ShadowLayer = 1 << ShadowLayer;
 		cone.ConeRadius = 10;
 		cone.SweepStart = 45;
@@ -31,6 +32,16 @@ public static partial class Scenes
 		cone.ConeColor = new Color(1, 0.9f, 0.2f, 0.4f);
 		cone.ConeMaterial = new Material(Shader.Find("VisionCone"));
 		go.SetActive(true);
+	}
+
+	class GuardPlaceholder : MonoBehaviour
+	{
+		public VisionCone cone;
+
+		void Update()
+		{
+			cone.UpdateVisionCone(0.5f);
+		}
 	}
 
 	// One play button per core level, in a column; each one's left key goes back to the button

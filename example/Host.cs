@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Parse;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -26,11 +27,19 @@ public static class Host
 	{
 		Copy(Path.Combine(Root, "Assets"), Path.Combine(work, "Assets"));
 		EngineHost.SetPaths(Path.Combine(work, "Assets"), Path.Combine(work, "persistent"));
+		// The community server holds its statistics record from the start, as the live one does.
+		if (ParseObject.GetQuery("communityStats").FirstAsync().IsFaulted)
+		{
+			ParseObject stats = new ParseObject("communityStats");
+			stats["TotalMaps"] = 0;
+			stats.SaveAsync();
+		}
 		Scenes.Register();
 		EngineHost.LoadScene("loadGame");
 		EngineHost.Step();
 		EngineHost.LoadScene("main");
 		EngineHost.RunSeconds(2);
+		Scenes.TimeVoiceOvers();
 	}
 
 	static void Copy(string from, string to)
@@ -44,7 +53,7 @@ public static class Host
 	}
 
 	// An active object by name or path, else a shown label with that text (an NGUI label stands for
-	// the button it is on); the last one found, as later objects sit on top.
+	// the button it is on), else a path from such a label; the last one found, as later objects sit on top.
 	public static GameObject Find(string name)
 	{
 		GameObject found = GameObject.Find(name);
@@ -53,7 +62,16 @@ public static class Host
 		if (found != null) return found;
 		found = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.text == name && Opacity(t.transform) > 0).Select(t => t.gameObject).LastOrDefault();
 		if (found != null) return found;
-		return UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.text == name && l.finalAlpha > 0).Select(l => l.transform.parent.gameObject).LastOrDefault();
+		found = UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.text == name && l.finalAlpha > 0).Select(l => l.transform.parent.gameObject).LastOrDefault();
+		if (found != null || !name.Contains('/')) return found;
+		// A path may start at a shown text: "Whistle/btnSecondary" is the btnSecondary nearest the text "Whistle".
+		string[] parts = name.Split('/', 2);
+		for (Transform t = Find(parts[0])?.transform; t != null; t = t.parent)
+		{
+			Transform below = t.Find(parts[1]);
+			if (below != null) return below.gameObject;
+		}
+		return null;
 	}
 
 	// A uGUI object gets a pointer click through the EventSystem; an NGUI widget gets NGUI's press
@@ -154,7 +172,7 @@ public static class Host
 			case "hold": string[] hold = rest.Split(' '); Hold(hold[0], float.Parse(hold[1])); break;
 			case "type": Type(rest); break;
 			case "wait": Wait(float.Parse(rest)); break;
-			case "ngui": Scenes.Ngui.SetActive(!Scenes.Ngui.activeSelf); EngineHost.Step(); break;
+			case "ngui": Scenes.SwitchNgui(); break;
 			case "show": case "": break;
 			case "quit": return false;
 			default: throw new ArgumentException("Commands: click <object>, key <key or action>, hold <key> <seconds>, type <text>, wait <seconds>, ngui, show, quit");

@@ -1,5 +1,5 @@
-// The level selection: the uGUI screen with its tabs, level list, info panel, leaderboard, rate,
-// delete and download parts; the report screen (also opened by the pause menu) with its camera;
+// The level selection: the uGUI screen with its tabs, level list, info panel, leaderboard, rate
+// and delete parts; the report screen (also opened by the pause menu) with its camera;
 // and the older NGUI level select under the NGUI root.
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,7 +27,7 @@ public static partial class Scenes
 		RectTransform content = s.scrollRect.content = Ui.Add<RectTransform>(viewport, "LevelList");
 		s.levelRect.sizeDelta = viewport.sizeDelta = new Vector2(400, 300);
 		content.sizeDelta = new Vector2(400, 800);
-		content.gameObject.AddComponent<ListLayout>();
+		content.gameObject.AddComponent<VerticalLayoutGroup>(); // entries one under another, as the arrow keys move
 		s.levelSelectTransform = content;
 		scroll.SetActive(true);
 		s.scrollbarRect = Ui.Add<RectTransform>(t, "LevelScrollbar");
@@ -72,12 +72,6 @@ public static partial class Scenes
 		Ui.Button(s.gDeleteScreen.transform, "btnDeleteYes", "Yes", s.DoDeleteLocalLevel);
 		Ui.Button(s.gDeleteScreen.transform, "btnDeleteNo", "No", s.HideLocalLevel);
 
-		GameObject download = Ui.Inactive("DownloadOverlay", t);
-		UILevelSelectDownload overlay = download.AddComponent<UILevelSelectDownload>();
-		overlay.group = Ui.Group(download, 0);
-		overlay.statusText = Ui.Label(download.transform, "DownloadStatus");
-		download.SetActive(true);
-
 		ReportScreen = BuildReportScreen();
 		NguiLevelSelect();
 
@@ -97,21 +91,11 @@ public static partial class Scenes
 		return c;
 	}
 
-	// Stands in for the list's vertical layout group: the entries one under another, so that the
-	// arrow keys move along the list.
-	class ListLayout : MonoBehaviour
-	{
-		void LateUpdate()
-		{
-			int i = 0;
-			foreach (Transform entry in transform) ((RectTransform)entry).anchoredPosition = new Vector2(0, -40 * i++);
-		}
-	}
-
 	// The list entry prefab; the UICanvasButtonController of btnPlay answers Return while one is selected.
 	static GameObject LevelButton()
 	{
 		GameObject prefab = Ui.Prefab("btnLevelInfo", typeof(RectTransform), typeof(Image));
+		((RectTransform)prefab.transform).sizeDelta = new Vector2(400, 40);
 		UIBtnLevelSelection button = prefab.AddComponent<UIBtnLevelSelection>();
 		button.mapName = Ui.Label(prefab.transform, "LevelName");
 		button.gCompleted = Ui.Label(prefab.transform, "Completed", "completed").gameObject;
@@ -159,7 +143,8 @@ public static partial class Scenes
 		return go;
 	}
 
-	// The older NGUI level select: tabs that message the screen, a list panel, the info panel and Play.
+	// The older NGUI level select: tabs that message the screen, a list panel, the info panel, Play
+	// and the download overlay.
 	static void NguiLevelSelect()
 	{
 		GameObject go = Ui.Inactive("LevelSelect", Ngui.transform);
@@ -204,6 +189,12 @@ public static partial class Scenes
 		levelInfo.imagePanel.AddComponent<UIPanel>().alpha = 0;
 		levelInfo.image = Ui.Add<UISprite>(levelInfo.imagePanel.transform, "InfoImage");
 		info.SetActive(true);
+
+		GameObject download = Ui.Inactive("DownloadOverlay", go.transform);
+		UILevelSelectDownload overlay = download.AddComponent<UILevelSelectDownload>();
+		overlay.group = Ui.Group(download, 0);
+		overlay.statusText = Ui.Label(download.transform, "DownloadStatus");
+		download.SetActive(true);
 		go.SetActive(true);
 	}
 

@@ -193,7 +193,7 @@ public static partial class Scenes
 		GameObject chooser = NguiNode("TargetWindow", Ngui.transform);
 		chooser.SetActive(false);
 		UITargetWindow target = chooser.AddComponent<UITargetWindow>();
-		target.options = new[] { "target_The_Soldier", "target_The_Banker", "target_The_Assassin", "target_The_Deposed_Queen" };
+		target.options = new[] { "The Soldier", "The Banker", "The Assassin", "The Deposed Queen" };
 		target.label = NguiNode("TargetName", chooser.transform).AddComponent<UILabel>();
 		UIArrowButton left = NguiNode("TargetLeft", chooser.transform).AddComponent<UIArrowButton>();
 		left.window = target;

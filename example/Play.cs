@@ -31,11 +31,8 @@ public static partial class Scenes
 		GameObject go = new GameObject("LevelGenerator");
 		go.SetActive(false);
 		LevelGenerator generator = go.AddComponent<LevelGenerator>();
-		// One ground box under the whole 31 x 31 map, its top at height 0.
-		generator.generatedFloorMesh = Tagged(Ui.Node("GeneratedFloor", go.transform), "FloorPiece", FloorLayer, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
-		BoxCollider ground = generator.generatedFloorMesh.GetComponent<BoxCollider>();
-		ground.size = new Vector3(31, 1, 31);
-		ground.center = new Vector3(0, -0.5f, 0);
+		// The ground is the floor cells' mesh, so only they carry the pathfinding grid.
+		generator.generatedFloorMesh = Tagged(Ui.Node("GeneratedFloor", go.transform), "FloorPiece", FloorLayer, typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider));
 		generator.generatedWallMesh = Tagged(Ui.Node("GeneratedWalls", go.transform), "Wall", WallLayer, typeof(MeshFilter), typeof(MeshRenderer));
 		generator.generatedLowWallMesh = Tagged(Ui.Node("GeneratedLowWalls", go.transform), "Wall", WallLayer, typeof(MeshFilter), typeof(MeshRenderer));
 		generator.floorPrefab = Tagged(EngineHost.CreatePrefab("floor"), "FloorPiece", FloorLayer, typeof(MeshFilter), typeof(MeshRenderer));

@@ -1,6 +1,7 @@
 // The game's scenes, built in code with the objects, components and values the scripts read:
 // "loadGame" holds the persistent managers, "main" the world and the interface.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -10,8 +11,8 @@ public static partial class Scenes
 	public static GameController Controller;
 	public static UICanvasController CanvasController;
 	public static Transform Canvas;
-	// The older NGUI interface: off until the player switches to it (its dialog box would answer
-	// the same dialog events as the uGUI one).
+	// The older NGUI interface: off until the player switches to it, and the uGUI dialog screen is
+	// off while it is on, as its dialog box answers the same dialog events.
 	public static GameObject Ngui;
 	// The report screen, built with the level selection and also opened from the pause menu.
 	public static GameObject ReportScreen;
@@ -39,7 +40,7 @@ public static partial class Scenes
 		{
 			Category("Music", "mus_menu"),
 			Category("Sound Effects", "sfx_hud_select", "sfx_hud_hover", "sfx_folly_recharge", "sfx_amb_room", "sfx_amb_game", "sfx_env_exit_lp"),
-			Category("Voiceover", VoiceOvers()),
+			voiceOvers = Category("Voiceover", VoiceOvers()),
 		};
 		audio.SetActive(true);
 
@@ -56,6 +57,19 @@ public static partial class Scenes
 		managers.SetActive(true);
 	}
 
+	static AudioCategory voiceOvers;
+
+	// Each voice-over clip runs until its dialogue's last subtitle ends; the subtitles are made once
+	// the game has started.
+	public static void TimeVoiceOvers()
+	{
+		foreach (AudioItem item in voiceOvers.AudioItems)
+		{
+			float seconds = SubtitleManager.Instance.GetSubtitlesForDialogue(item.Name).Max(s => s.EndTime);
+			item.subItems[0].Clip = AudioClip.Create(item.Name, (int)(seconds * 48000), 1, 48000, false);
+		}
+	}
+
 	static string[] VoiceOvers()
 	{
 		string[] ids = new string[22];
@@ -68,8 +82,7 @@ public static partial class Scenes
 		AudioCategory category = new AudioCategory { Name = name, AudioItems = new AudioItem[items.Length] };
 		for (int i = 0; i < items.Length; i++)
 		{
-			float seconds = name == "Voiceover" ? 20f : 1f;
-			AudioClip clip = AudioClip.Create(items[i], (int)(seconds * 48000), 1, 48000, false);
+			AudioClip clip = AudioClip.Create(items[i], 48000, 1, 48000, false);
 			category.AudioItems[i] = new AudioItem { Name = items[i], Loop = items[i].Contains("_amb_") || items[i].EndsWith("_lp"), subItems = new[] { new AudioSubItem { Clip = clip } } };
 		}
 		return category;
@@ -143,6 +156,17 @@ public static partial class Scenes
 
 		CanvasController.Screens = screens.ToArray();
 		canvas.SetActive(true);
+	}
+
+	public static void SwitchNgui()
+	{
+		Ngui.SetActive(!Ngui.activeSelf);
+		// The dialog screen hides itself as it wakes, and its "unblock" may find no listener on this screen.
+		Callback none = () => { };
+		Messenger.AddListener("UNBLOCK_INPUT", none);
+		Canvas.Find("DialogScreen").gameObject.SetActive(!Ngui.activeSelf);
+		Messenger.RemoveListener("UNBLOCK_INPUT", none);
+		EngineHost.Step();
 	}
 
 	// A button that the game presses when its cInput action is pressed.

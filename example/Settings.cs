@@ -78,6 +78,7 @@ public static partial class Scenes
 		s.m_scroll = Scroll(s.transform, "Bindings");
 		s.m_MaskTransform = (RectTransform)s.m_scroll.transform;
 		s.parentTransform = s.m_scrollTransform = s.m_scroll.content;
+		s.parentTransform.gameObject.AddComponent<VerticalLayoutGroup>(); // the rows one under another, as the arrow keys move
 		s.gBindingPrefab = BindingRow();
 		// Every cInput action the rows have no name for (the binding's language map knows 14).
 		s.FilterNames = new[] { "dPadDown", "dPadUp", "dPadLeft", "dPadRight", "back", "editSectionScrollLeft", "editSectionScrollRight", "debugCam",
@@ -89,7 +90,8 @@ public static partial class Scenes
 	// One row of the controls list: the action's name, then its pad (primary) and key (secondary) buttons.
 	static GameObject BindingRow()
 	{
-		GameObject row = Ui.Prefab("ControlBinding", typeof(UICanvasControlScreenBinding), typeof(ControlRowName));
+		GameObject row = Ui.Prefab("ControlBinding", typeof(RectTransform), typeof(UICanvasControlScreenBinding));
+		((RectTransform)row.transform).sizeDelta = new Vector2(600, 50);
 		UICanvasControlScreenBinding binding = row.GetComponent<UICanvasControlScreenBinding>();
 		binding.txtBindingName = Ui.Label(row.transform, "Action");
 		binding.left = BindingButton(row.transform, "btnPrimary", 200, binding.ChangeBindingPrimary, out binding.txtPrimary);
@@ -297,16 +299,5 @@ public static partial class Scenes
 	{
 		UICanvasButtonController pad = PadButton(Ui.Button(parent, "btn" + label, label, onClick), action).GetComponent<UICanvasButtonController>();
 		pad.IgnoreGlobalOverride = pad.bPreventBlock = true;
-	}
-}
-
-// Names a row of the controls list after the action it shows and puts it below the rows before it,
-// so the player can pick a row's buttons by name ("Whistle/btnSecondary") or with the arrow keys.
-public class ControlRowName : MonoBehaviour
-{
-	void Start()
-	{
-		name = GetComponent<UICanvasControlScreenBinding>().txtBindingName.text;
-		transform.localPosition = new Vector3(0, -50 * transform.GetSiblingIndex(), 0);
 	}
 }

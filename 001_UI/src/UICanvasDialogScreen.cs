@@ -42,9 +42,7 @@ public class UICanvasDialogScreen : MonoBehaviour
 		group.interactable = false;
 		if(callback != null)
 		{
-			UIDialogueCallback c = callback;
-			callback = null;
-			c();
+			callback();
 		}
 		
 		if(gPrevious != null)

@@ -43,8 +43,6 @@ public class CommunityManager : MonoBehaviour
         public void AddMap()
         {
             this.TotalMaps++;
-            if (SourceObject == null)
-                SourceObject = new ParseObject("communityStats");
             if (SourceObject != null)
             {
                 SourceObject["TotalMaps"] = TotalMaps;

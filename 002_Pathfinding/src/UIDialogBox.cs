@@ -54,9 +54,7 @@ public class UIDialogBox : MonoBehaviour {
 
 	void HideDialog() {
 		TweenAlpha.Begin (gPanel, 0.2f, 0f);
-		UIDialogueCallback c = callback;
-		callback = null;
-		if (c != null) { c (); }
+		callback ();
 
 
 	}

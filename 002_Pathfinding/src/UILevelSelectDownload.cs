@@ -36,6 +36,7 @@ public class UILevelSelectDownload : MonoBehaviour {
             statusText.text = LanguagesDatabase.GetLanguageValue("UI_DOWNLOAD_STATUS_COMPLETE");
             group.alpha = 0;
             group.blocksRaycasts = false;
+            Messenger<MapObject>.Broadcast(UIEvents.LOAD_LEVEL, mapObject);
         }
         else {
             StartCoroutine(Hide(1));

@@ -83,9 +83,10 @@ namespace Steamworks
 			UserName = Environment.GetEnvironmentVariable("STEAM_USER_NAME");
 			if (string.IsNullOrEmpty(UserName))
 				UserName = "Player";
-			// FNV-1a of the device id as the account number of an individual Steam id
+			// FNV-1a of the device id and the user's name as the account number of an individual Steam id,
+			// so each name on this device is a user of its own
 			uint h = 2166136261;
-			foreach (char c in SystemInfo.deviceUniqueIdentifier)
+			foreach (char c in SystemInfo.deviceUniqueIdentifier + "/" + UserName)
 				h = (h ^ c) * 16777619;
 			UserId = 0x0110000100000000UL | h;
 			Friends = new List<KeyValuePair<ulong, string>>();

@@ -1,8 +1,10 @@
 // Stand-in for cInput (the key binding asset): named actions with a primary and a secondary input, axes made of two
 // actions, rebinding by scanning for the next input, on top of UnityEngine.Input. Inputs are KeyCode names ("Space",
-// "Mouse0", "Joystick1Button0") or joystick axis directions ("Joy1 Axis 2-"). Bindings are not saved between runs.
+// "Mouse0", "Joystick1Button0") or joystick axis directions ("Joy1 Axis 2-"). Bindings are kept between runs in cInput.txt
+// in the persistent data folder, and an action defined again takes its kept binding.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 public static class cInput
@@ -73,7 +75,27 @@ public static class cInput
 			_actions.Add(a);
 		}
 		a.Defaults = new[] { action, primary, secondary };
-		a.Keys = (string[])a.Defaults.Clone();
+		a.Keys = Kept(action) ?? (string[])a.Defaults.Clone();
+	}
+
+	static string KeptFile
+	{
+		get { return Path.Combine(Application.persistentDataPath, "cInput.txt"); }
+	}
+
+	static string[] Kept(string action)
+	{
+		if (File.Exists(KeptFile))
+			foreach (string line in File.ReadAllLines(KeptFile))
+				if (line.StartsWith(action + "\t"))
+					return line.Split('\t');
+		return null;
+	}
+
+	static void Keep()
+	{
+		Directory.CreateDirectory(Application.persistentDataPath);
+		File.WriteAllLines(KeptFile, _actions.ConvertAll(a => string.Join("\t", a.Keys)));
 	}
 
 	public static void SetAxis(string axis, string negativeAction, string positiveAction)
@@ -85,6 +107,7 @@ public static class cInput
 	{
 		foreach (Action a in _actions)
 			a.Keys = (string[])a.Defaults.Clone();
+		Keep();
 	}
 
 	public static void ResetInput(string action)
@@ -92,6 +115,7 @@ public static class cInput
 		Action a = Find(action);
 		if (a != null)
 			a.Keys = (string[])a.Defaults.Clone();
+		Keep();
 	}
 
 	public static string GetText(int index, int which)
@@ -255,5 +279,6 @@ public static class cInput
 						a.Keys[s] = "None";
 		_scanAction.Keys[_scanSlot] = found;
 		_scanAction = null;
+		Keep();
 	}
 }

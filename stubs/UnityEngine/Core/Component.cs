@@ -129,6 +129,9 @@ namespace UnityEngine
 				var b = c as Behaviour;
 				if (b != null && !b.m_Destroyed && g.activeInHierarchy) b.Wake();
 			}
+			// A rect with a size tells its behaviours as it becomes active, as Unity's layout does.
+			var rt = g.tr as RectTransform;
+			if (rt != null && rt.rect.size != Vector2.zero && g.activeInHierarchy) rt.SendDimensionsChange();
 			foreach (var k in g.tr.kids.ToArray()) if (k.go.activeSelf && g.activeInHierarchy) Activate(k.go);
 		}
 		// Leaving the active hierarchy: OnDisable, and coroutines stop. The children that were active go

@@ -22,6 +22,7 @@ namespace UnityEngine
 			tr.go = this;
 			comps.Add(tr);
 			EngineHost.Register(this);
+			EngineHost.Register(tr);
 		}
 
 		public GameObject gameObject { get { return this; } }

@@ -176,14 +176,18 @@ namespace UnityEngine
 			if (s != lastSize)
 			{
 				lastSize = s;
-				if (go.activeInHierarchy)
-					foreach (var c in go.comps.ToArray())
-					{
-						var b = c as Behaviour;
-						if (b != null && b.awoken && !b.m_Destroyed) b.Call(Messages.For(b.GetType()).OnRectTransformDimensionsChange);
-					}
+				if (go.activeInHierarchy) SendDimensionsChange();
 			}
 			foreach (var k in kids.ToArray()) k.Changed();
+		}
+
+		internal void SendDimensionsChange()
+		{
+			foreach (var c in go.comps.ToArray())
+			{
+				var b = c as Behaviour;
+				if (b != null && b.awoken && !b.m_Destroyed) b.Call(Messages.For(b.GetType()).OnRectTransformDimensionsChange);
+			}
 		}
 
 		// Called once a frame: a new screen size changes every root rect.

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Physics raycasts, RaycastHit, Collider, BoxCollider and Rigidbody: rays against the boxes of active, enabled BoxColliders.
+// Stand-in for UnityEngine.Physics raycasts, RaycastHit, Collider, BoxCollider, MeshCollider and Rigidbody: rays against the boxes of
+// active, enabled BoxColliders and the triangles of MeshColliders.
 using System;
 
 namespace UnityEngine
@@ -60,6 +61,33 @@ namespace UnityEngine
 			hit.point = r.GetPoint(t0);
 			hit.normal = (t.rotation * Vector3.Scale(n, inv)).normalized;
 			return true;
+		}
+	}
+
+	// Its mesh is the one its object's MeshFilter holds at the time of the ray, as a generated mesh replaces the last.
+	public class MeshCollider : Collider
+	{
+		internal override bool Cast(Ray r, float max, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			MeshFilter filter = GetComponent<MeshFilter>();
+			if (filter == null || filter.sharedMesh == null) return false;
+			Vector3[] v = filter.sharedMesh.vertices;
+			int[] tri = filter.sharedMesh.triangles;
+			for (int i = 0; i + 2 < tri.Length; i += 3)
+			{
+				Vector3 a = transform.TransformPoint(v[tri[i]]), e1 = transform.TransformPoint(v[tri[i + 1]]) - a, e2 = transform.TransformPoint(v[tri[i + 2]]) - a;
+				Vector3 p = Vector3.Cross(r.direction, e2), s = r.origin - a, q = Vector3.Cross(s, e1);
+				float det = Vector3.Dot(e1, p);
+				if (Math.Abs(det) < 1e-12f) continue;
+				float u = Vector3.Dot(s, p) / det, w = Vector3.Dot(r.direction, q) / det, d = Vector3.Dot(e2, q) / det;
+				if (u < 0 || w < 0 || u + w > 1 || d < 0 || d > max || (hit.collider != null && d >= hit.distance)) continue;
+				hit.collider = this;
+				hit.distance = d;
+				hit.point = r.GetPoint(d);
+				hit.normal = Vector3.Cross(e1, e2).normalized;
+			}
+			return hit.collider != null;
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems input modules: the host's queued clicks and the keyboard reach the UI through StandaloneInputModule.Process.
+// Stand-in for UnityEngine.EventSystems input modules: the host's queued clicks, the keyboard and the pad reach the UI through StandaloneInputModule.Process.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -139,9 +139,16 @@ namespace UnityEngine.EventSystems
 			var go = eventSystem.currentSelectedGameObject;
 			if (go == null) return false;
 			var d = GetBaseEventData();
-			if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)) ExecuteEvents.Execute(go, d, ExecuteEvents.submitHandler);
-			if (Input.GetKeyDown(KeyCode.Escape)) ExecuteEvents.Execute(go, d, ExecuteEvents.cancelHandler);
+			if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) || JoystickButtonDown(0)) ExecuteEvents.Execute(go, d, ExecuteEvents.submitHandler);
+			if (Input.GetKeyDown(KeyCode.Escape) || JoystickButtonDown(1)) ExecuteEvents.Execute(go, d, ExecuteEvents.cancelHandler);
 			return d.used;
+		}
+
+		// The button of any joystick, as Submit and Cancel also answer joystick buttons 0 and 1.
+		static bool JoystickButtonDown(int button)
+		{
+			for (KeyCode k = KeyCode.JoystickButton0 + button; k <= KeyCode.Joystick8Button19; k += 20) if (Input.GetKeyDown(k)) return true;
+			return false;
 		}
 	}
 }
