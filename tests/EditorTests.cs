@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -100,8 +101,13 @@ public class EditorTests
 			Host.Press("RightArrow");
 			Host.Click("btnToolGuards");
 			Host.Click("btnDrawPatrol");
-			Vector3[] line = GameObject.Find("Vector path").GetComponent<MeshFilter>().sharedMesh.vertices;
-			Assert.True(Vector3.Distance(new Vector3(3, 0.2f, 2), (line[^2] + line[^1]) / 2) < 0.001f);
+			// The patrol from (-3, 0, 0) through (3, 0, 0) to (3, 0, 2) goes round the wall's end, a step at a time.
+			List<Vector3> patrol = ((WaypointPath)typeof(UICanvasNPCEditor).GetField("paths", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Object.FindObjectOfType<UICanvasNPCEditor>())).vectorPath;
+			Assert.Equal((new Vector3(-3, 0, 0), new Vector3(3, 0, 2)), (patrol[0], patrol[^1]));
+			Assert.Single(patrol, new Vector3(3, 0, 0));
+			Assert.Contains(patrol, p => p.x == 0 && p.z >= 2);
+			Assert.DoesNotContain(patrol, p => p.x == 0 && p.z <= 1);
+			Assert.All(patrol.Skip(1).Zip(patrol), s => Assert.True(Vector3.Distance(s.First, s.Second) < 1.5f));
 			Host.Click("btnToolTexts");
 			TypeAt("btnEditText", "Mind the gap");
 			Host.Click("btnToolLevel");
@@ -351,28 +357,5 @@ public class EditorTests
 		foreach (uint bottom in new uint[] { 0, 4, 20, 30 }) cell.AddSpan(bottom, bottom + 2, bottom == 20 ? 1 : 2, 1);
 		cell.FilterWalkable(5);
 		Assert.Equal(new[] { (4u, 20u, 2), (30u, VoxelArea.MaxHeight, 2) }, Spans(cell));
-	}
-
-	[Fact]
-	public void APatrolPathGoesAroundAWall()
-	{
-		Game.Run(static () =>
-		{
-			Game.Put("StreamingAssets/Maps/UserCreated/Yard.txt", Yard("Yard"));
-			EditLevel("Yard");
-			Host.Click("btnToolGuards");
-			Vector3[] waypoints = { new Vector3(-3, 0, 0), new Vector3(3, 0, 0), new Vector3(-3, 0, -3) };
-			WaypointPath done = null;
-			WaypointPath path = new WaypointPath(waypoints, p => done = p);
-			path.StartPath(new GameObject("Patroller").AddComponent<Seeker>().OnPathComplete);
-			Assert.Same(path, done);
-			List<Vector3> points = path.vectorPath;
-			Assert.Equal(waypoints[0], points[0]);
-			Assert.Equal(waypoints[2], points[^1]);
-			Assert.Single(points, waypoints[1]);
-			Assert.DoesNotContain(points, p => p.x == 0 && p.z <= 1);
-			Assert.Contains(points, p => p.x == 0 && p.z >= 2);
-			for (int i = 1; i < points.Count; i++) Assert.True(Vector3.Distance(points[i - 1], points[i]) < 1.5f);
-		});
 	}
 }

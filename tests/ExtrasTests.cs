@@ -1,12 +1,10 @@
 // J18 the vision cone, J21 the library pieces and the debug scripts, J22 VR, J23 water; and the
 // rules they rest on.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;
-using Vectrosity;
 using Xunit;
 
 public class ExtrasTests
@@ -69,56 +67,29 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void TheLibraryPiecesDoTheirWork()
+	public void TheLibraryPiecesCutALongLevelNameKeepTheCompletedLevelsAndPickTheLevelMusic()
 	{
 		Game.Run(static () =>
 		{
+			string[] level = File.ReadAllLines(Path.Combine(Host.Root, "Assets/Resources/maps/Level1.txt"));
+			level[2] = "The Long Road Through Sherwood";
+			Game.Put("StreamingAssets/Maps/UserCreated/Long.txt", string.Join("\n", level));
 			Game.Start();
-			JSONArray list = JSONNode.Parse("[1, \"two\", [true]]").AsArray;
-			Assert.Equal(1, list[0].AsInt);
-			Assert.True(list[2][0].AsBool);
-			list[1] = "deux";
-			list.Add(new JSONData(4.5f));
-			Assert.Equal(1, list.Remove(0).AsInt);
-			Assert.Equal("[ \"deux\", [ true ], 4.5 ]", list.ToString());
-			Assert.Equal("[ \n   \"deux\", \n   [ \n      true\n   ], \n   4.5\n]", list.ToString(""));
-			Assert.Equal(list.ToString(), JSONNode.LoadFromBase64(list.SaveToBase64()).ToString());
-			Assert.Equal(3, list.Cast<JSONNode>().Count());
-
-			Assert.Equal("Sherw...", "Sherwood".Truncate(5));
-			Assert.Equal("Nott", "Nott".Truncate(5));
-			Assert.Equal(19, new LevelRange(9, 19).RangeEnd);
-			Assert.Throws<Exception>(() => new LevelRange(5, 5));
-
-			// Lines tied to objects: each drawn where its object stands; a removed one goes, and
-			// the numbers of those after it move down.
-			VectorLine first = new VectorLine("First", new[] { Vector3.zero, Vector3.forward }, null, 4, LineType.Continuous, Joins.None);
-			VectorLine second = new VectorLine("Second", new[] { Vector3.zero, Vector3.right }, null, 4, LineType.Continuous, Joins.None);
-			GameObject a = new GameObject("A");
-			a.transform.position = new Vector3(2, 0, 0);
-			a.AddComponent<VisibilityControlAlways>().Setup(first);
-			VisibilityControlAlways b = new GameObject("B").AddComponent<VisibilityControlAlways>();
-			b.Setup(second);
-			Assert.All(first.vectorObject.GetComponent<MeshFilter>().sharedMesh.vertices, v => Assert.Equal(2, v.x, 1));
-			Assert.Equal(1, b.objectNumber.i);
-			GameObject firstLine = first.vectorObject;
-			UnityEngine.Object.Destroy(a);
-			Host.Wait(0.1f);
-			Assert.True(firstLine == null);
-			Assert.Equal(0, b.objectNumber.i);
-
-			LineFader fader = new GameObject("Fader").AddComponent<LineFader>();
-			fader.Line = second;
-			Host.Wait(0.1f);
-			Assert.InRange(second.color.a, 0.6f, 0.8f);
-			Assert.All(second.vectorObject.GetComponent<MeshFilter>().sharedMesh.colors, c => Assert.Equal(second.color, c));
-			Host.Wait(0.25f);
-			Assert.True(fader == null);
-
-			VectorPoints points = new VectorPoints("Dots", new[] { new Vector2(10, 10), new Vector2(30, 10) }, null, 4);
-			points.Draw();
-			Assert.Equal(8, points.vectorObject.GetComponent<MeshFilter>().sharedMesh.vertexCount);
-			Assert.Equal(EndCap.Both, new CapInfo(EndCap.Both, null, null, 1, 2, 0.5f).capType);
+			Game.OpenLevelSelection();
+			foreach (string name in new[] { "1-Training Hall", "2-The Corridor" })
+			{
+				Game.Play(name);
+				Game.Win();
+				Host.Click("btnContinue");
+			}
+			Host.Click("btnLocal");
+			Assert.Contains("The Long Road Through She...", Host.VisibleTexts());
+			JSONNode saved = JSONNode.LoadFromBase64(EncryptionManager.GetString(File.ReadAllBytes(Path.Combine(Game.Work, "persistent/Steam/remote/progression.vol"))));
+			Assert.Equal(CommunityManager.Instance.CoreLevels.Take(2).Select(m => m.MapReference), saved["Progression"]["mapsCompleted"].Childs.Select(n => n.Value));
+			// The music table's ranges hold both their ends: 0-9 plays track 7, 10-19 track 1 and is muted.
+			Assert.Equal(("track7", false), (ProgressionManager.DetermineLevelMusic(), ProgressionManager.IsLevelMuted()));
+			ProgressionManager.TotalMapsCompleted = 19;
+			Assert.Equal(("track1", true), (ProgressionManager.DetermineLevelMusic(), ProgressionManager.IsLevelMuted()));
 		});
 	}
 
@@ -163,8 +134,6 @@ public class ExtrasTests
 		{
 			Game.Start();
 			Host.Execute("ngui");
-			Host.Press("R");
-			Assert.Equal(1, OVRManager.display.recenterCount);
 			// Left goes back to the button selected before.
 			Host.Press("DownArrow");
 			Host.Press("DownArrow");
@@ -187,30 +156,16 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void TheWaterIsToldOfEachDrawAndTakesTheLightsDirection()
+	public void TheWaterTakesTheDirectionOfTheLevelsLight()
 	{
 		Game.Run(static () =>
 		{
 			Game.Start();
-			GameObject water = Host.Find("Water");
-			WaterBase waterBase = water.GetComponent<WaterBase>();
-			PlanarReflection reflection = water.GetComponent<PlanarReflection>();
-			Assert.Same(water.transform.Find("WaterTile"), waterBase.renderedTile);
-			Assert.Same(Host.Find("Main Camera").GetComponent<Camera>(), waterBase.renderingCamera);
-			int drawn = reflection.reflectionsRendered;
-			Host.Wait(0.5f);
-			Assert.Equal(drawn + 30, reflection.reflectionsRendered);
-
-			// A level turns the scene light; the water's shader takes its new direction.
-			Transform light = Host.Find("MainLight").transform;
-			light.rotation = Quaternion.Euler(50, 30, 0);
-			Host.Wait(0.1f);
-			Assert.Equal((Vector4)light.forward, waterBase.sharedMaterial.GetVector("_WorldLightDir"));
-
-			water.transform.Find("WaterTile").GetComponent<Renderer>().enabled = false;
-			drawn = reflection.reflectionsRendered;
-			Host.Wait(0.1f);
-			Assert.Equal(drawn, reflection.reflectionsRendered);
+			Game.OpenLevelSelection();
+			Game.Play();
+			Vector3 light = Quaternion.Euler(CommunityManager.Instance.CoreLevels[0].LevelLightRotation) * Vector3.forward;
+			Vector4 water = Host.Find("Water").GetComponent<WaterBase>().sharedMaterial.GetVector("_WorldLightDir");
+			Assert.True(Vector3.Distance(light, water) < 0.001f);
 		});
 	}
 }

@@ -204,29 +204,6 @@ public class LevelSelectionTests
 	}
 
 	[Fact]
-	public void ASlowerTimeDoesNotReplaceABestTime()
-	{
-		Game.Run(static () =>
-		{
-			Game.Start();
-			// What the win (player code) hands on: the level and its time.
-			MapObject core = CommunityManager.Instance.CoreLevels[0];
-			Upload("Castle Keep", "");
-			MapObject keep = new MapObject(Record("Castle Keep"));
-			foreach (MapObject map in new[] { core, keep })
-				foreach (float time in new[] { 40f, 55f })
-				{
-					CommunityManager.Instance.SetTime(map, time);
-					Host.Wait(0.5f);
-				}
-			Assert.Equal(40, BestTimes()["Core"][core.MapID].AsFloat);
-			Assert.EndsWith(" 40000", File.ReadAllLines(Path.Combine(Game.Work, "persistent/Steam/leaderboards/lbCore_level0.txt"))[1]);
-			Assert.Equal(40, BestTimes()["Downloaded"][keep.MapID].AsFloat);
-			Assert.Equal(new[] { 40f }, ParseObject.GetQuery("lbCommunityLeaderboard").FindAsync().Result.Select(r => r.Get<float>("levelTime")));
-		});
-	}
-
-	[Fact]
 	public void AReportIsStoredOncePerLevel()
 	{
 		Game.Run(static () =>

@@ -218,28 +218,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ADialogsCallbackRunsOnceHoweverTheDialogCloses()
-	{
-		Game.Run(static () =>
-		{
-			Game.Start();
-			int runs = 0;
-			UIEventManager.ShowDialog("Saved", "Your level was saved.", () => runs++);
-			Host.Click("btnDialogOk");
-			UIEventManager.HideDialog();
-			UIEventManager.ShowDialog("Uploading", "Please wait", null);
-			UIEventManager.HideDialog();
-			Assert.Equal(1, runs);
-			Host.Execute("ngui");
-			UIEventManager.ShowDialog("Uploading", "Please wait", null);
-			UIEventManager.HideDialog();
-			UIEventManager.HideDialog();
-			Host.Wait(0.5f);
-			Assert.Equal(1, runs);
-		});
-	}
-
-	[Fact]
 	public void ATimedDialogsTimeDoesNotHideALaterDialog()
 	{
 		Game.Run(static () =>

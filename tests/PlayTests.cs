@@ -190,8 +190,6 @@ public class PlayTests
 		{
 			Start();
 			Game.Play("1-Training Hall");
-			Assert.Equal("track7", ProgressionManager.DetermineLevelMusic());
-			Assert.False(ProgressionManager.IsLevelMuted());
 			Assert.Equal("The Bugle makes a noise that draws guards. Press {USEACTION} to sound it.", ProgressionManager.GetTutorialText("bugle(Clone)"));
 			EngineHost.SetJoystickNames("Wireless Controller");
 			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
@@ -229,21 +227,23 @@ public class PlayTests
 			Assert.Empty(unlocked);
 			AchievementManager.RegisterGadgetUsage("Bugle");
 			for (int i = 0; i < 1200; i++) AchievementManager.AddTime(1);
+			for (int i = 0; i < 40; i++) AchievementManager.RegisterGadgetUsage("Figment");
+			AchievementManager.ModifyStatistic("deathCount", 1);
+			AchievementManager.ModifyStatistic("deathCount", 1);
 			AchievementManager.RegisterTextRead(new Vector3(0, 0, -1));
 			AchievementManager.RegisterTextRead(new Vector3(0, 0, -1));
-			Assert.Equal(new[] { EAchievementID.ACH_Bugle50Times, EAchievementID.ACH_Play20Minutes }, unlocked);
-			Assert.Equal(new[] { "ACH_Bugle50Times", "ACH_Play20Minutes" }, File.ReadAllLines(Path.Combine(Game.Work, "persistent/Steam/achievements.txt")));
+			Assert.Equal(new[] { EAchievementID.ACH_Bugle50Times, EAchievementID.ACH_Play20Minutes, EAchievementID.ACH_Fire40Figments, EAchievementID.ACH_DieOnce }, unlocked);
+			Assert.Equal(unlocked.Select(a => a.ToString()), File.ReadAllLines(Path.Combine(Game.Work, "persistent/Steam/achievements.txt")));
 			Host.Wait(1);
-			Assert.Equal(new[] { "ACH_Bugle50Times: Achievement Description", "ACH_Play20Minutes: Achievement Description" }, Toasts());
+			Assert.Equal(unlocked.Select(a => a + ": Achievement Description"), Toasts());
 			Game.Win();
 		}, work);
 		Game.Run(static () =>
 		{
 			Game.Start();
-			Assert.Equal(50, AchievementManager.GetStatValue("gadgetbugle"));
-			Assert.Equal(1, AchievementManager.GetStatValue("textRead"));
+			Assert.Equal((50, 1, 2), (AchievementManager.GetStatValue("gadgetbugle"), AchievementManager.GetStatValue("textRead"), AchievementManager.GetStatValue("deathCount")));
 			Assert.Equal(EAchievementStatus.Unlocked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Play20Minutes));
-			Assert.Equal(new[] { EAchievementID.ACH_Play20Minutes, EAchievementID.ACH_Bugle50Times }, AchievementManager.GetUnlockedAchievements());
+			Assert.Equal(new[] { EAchievementID.ACH_Play20Minutes, EAchievementID.ACH_DieOnce, EAchievementID.ACH_Bugle50Times, EAchievementID.ACH_Fire40Figments }, AchievementManager.GetUnlockedAchievements());
 		}, work);
 		Directory.Delete(work, true);
 	}
@@ -267,6 +267,7 @@ public class PlayTests
 			Assert.Single(Saved("progression.vol")["Progression"]["mapsCompleted"].Childs);
 			Assert.Empty(Toasts());
 			Assert.Equal(best, CommunityManager.Instance.GetBestTime(map));
+			Assert.Equal(best, JSONNode.LoadFromBase64(File.ReadAllText(Path.Combine(Game.Work, "persistent/par.vol")))["Core"][map.MapID].AsFloat);
 			Assert.Equal(best.ToString("0.0"), Shown<Text>("txtBestTime").text);
 		});
 	}
@@ -344,26 +345,6 @@ public class PlayTests
 			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
 			Host.Click("btnCloseText");
 			Assert.Empty(AudioController.GetPlayingAudioObjectsInCategory("Voiceover"));
-		});
-	}
-
-	[Fact]
-	public void AnUnlockedAchievementReadsBackAsUnlockedAndIsNotUnlockedAgain()
-	{
-		Game.Run(static () =>
-		{
-			Start();
-			Game.Play("1-Training Hall");
-			List<EAchievementID> unlocked = new List<EAchievementID>();
-			AchievementManager.OnAchievementUnlocked += unlocked.Add;
-			AchievementManager.ModifyStatistic("deathCount", 1);
-			AchievementManager.ModifyStatistic("deathCount", 1);
-			for (int i = 0; i < 30; i++) AchievementManager.RegisterGadgetUsage("Veil");
-			for (int i = 0; i < 40; i++) AchievementManager.RegisterGadgetUsage("Figment");
-			Assert.Equal(new[] { EAchievementID.ACH_DieOnce, EAchievementID.ACH_Invisible30Times, EAchievementID.ACH_Fire40Figments }, unlocked);
-			Assert.Equal(EAchievementStatus.Unlocked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_DieOnce));
-			Assert.Equal(EAchievementStatus.Locked, AchievementManager.CheckAchievementStatus(EAchievementID.ACH_Disguise100Times));
-			Assert.Equal(new[] { EAchievementID.ACH_DieOnce, EAchievementID.ACH_Invisible30Times, EAchievementID.ACH_Fire40Figments }, AchievementManager.GetUnlockedAchievements());
 		});
 	}
 

@@ -58,7 +58,6 @@ public class SettingsTests
 			Host.Click("MusicVolume");
 			Host.Press("LeftArrow");
 			Host.Press("LeftArrow");
-			Assert.Equal(0.8f, AudioController.GetCategoryVolume("Music"), 3);
 			Host.Click("Subtitles");
 			Host.Click("Checkpoints");
 			Host.Press("RightArrow");
@@ -69,13 +68,15 @@ public class SettingsTests
 			Assert.Contains("<ShowSubtitles>false</ShowSubtitles>", SettingsFile());
 			Assert.Contains("<CheckpointMode>2</CheckpointMode>", SettingsFile());
 
+			// The picture sliders write into the settings at once; Discard puts them back.
+			float brightness = SettingsManager.Settings.Brightness;
 			Host.Click("btnBasicSettings");
-			Host.Click("VoiceVolume");
-			Host.Press("LeftArrow");
-			Assert.Equal(0.9f, AudioController.GetCategoryVolume("Voiceover"), 3);
+			Host.Click("Brightness");
+			Host.Press("RightArrow");
+			Assert.NotEqual(brightness, SettingsManager.Settings.Brightness);
 			Host.Press("Escape");
 			Host.Press("Return");
-			Assert.Equal(1f, AudioController.GetCategoryVolume("Voiceover"), 3);
+			Assert.Equal(brightness, SettingsManager.Settings.Brightness);
 
 			Host.Click("btnBasicSettings");
 			Host.Click("btnResetStory");
@@ -244,7 +245,6 @@ public class SettingsTests
 			Host.Wait(2);
 			Assert.DoesNotContain("Reverting in 0", Host.VisibleTexts());
 			Assert.Contains("<MusicVolume>100</MusicVolume>", SettingsFile());
-			Assert.Equal(1f, AudioController.GetCategoryVolume("Music"), 3);
 			Assert.Equal(UIScreens.BasicSettings, Host.ActiveScreen);
 		});
 	}

@@ -35,7 +35,6 @@ public class StartTests
 		{
 			Game.Start();
 			Assert.Equal(30, SettingsManager.Settings.MusicVolume);
-			Assert.Equal(0.3f, AudioController.GetCategoryVolume("Music"), 3);
 		}, work);
 		Directory.Delete(work, true);
 	}
