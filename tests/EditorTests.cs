@@ -252,6 +252,7 @@ public class EditorTests
 			Assert.True(grid.nodes[14 * 31 + 12].walkable);
 			Assert.False(grid.nodes[14 * 31 + 15].walkable);
 			Assert.False(grid.nodes[14 * 31 + 9].walkable);
+			Assert.False(grid.nodes[0].walkable); // no floor there
 			controller.inGameLayermask = 0;
 			controller.ScanPathfinding();
 			Assert.Equal(0, grid.collision.heightMask.value);

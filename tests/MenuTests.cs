@@ -183,12 +183,12 @@ public class MenuTests
 			hint.HideTutorialMessage();
 			Assert.DoesNotContain("Press Space to hide", Host.VisibleTexts());
 			UILabel targetName = Host.Find("TargetName").GetComponent<UILabel>();
-			Assert.Equal("target_The_Soldier", targetName.text);
+			Assert.Equal("The Soldier", targetName.text);
 			Host.Click("TargetLeft");
-			Assert.Equal("target_The_Deposed_Queen", targetName.text);
+			Assert.Equal("The Deposed Queen", targetName.text);
 			Host.Click("TargetRight");
 			Host.Click("TargetRight");
-			Assert.Equal("target_The_Banker", targetName.text);
+			Assert.Equal("The Banker", targetName.text);
 		});
 	}
 

@@ -204,6 +204,8 @@ public class PlayTests
 			Host.Wait(8);
 			Assert.Contains("The guards change shift soon.", Host.VisibleTexts());
 			Host.Wait(70);
+			Assert.Contains("I found a gap in their network.", Host.VisibleTexts());
+			Host.Wait(12);
 			Assert.Empty(AudioController.GetPlayingAudioObjectsInCategory("Voiceover"));
 			Assert.DoesNotContain("Alan", Host.VisibleTexts());
 			Assert.True(Saved("progression.vol")["Dialogue"]["d0"]["HasBeenPlayed"].AsBool);
