@@ -35,19 +35,7 @@ public class AstarPath : MonoBehaviour
 
 public class Seeker : MonoBehaviour
 {
-	Path path;
-	OnPathDelegate pathRequestCallback;
-
-	public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback = null)
-	{
-		path = new Path(start, end, OnPathComplete);
-		pathRequestCallback = callback;
-		AstarPath.StartPath(path);
-		return path;
-	}
-
 	// Post-processing as the seeker's start/end modifier does it: the ends snap to the points asked for.
-	// The callback given to StartPath only hears about the path that seeker started.
 	public void OnPathComplete(Path p)
 	{
 		List<Vector3> v = p.vectorPath;
@@ -56,7 +44,6 @@ public class Seeker : MonoBehaviour
 			v[0] = p.startPoint;
 			v[v.Count - 1] = p.endPoint;
 		}
-		if (p == path && pathRequestCallback != null) pathRequestCallback(p);
 	}
 }
 

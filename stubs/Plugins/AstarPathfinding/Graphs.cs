@@ -10,13 +10,6 @@ namespace Pathfinding
 		public const int Precision = 1000;
 		public int x, y, z;
 
-		public Int3(int x, int y, int z)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-		}
-
 		public Int3(Vector3 p)
 		{
 			x = (int)System.Math.Round(p.x * Precision);

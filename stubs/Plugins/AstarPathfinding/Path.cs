@@ -26,7 +26,7 @@ namespace Pathfinding
 			Node start = Nearest(graphs, startPoint), end = Nearest(graphs, endPoint);
 			if (start == null || end == null)
 			{
-				Fail("Couldn't find a walkable node close to the start or end point");
+				Fail("No walkable node lies near the start or the end point");
 				return;
 			}
 			Dictionary<Node, int> g = new Dictionary<Node, int> { { start, 0 } };
@@ -58,7 +58,7 @@ namespace Pathfinding
 					open.Enqueue(m, cost + H(m, end));
 				}
 			}
-			Fail("Searched whole area but could not find target");
+			Fail("No walkable route joins the start to the end");
 		}
 
 		void Fail(string msg)

@@ -1,5 +1,6 @@
 // Stand-in for the audio toolkit's AudioController: a scene singleton holding the categories and items; plays
-// an item as an AudioObject that tracks its time, volume and end, and sets category volumes.
+// an item as an AudioObject that tracks its time and end. A category volume set is not kept (nothing reads it
+// back); only an unknown category name is reported.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,15 +36,15 @@ public class AudioController : MonoBehaviour
 
 	public static AudioObject Play(string audioID, Vector3 worldPosition, Transform parentObj = null)
 	{
-		return PlayAt(audioID, 1f, 0f, 0f, worldPosition, parentObj);
+		return PlayAt(audioID, 0f, 0f, worldPosition, parentObj);
 	}
 
 	public static AudioObject Play(string audioID, float volume, float delay = 0f, float startTime = 0f)
 	{
-		return PlayAt(audioID, volume, delay, startTime, _instance != null ? _instance.transform.position : Vector3.zero, null);
+		return PlayAt(audioID, delay, startTime, _instance != null ? _instance.transform.position : Vector3.zero, null);
 	}
 
-	static AudioObject PlayAt(string audioID, float volume, float delay, float startTime, Vector3 pos, Transform parent)
+	static AudioObject PlayAt(string audioID, float delay, float startTime, Vector3 pos, Transform parent)
 	{
 		var c = Get();
 		if (c == null) return null;
@@ -58,14 +59,12 @@ public class AudioController : MonoBehaviour
 							go.transform.SetParent(parent != null ? parent : c.transform, true);
 							var sub = item.subItems != null && item.subItems.Length > 0 ? item.subItems[Random.Range(0, item.subItems.Length)] : null;
 							var ao = go.AddComponent<AudioObject>();
-							ao.Begin(item, cat, sub, volume, delay, startTime);
+							ao.Begin(item, cat, sub, delay, startTime);
 							return ao;
 						}
 		Debug.LogWarning("Audio item with name '" + audioID + "' does not exist");
 		return null;
 	}
-
-	public static bool Stop(string audioID) { return Stop(audioID, 0f); }
 
 	public static bool Stop(string audioID, float fadeOut)
 	{
@@ -76,14 +75,7 @@ public class AudioController : MonoBehaviour
 
 	public static void SetCategoryVolume(string name, float volume)
 	{
-		var cat = FindCategory(name);
-		if (cat != null) cat.Volume = volume; else Debug.LogWarning("No audio category with name " + name);
-	}
-
-	public static float GetCategoryVolume(string name)
-	{
-		var cat = FindCategory(name);
-		return cat != null ? cat.Volume : 0f;
+		if (FindCategory(name) == null) Debug.LogWarning("No audio category with name " + name);
 	}
 
 	public static List<AudioObject> GetPlayingAudioObjects(bool includePausedAudio = false)

@@ -7,7 +7,6 @@ using UnityEngine;
 public class AudioCategory
 {
 	public string Name;
-	public float Volume = 1f;
 	public AudioItem[] AudioItems;
 }
 
@@ -15,7 +14,6 @@ public class AudioCategory
 public class AudioItem
 {
 	public string Name;
-	public float Volume = 1f;
 	public bool Loop;
 	public AudioSubItem[] subItems;
 }
@@ -34,23 +32,14 @@ public class AudioObject : MonoBehaviour
 	public string audioID { get { return audioItem.Name; } }
 	public float audioTime { get; set; }
 	public float clipLength { get { return subItem != null && subItem.Clip != null ? subItem.Clip.length : 0f; } }
-	float _volume, _delay, _fade, _fadeLeft;
+	float _delay, _fade, _fadeLeft;
 	bool _stopped;
 
-	public float volume
+	internal void Begin(AudioItem item, AudioCategory cat, AudioSubItem sub, float delay, float startTime)
 	{
-		get { return _volume * audioItem.Volume * category.Volume * (_fade > 0f ? _fadeLeft / _fade : 1f); }
-	}
-
-	internal void Begin(AudioItem item, AudioCategory cat, AudioSubItem sub, float vol, float delay, float startTime)
-	{
-		audioItem = item; category = cat; subItem = sub; _volume = vol; _delay = delay; audioTime = startTime;
+		audioItem = item; category = cat; subItem = sub; _delay = delay; audioTime = startTime;
 		AudioController.playing.Add(this);
 	}
-
-	public bool IsPlaying() { return !_stopped; }
-
-	public void Stop() { Stop(0f); }
 
 	public void Stop(float fadeOut)
 	{

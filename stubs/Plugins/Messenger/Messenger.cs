@@ -20,7 +20,7 @@ static class MessengerInternal
 	{
 		table.TryGetValue(e, out Delegate cur);
 		if (cur != null && cur.GetType() != d.GetType())
-			throw new ListenerException(string.Format("Attempting to add listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being added has type {2}", e, cur.GetType().Name, d.GetType().Name));
+			throw new ListenerException(string.Format("Event {0} already has listeners of type {1}; a listener of type {2} cannot join them", e, cur.GetType().Name, d.GetType().Name));
 		table[e] = Delegate.Combine(cur, d);
 	}
 
@@ -42,10 +42,10 @@ static class MessengerInternal
 		{
 			if (d is T t)
 				return t;
-			throw new BroadcastException(string.Format("Broadcasting message {0} but listeners have a different signature than the broadcaster.", e));
+			throw new BroadcastException(string.Format("Event {0} was broadcast with arguments its listeners do not take", e));
 		}
 		if (mode == MessengerMode.REQUIRE_LISTENER)
-			throw new BroadcastException(string.Format("Broadcasting message {0} but no listener found.", e));
+			throw new BroadcastException(string.Format("Event {0} was broadcast with no listener to hear it", e));
 		return null;
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-ins for small plug-ins: the CC_PhotoFilter camera effect (its colour only; nothing is drawn), the 2D
-// light component named by the game's Light2DEvent, the Oculus OVRManager with a plain display that counts
-// recentres, and the InControl namespace the scripts import.
+// light component named by the game's Light2DEvent, the Oculus OVRManager with a plain display (recentring
+// does nothing), and the InControl namespace the scripts import.
 using UnityEngine;
 
 public class CC_PhotoFilter : MonoBehaviour
@@ -19,9 +19,7 @@ public class OVRManager : MonoBehaviour
 
 public class OVRDisplay
 {
-	public int recenterCount;
-
-	public void RecenterPose() { recenterCount++; }
+	public void RecenterPose() { }
 }
 
 namespace InControl

@@ -32,7 +32,6 @@ namespace Parse
 		public enum ErrorCode
 		{
 			OtherCause = -1,
-			ConnectionFailed = 100,
 			ObjectNotFound = 101,
 		}
 

@@ -109,22 +109,6 @@ namespace Parse
 			}
 		}
 
-		public Task FetchAsync()
-		{
-			try
-			{
-				JsonObject row = ParseStore.Find(ParseStore.Load(ClassName), ObjectId);
-				if (row == null)
-					throw NotFound();
-				Fill(row);
-				return Task.CompletedTask;
-			}
-			catch (Exception e)
-			{
-				return Task.FromException(ParseStore.Wrap(e));
-			}
-		}
-
 		// Objects here always hold their data (made locally or read whole by a query), so nothing needs fetching.
 		public Task FetchIfNeededAsync() { return Task.CompletedTask; }
 

@@ -37,7 +37,6 @@ namespace Parse
 		public ParseQuery<T> WhereNotEqualTo(string key, object value) { return Where(key, v => !ParseStore.Eq(v, value), value != null); }
 		public ParseQuery<T> WhereLessThan(string key, object value) { return Where(key, v => ParseStore.Cmp(v, value) < 0); }
 		public ParseQuery<T> WhereLessThanOrEqualTo(string key, object value) { return Where(key, v => ParseStore.Cmp(v, value) <= 0); }
-		public ParseQuery<T> WhereGreaterThan(string key, object value) { return Where(key, v => ParseStore.Cmp(v, value) > 0); }
 		public ParseQuery<T> WhereGreaterThanOrEqualTo(string key, object value) { return Where(key, v => ParseStore.Cmp(v, value) >= 0); }
 		public ParseQuery<T> WhereContains(string key, string substring) { return Where(key, v => v is string s && s.Contains(substring, StringComparison.Ordinal)); }
 

@@ -1,5 +1,5 @@
-// Stand-in for the SimpleJSON library (2012-14 shape): JSONNode, JSONClass, JSONData, JSONLazyCreator, JSONBinaryTag;
-// JSONArray is the game's own file. Text and binary (Base64) forms.
+// Stand-in for the SimpleJSON library: JSONNode, JSONClass, JSONData, JSONLazyCreator, JSONBinaryTag;
+// JSONArray is the game's own file. Writes text, and writes and reads the binary (Base64) form.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,7 +30,6 @@ namespace SimpleJSON
 		public virtual int Count { get { return 0; } }
 		public virtual void Add(string aKey, JSONNode aItem) { }
 		public virtual void Add(JSONNode aItem) { Add("", aItem); }
-		public virtual JSONNode Remove(string aKey) { return null; }
 		public virtual JSONNode Remove(int aIndex) { return null; }
 		public virtual JSONNode Remove(JSONNode aNode) { return aNode; }
 		public virtual IEnumerable<JSONNode> Childs { get { yield break; } }
@@ -147,119 +146,6 @@ namespace SimpleJSON
 				default: throw new Exception("Error deserializing JSON. Unknown tag: " + tag);
 			}
 		}
-
-		// JSON text: objects, arrays, strings, numbers, true/false; any other bare word is kept as a string.
-		public static JSONNode Parse(string aJSON)
-		{
-			int i = 0;
-			JSONNode n = ParseValue(aJSON, ref i);
-			SkipWs(aJSON, ref i);
-			if (i < aJSON.Length)
-				throw new Exception("JSON Parse: unexpected text at " + i);
-			return n;
-		}
-
-		static void SkipWs(string s, ref int i)
-		{
-			while (i < s.Length && char.IsWhiteSpace(s[i]))
-				i++;
-		}
-
-		static void Expect(string s, ref int i, char c)
-		{
-			SkipWs(s, ref i);
-			if (i >= s.Length || s[i] != c)
-				throw new Exception("JSON Parse: '" + c + "' expected at " + i);
-			i++;
-		}
-
-		static JSONNode ParseValue(string s, ref int i)
-		{
-			SkipWs(s, ref i);
-			if (i >= s.Length)
-				throw new Exception("JSON Parse: unexpected end");
-			char c = s[i];
-			if (c == '{' || c == '[')
-			{
-				bool obj = c == '{';
-				char end = obj ? '}' : ']';
-				JSONNode node = obj ? new JSONClass() : (JSONNode)new JSONArray();
-				i++;
-				SkipWs(s, ref i);
-				if (i < s.Length && s[i] == end)
-				{
-					i++;
-					return node;
-				}
-				while (true)
-				{
-					string key = "";
-					if (obj)
-					{
-						SkipWs(s, ref i);
-						key = ParseString(s, ref i);
-						Expect(s, ref i, ':');
-					}
-					node.Add(key, ParseValue(s, ref i));
-					SkipWs(s, ref i);
-					if (i < s.Length && s[i] == ',')
-					{
-						i++;
-						continue;
-					}
-					Expect(s, ref i, end);
-					return node;
-				}
-			}
-			if (c == '"')
-				return new JSONData(ParseString(s, ref i));
-			int start = i;
-			while (i < s.Length && ",:]}".IndexOf(s[i]) < 0 && !char.IsWhiteSpace(s[i]))
-				i++;
-			string tok = s.Substring(start, i - start);
-			if (tok.Length == 0)
-				throw new Exception("JSON Parse: value expected at " + i);
-			if (tok == "true" || tok == "false")
-				return new JSONData(tok == "true");
-			if (int.TryParse(tok, NumberStyles.Integer, Inv, out int iv))
-				return new JSONData(iv);
-			if (double.TryParse(tok, NumberStyles.Float, Inv, out double dv))
-				return new JSONData(dv);
-			return new JSONData(tok);
-		}
-
-		static string ParseString(string s, ref int i)
-		{
-			if (i >= s.Length || s[i] != '"')
-				throw new Exception("JSON Parse: string expected at " + i);
-			var sb = new StringBuilder();
-			for (i++; i < s.Length; i++)
-			{
-				char c = s[i];
-				if (c == '"')
-				{
-					i++;
-					return sb.ToString();
-				}
-				if (c != '\\')
-				{
-					sb.Append(c);
-					continue;
-				}
-				c = s[++i];
-				switch (c)
-				{
-					case 'n': sb.Append('\n'); break;
-					case 'r': sb.Append('\r'); break;
-					case 't': sb.Append('\t'); break;
-					case 'b': sb.Append('\b'); break;
-					case 'f': sb.Append('\f'); break;
-					case 'u': sb.Append((char)int.Parse(s.Substring(i + 1, 4), NumberStyles.HexNumber)); i += 4; break;
-					default: sb.Append(c); break;
-				}
-			}
-			throw new Exception("JSON Parse: unterminated string");
-		}
 	}
 
 	public class JSONClass : JSONNode
@@ -286,11 +172,6 @@ namespace SimpleJSON
 		public override void Add(string aKey, JSONNode aItem)
 		{
 			m_Dict[string.IsNullOrEmpty(aKey) ? Guid.NewGuid().ToString() : aKey] = aItem;
-		}
-
-		public override JSONNode Remove(string aKey)
-		{
-			return m_Dict.Remove(aKey, out JSONNode n) ? n : null;
 		}
 
 		public override JSONNode Remove(int aIndex)

@@ -40,7 +40,7 @@ namespace Steamworks
 	public enum ELeaderboardDataRequest { k_ELeaderboardDataRequestGlobal, k_ELeaderboardDataRequestGlobalAroundUser, k_ELeaderboardDataRequestFriends }
 
 	public struct LeaderboardFindResult_t { public SteamLeaderboard_t m_hSteamLeaderboard; }
-	public struct LeaderboardScoreUploaded_t { public byte m_bSuccess; }
+	public struct LeaderboardScoreUploaded_t { }
 	public struct LeaderboardScoresDownloaded_t { public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries; public int m_cEntryCount; }
 	public struct LeaderboardEntry_t { public CSteamID m_steamIDUser; public int m_nGlobalRank; public int m_nScore; }
 
@@ -48,19 +48,19 @@ namespace Steamworks
 	public sealed class CallResult<T>
 	{
 		public delegate void APIDispatchDelegate(T param, bool bIOFailure);
-		APIDispatchDelegate m_Func;
-		ulong m_hAPICall;
+		APIDispatchDelegate handler;
+		ulong pending;
 
-		public CallResult(APIDispatchDelegate func = null) { m_Func = func; }
+		public CallResult(APIDispatchDelegate func = null) { handler = func; }
 		public static CallResult<T> Create(APIDispatchDelegate func = null) { return new CallResult<T>(func); }
 
-		public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
+		public void Set(SteamAPICall_t call, APIDispatchDelegate func = null)
 		{
 			if (func != null)
-				m_Func = func;
-			SteamAPI.Waiting.Remove(m_hAPICall);
-			m_hAPICall = hAPICall.m_SteamAPICall;
-			SteamAPI.Waiting[m_hAPICall] = r => { m_hAPICall = 0; m_Func((T)r, false); };
+				handler = func;
+			SteamAPI.Waiting.Remove(pending);
+			pending = call.m_SteamAPICall;
+			SteamAPI.Waiting[pending] = r => { pending = 0; handler((T)r, false); };
 		}
 	}
 
@@ -156,23 +156,23 @@ namespace Steamworks
 	{
 		static string PathOf(string file) { return SteamAPI.Dir + "/remote/" + file; }
 
-		public static bool FileWrite(string pchFile, byte[] pvData, int cubData)
+		public static bool FileWrite(string name, byte[] bytes, int count)
 		{
-			using (FileStream f = File.Create(PathOf(pchFile)))
-				f.Write(pvData, 0, cubData);
+			using (FileStream f = File.Create(PathOf(name)))
+				f.Write(bytes, 0, count);
 			return true;
 		}
 
-		public static int FileRead(string pchFile, byte[] pvData, int cubDataToRead)
+		public static int FileRead(string name, byte[] buffer, int max)
 		{
-			byte[] all = File.ReadAllBytes(PathOf(pchFile));
-			int n = Math.Min(all.Length, cubDataToRead);
-			Array.Copy(all, pvData, n);
+			byte[] all = File.ReadAllBytes(PathOf(name));
+			int n = Math.Min(all.Length, max);
+			Array.Copy(all, buffer, n);
 			return n;
 		}
 
-		public static bool FileExists(string pchFile) { return File.Exists(PathOf(pchFile)); }
-		public static int GetFileSize(string pchFile) { return FileExists(pchFile) ? (int)new FileInfo(PathOf(pchFile)).Length : 0; }
+		public static bool FileExists(string name) { return File.Exists(PathOf(name)); }
+		public static int GetFileSize(string name) { return FileExists(name) ? (int)new FileInfo(PathOf(name)).Length : 0; }
 	}
 
 	// Achievements: achievements.txt (one unlocked name a line, written by StoreStats).
@@ -259,7 +259,7 @@ namespace Steamworks
 				b.Scores[SteamAPI.UserId] = nScore;
 				Save(b);
 			}
-			return SteamAPI.Post(new LeaderboardScoreUploaded_t { m_bSuccess = 1 });
+			return SteamAPI.Post(new LeaderboardScoreUploaded_t());
 		}
 
 		// Global: ranks nRangeStart..nRangeEnd; GlobalAroundUser: the user's rank + nRangeStart..nRangeEnd (none if the user has no entry);

@@ -4,9 +4,9 @@ using UnityEngine;
 
 namespace Vectrosity
 {
-	public enum LineType { Continuous, Discrete, Points }
-	public enum Joins { Fill, Weld, None }
-	public enum EndCap { Front, Back, Both, Mirror, None }
+	public enum LineType { Continuous, Points }
+	public enum Joins { Fill }
+	public enum EndCap { }
 
 	public class VectorLine
 	{
@@ -22,8 +22,6 @@ namespace Vectrosity
 		public GameObject vectorObject;
 		Color lineColor = Color.white;
 		Mesh mesh;
-
-		public Color color { get { return lineColor; } set { SetColor(value); } }
 
 		// Joins only change how segment ends meet on screen; the quads here are the same for all.
 		public VectorLine(string name, Vector3[] points, Material material, float width, LineType lineType, Joins joins) : this(name, material, width, lineType)
@@ -63,13 +61,7 @@ namespace Vectrosity
 		// Lines in world space, the points moved by the transform when one is given.
 		public void Draw3D(Transform transform = null)
 		{
-			Build(transform, false);
-		}
-
-		// Lines in screen space (pixels, z = 0): 2D points as they are, 3D points through the main camera.
-		public void Draw(Transform transform = null)
-		{
-			Build(transform, true);
+			Build(transform);
 		}
 
 		public void SetColor(Color c)
@@ -85,7 +77,7 @@ namespace Vectrosity
 			line = null;
 		}
 
-		void Build(Transform t, bool screen)
+		void Build(Transform t)
 		{
 			int n = points3 != null ? points3.Count : points2.Count;
 			Vector3[] p = new Vector3[n];
@@ -93,22 +85,17 @@ namespace Vectrosity
 			{
 				Vector3 v = points3 != null ? points3[i] : (Vector3)points2[i];
 				if (t != null) v = t.TransformPoint(v);
-				if (screen && points3 != null)
-				{
-					v = Camera.main.WorldToScreenPoint(v);
-					v.z = 0;
-				}
 				p[i] = v;
 			}
-			// Quads lie flat and face the viewer: upwards for 3D lines, towards the camera on the screen.
-			Vector3 normal = screen ? Vector3.back : Vector3.up;
-			float half = lineWidth * 0.5f * (screen ? 1 : WorldPerPixel);
+			// Quads lie flat and face upwards.
+			Vector3 normal = Vector3.up;
+			float half = lineWidth * 0.5f * WorldPerPixel;
 			List<Vector3> verts = new List<Vector3>();
 			List<int> tris = new List<int>();
 			if (lineType == LineType.Points)
 				foreach (Vector3 v in p) Quad(verts, tris, v - Vector3.right * half, v + Vector3.right * half, normal, half);
 			else
-				for (int i = 0; i + 1 < n; i += lineType == LineType.Continuous ? 1 : 2) Quad(verts, tris, p[i], p[i + 1], normal, half);
+				for (int i = 0; i + 1 < n; i++) Quad(verts, tris, p[i], p[i + 1], normal, half);
 
 			if (vectorObject == null)
 			{

@@ -5,20 +5,13 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
-		WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11, LinuxPlayer = 13, LinuxEditor = 16,
-		WebGLPlayer = 17, PSP2 = 18, PS4 = 19, PSM = 20, XboxOne = 21
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, PS3 = 9, XBOX360 = 10,
+		LinuxPlayer = 13, PSP2 = 18, PS4 = 19, PSM = 20, XboxOne = 21
 	}
 
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian,
-		Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish,
-		Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-	}
+	public enum SystemLanguage { English }
 
-	public enum ApplicationInstallMode { Unknown, Store, DeveloperBuild, Adhoc, Enterprise, Editor }
+	public enum ApplicationInstallMode { Unknown }
 
 	public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
@@ -33,7 +26,6 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isConsolePlatform { get { return false; } }
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get; internal set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static ApplicationInstallMode installMode { get { return ApplicationInstallMode.Unknown; } }
@@ -45,7 +37,5 @@ namespace UnityEngine
 			var h = logMessageReceived;
 			if (h != null) h(condition, stackTrace, type);
 		}
-
-		internal static void Reset() { loadedLevelName = ""; loadedLevel = 0; targetFrameRate = -1; }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the host's API to reset the world, load scenes, make prefabs, step frames, feed input and read logs.
+// Stand-in for the Unity player loop: the host's API to load scenes, make prefabs, step frames, feed input and echo logs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,35 +18,17 @@ namespace UnityEngine
 		internal static readonly List<Timer> invokes = new List<Timer>();
 		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
 		static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
-		static readonly List<string> logs = new List<string>(), errors = new List<string>();
 		internal static int tick;
 		static bool quitSent;
 
-		public static IReadOnlyList<string> Logs { get { return logs; } }
-		public static IReadOnlyList<string> Errors { get { return errors; } }
 		public static bool EchoLogs { get; set; }
 		public static bool QuitRequested { get; set; }
-
-		static partial void ResetRender();
-		static partial void ResetUI();
 
 		public static void SetPaths(string dataPath, string persistentDataPath)
 		{
 			Application.data = dataPath.Replace('\\', '/').TrimEnd('/');
 			Application.persistent = persistentDataPath.Replace('\\', '/').TrimEnd('/');
 			Directory.CreateDirectory(Application.persistent);
-		}
-
-		// A fresh world: every object destroyed (OnDisable/OnDestroy run), all engine state back to its start.
-		public static void Reset()
-		{
-			foreach (var g in objects.ToArray()) if (g.tr.par == null && !g.m_Destroyed) g.DestroyNow();
-			objects.Clear(); components.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear(); scenes.Clear();
-			Time.Reset(); Input.Reset(); Application.Reset();
-			tick = 0; quitSent = false; QuitRequested = false;
-			ResetRender();
-			ResetUI();
-			logs.Clear(); errors.Clear();
 		}
 
 		public static void RegisterScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
@@ -57,7 +39,6 @@ namespace UnityEngine
 			if (index < 0) throw new ArgumentException("Scene '" + name + "' is not registered.");
 			foreach (var g in objects.ToArray()) if (g.tr.par == null && !g.m_Destroyed && !g.assetRoot && !g.dontDestroy) g.DestroyNow();
 			Application.loadedLevelName = name;
-			Application.loadedLevel = index;
 			scenes[index].Value();
 			foreach (var b in behaviours.ToArray())
 				if (!b.m_Destroyed && b.go.activeInHierarchy) b.Call(b.msgs.OnLevelWasLoaded, index);
@@ -172,21 +153,12 @@ namespace UnityEngine
 
 		public static void SetKey(KeyCode key, bool held) { if (held) Input.pending.Add(key); else Input.pending.Remove(key); }
 		public static void PressKey(KeyCode key) { Input.pending.Add(key); Input.pressed.Add(key); }
-		public static void SetAxis(string axis, float value) { Input.axes[axis] = value; }
-		public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
-		public static void SetMouseButton(int button, bool held) { SetKey(KeyCode.Mouse0 + button, held); }
-		public static void SetJoystickNames(params string[] names) { Input.joysticks = names; }
 		public static void TypeText(string text) { Input.typed += text; }
 
 		internal static void AddLog(LogType type, string text, string stackTrace)
 		{
 			var line = type + ": " + text;
-			lock (logs)
-			{
-				logs.Add(line);
-				if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert) errors.Add(line);
-				if (EchoLogs) Console.Error.WriteLine(stackTrace.Length > 0 ? line + "\n" + stackTrace : line);
-			}
+			if (EchoLogs) Console.Error.WriteLine(stackTrace.Length > 0 ? line + "\n" + stackTrace : line);
 			Application.RaiseLog(text, stackTrace, type);
 		}
 	}

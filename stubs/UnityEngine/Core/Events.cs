@@ -6,9 +6,6 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
 	// Persistent listeners are serialized (Instantiate copies and re-binds them); runtime ones are not.
 	[Serializable]
@@ -18,10 +15,8 @@ namespace UnityEngine.Events
 		[NonSerialized] List<Delegate> m_Calls = new List<Delegate>();
 
 		protected void AddCall(Delegate d) { m_Calls.Add(d); }
-		protected void RemoveCall(Delegate d) { m_Calls.RemoveAll(d.Equals); }
 		protected void AddPersistent(Delegate d) { m_PersistentCalls.Add(d); }
 		public void RemoveAllListeners() { m_Calls.Clear(); }
-		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
 
 		// Persistent then runtime listeners, over a snapshot so listeners may add or remove listeners.
 		protected Delegate[] Calls()
@@ -37,7 +32,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 		public void AddPersistentListener(UnityAction call) { AddPersistent(call); }
 		public void Invoke() { foreach (UnityAction a in Calls()) a(); }
 	}
@@ -46,17 +40,7 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 		public void AddPersistentListener(UnityAction<T0> call) { AddPersistent(call); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls()) a(arg0); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-		public void AddPersistentListener(UnityAction<T0, T1> call) { AddPersistent(call); }
-		public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls()) a(arg0, arg1); }
 	}
 }

@@ -24,10 +24,8 @@ namespace UnityEngine
 			EngineHost.Register(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return tr; } }
 		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string tag) { return this.tag == tag; }
 		public int layer { get; set; }
 		public bool activeSelf { get { return m_Active; } }
 
@@ -56,8 +54,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var q in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (q != null && GetComponent(q) == null) AddComponent(q);
+				if (GetComponent(r.requiredComponent) == null) AddComponent(r.requiredComponent);
 			if (typeof(Transform).IsAssignableFrom(componentType))
 			{
 				if (!componentType.IsInstanceOfType(tr)) ReplaceTransform((Transform)Activator.CreateInstance(componentType, true));
@@ -98,15 +95,9 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (var c in comps) if (c.GetType().Name == type || c.GetType().FullName == type) return c;
-			return null;
-		}
 		public Component[] GetComponents(Type type) { var r = new List<Component>(); Collect(type, false, true, r); return r.ToArray(); }
 		public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
 
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			var r = new List<Component>();
@@ -115,7 +106,6 @@ namespace UnityEngine
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { var r = new List<Component>(); Collect(type, true, includeInactive, r); return r.ToArray(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
@@ -138,7 +128,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!activeInHierarchy) return;
@@ -163,7 +152,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (var g in EngineHost.Objects()) if (g.tag == tag && g.activeInHierarchy) return g;

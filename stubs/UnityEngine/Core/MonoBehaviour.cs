@@ -29,7 +29,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.Stop(); }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in routines.ToArray()) if (c.routine == routine) c.Stop(); }
 		public void StopCoroutine(string methodName) { foreach (var c in routines.ToArray()) if (c.method == methodName) c.Stop(); }
 		public void StopAllCoroutines() { foreach (var c in routines.ToArray()) c.Stop(); }
 
@@ -42,8 +41,6 @@ namespace UnityEngine
 		}
 		public void CancelInvoke() { EngineHost.invokes.RemoveAll(t => t.owner == this); }
 		public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(t => t.owner == this && t.method == methodName); }
-		public bool IsInvoking() { return EngineHost.invokes.Exists(t => t.owner == this); }
-		public bool IsInvoking(string methodName) { return EngineHost.invokes.Exists(t => t.owner == this && t.method == methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -71,13 +68,6 @@ namespace UnityEngine
 		public object Current { get { return null; } }
 		public bool MoveNext() { return keepWaiting; }
 		public void Reset() { }
-	}
-
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float until;
-		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -18,7 +18,6 @@ namespace UnityEngine
 			}
 		}
 		public static string deviceModel { get { return "PC (" + Environment.OSVersion.VersionString + ")"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
 	}
 }
 

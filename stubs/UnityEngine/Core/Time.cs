@@ -3,33 +3,24 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static float sTime, sDelta, sUnscaledTime, sUnscaledDelta, sRealtime, sFixedTime;
+		internal static float sTime, sDelta, sUnscaledTime, sUnscaledDelta, sFixedTime;
 		internal static bool inFixed;
 		public static float time { get { return inFixed ? sFixedTime : sTime; } }
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : sDelta; } }
 		public static float unscaledTime { get { return sUnscaledTime; } }
 		public static float unscaledDeltaTime { get { return sUnscaledDelta; } }
-		public static float realtimeSinceStartup { get { return sRealtime; } }
-		public static float fixedTime { get { return sFixedTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 		public static int frameCount { get; internal set; }
 		public static int captureFramerate { get; set; }
 
-		internal static void Reset()
-		{
-			sTime = sDelta = sUnscaledTime = sUnscaledDelta = sRealtime = sFixedTime = 0f;
-			inFixed = false;
-			fixedDeltaTime = 0.02f; timeScale = 1f; maximumDeltaTime = 1f / 3f; frameCount = 0; captureFramerate = 0;
-		}
-
 		// One frame of 1/60 s real time; with captureFramerate set, game time steps by 1/captureFramerate as in Unity.
 		internal static void Advance()
 		{
 			const float real = 1f / 60f;
 			frameCount++;
-			sRealtime += real; sUnscaledTime += real; sUnscaledDelta = real;
+			sUnscaledTime += real; sUnscaledDelta = real;
 			float d = captureFramerate > 0 ? 1f / captureFramerate : real;
 			if (d > maximumDeltaTime) d = maximumDeltaTime;
 			sDelta = d * timeScale;

@@ -40,7 +40,6 @@ namespace UnityEngine
 		internal virtual void Changed() { }
 
 		public Transform root { get { var t = this; while (t.par != null) t = t.par; return t; } }
-		public int childCount { get { return kids.Count; } }
 		public Transform GetChild(int index)
 		{
 			if (index < 0 || index >= kids.Count) throw new UnityException("Transform child out of bounds");
@@ -70,14 +69,6 @@ namespace UnityEngine
 			return r;
 		}
 		public int GetSiblingIndex() { return Siblings().IndexOf(this); }
-		public void SetSiblingIndex(int index)
-		{
-			if (par == null) return;
-			par.kids.Remove(this);
-			par.kids.Insert(Mathf.Clamp(index, 0, par.kids.Count), this);
-		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public Vector3 localPosition { get { return LocalPos; } set { LocalPos = value; } }
 		public Vector3 position
@@ -91,13 +82,9 @@ namespace UnityEngine
 			get { return par == null ? lr : par.rotation * lr; }
 			set { lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Vector3 lossyScale { get { return par == null ? ls : Vector3.Scale(par.lossyScale, ls); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -110,9 +97,7 @@ namespace UnityEngine
 			return Div(Quaternion.Inverse(lr) * (p - LocalPos), ls);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 		public void Rotate(Vector3 eulerAngles) { lr = lr * Quaternion.Euler(eulerAngles); }
-		public void Translate(Vector3 translation) { position += TransformDirection(translation); }
 
 		static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z); }
 	}

@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			frame = Time.frameCount;
 			string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
 			if (url.Contains("://") && !url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) fail = "Cannot connect to destination host";
@@ -21,11 +20,9 @@ namespace UnityEngine
 			else data = File.ReadAllBytes(path);
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return Time.frameCount > frame; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? fail : null; } }
-		public byte[] bytes { get { return isDone ? data : new byte[0]; } }
 		public string text { get { return isDone ? Encoding.UTF8.GetString(data) : ""; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public void Dispose() { }

@@ -26,42 +26,35 @@ namespace UnityEngine
 		internal double Position(float length, bool loop, float rate) { Update(length, loop, rate); return pos; }
 		internal void Seek(double p) { pos = p; anchor = Now; }
 		internal void Start() { running = true; anchor = Now; }
-		internal void Pause(float length, bool loop, float rate) { Update(length, loop, rate); running = false; }
 		internal void Stop() { running = false; pos = 0; }
 	}
 
 	public sealed class AudioClip : Object
 	{
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length { get { return frequency > 0 ? samples / (float)frequency : 0; } }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 
 	public class AudioSource : Behaviour
 	{
 		[SerializeField] AudioClip m_Clip;
-		[SerializeField] bool m_Loop;
-		[SerializeField] float m_Volume = 1, m_Pitch = 1;
 		[NonSerialized] Playhead head = new Playhead();
 		float Len { get { return m_Clip != null ? m_Clip.length : 0; } }
 		public AudioClip clip { get { return m_Clip; } set { Stop(); m_Clip = value; } }
-		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public float pitch { get { return m_Pitch; } set { head.Update(Len, m_Loop, m_Pitch); m_Pitch = value; } }
-		// A source on an inactive object or disabled stops, as in Unity.
-		public bool isPlaying { get { if (!isActiveAndEnabled) head.Stop(); return head.Update(Len, m_Loop, m_Pitch); } }
-		public float time { get { return (float)head.Position(Len, m_Loop, m_Pitch); } set { head.Seek(Mathf.Clamp(value, 0, Len)); } }
+		// A source on an inactive object or disabled stops, as in Unity. Sources here play once, at normal speed.
+		public bool isPlaying { get { if (!isActiveAndEnabled) head.Stop(); return head.Update(Len, false, 1); } }
+		public float time { get { return (float)head.Position(Len, false, 1); } set { head.Seek(Mathf.Clamp(value, 0, Len)); } }
 		public int timeSamples
 		{
 			get { return m_Clip != null ? (int)(time * m_Clip.frequency) : 0; }
 			set { if (m_Clip != null) time = value / (float)m_Clip.frequency; }
 		}
-		// Plays from the current position (0 after Stop or the end; kept by Pause); restarts if already playing.
+		// Plays from the current position (0 after Stop or the end); restarts if already playing.
 		public void Play()
 		{
 			if (m_Clip == null || !isActiveAndEnabled) return;
@@ -69,7 +62,6 @@ namespace UnityEngine
 			head.Start();
 		}
 		public void Stop() { head.Stop(); }
-		public void Pause() { head.Pause(Len, m_Loop, m_Pitch); }
 	}
 
 	// A cutscene movie: its picture is blank and it lasts as long as its audio clip.
@@ -84,6 +76,5 @@ namespace UnityEngine
 		public bool isPlaying { get { return head.Update(duration, loop, 1); } }
 		public void Play() { if (!isPlaying) head.Start(); }
 		public void Stop() { head.Stop(); }
-		public void Pause() { head.Pause(duration, loop, 1); }
 	}
 }

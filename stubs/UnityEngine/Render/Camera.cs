@@ -11,12 +11,9 @@ namespace UnityEngine
 		{
 			get { foreach (var c in FindObjectsOfType<Camera>()) if (c.enabled && c.CompareTag("MainCamera")) return c; return null; }
 		}
-		[SerializeField] float m_Fov = 60, m_OrthoSize = 5;
-		[SerializeField] bool m_Ortho;
+		// A perspective camera with Unity's default vertical field of view.
+		const float FieldOfView = 60;
 		[SerializeField] RenderTexture m_Target;
-		public float fieldOfView { get { return m_Fov; } set { m_Fov = value; } }
-		public bool orthographic { get { return m_Ortho; } set { m_Ortho = value; } }
-		public float orthographicSize { get { return m_OrthoSize; } set { m_OrthoSize = value; } }
 		public RenderTexture targetTexture { get { return m_Target; } set { m_Target = value; } }
 		public int pixelWidth { get { return m_Target != null ? m_Target.width : Screen.width; } }
 		public int pixelHeight { get { return m_Target != null ? m_Target.height : Screen.height; } }
@@ -27,7 +24,7 @@ namespace UnityEngine
 		{
 			var t = transform;
 			var v = Quaternion.Inverse(t.rotation) * (world - t.position);
-			float hy = m_Ortho ? m_OrthoSize : v.z * Mathf.Tan(m_Fov * 0.5f * Mathf.Deg2Rad), hx = hy * aspect;
+			float hy = v.z * Mathf.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad), hx = hy * aspect;
 			return new Vector3((v.x / hx + 1) * 0.5f, (v.y / hy + 1) * 0.5f, v.z);
 		}
 		public Vector3 WorldToViewportPoint(Vector3 position) { return ToViewport(position); }
@@ -55,7 +52,6 @@ namespace UnityEngine
 		public static Resolution[] resolutions { get { return (Resolution[])all.Clone(); } }
 		public static Resolution currentResolution { get { return cur; } }
 		public static bool fullScreen { get { return full; } set { full = value; } }
-		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
 		// A refresh rate of 0 keeps the current one; one the display does not list for that size gives the highest it lists.
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
 		{

@@ -1,9 +1,7 @@
 // Stand-in for the immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin), Gizmos and Animator: calls are accepted and draw or animate nothing.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill }
 
 	public class GUIStyleState
 	{
@@ -28,7 +26,6 @@ namespace UnityEngine
 		public static GUISkin skin = new GUISkin();
 		public static void Box(Rect position, string text) { }
 		public static void Box(Rect position, string text, GUIStyle style) { }
-		public static void DrawTexture(Rect position, Texture image) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
 	}
 
@@ -46,18 +43,12 @@ namespace UnityEngine
 
 	public static class Gizmos
 	{
-		public static Color color { get; set; } = Color.white;
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 
-	// Keeps the triggers and bools it is given; there is no controller, so a trigger stays set until reset.
+	// There is no controller: a trigger set changes nothing.
 	public class Animator : Behaviour
 	{
-		readonly HashSet<string> set = new HashSet<string>();
-		public void SetTrigger(string name) { set.Add(name); }
-		public void ResetTrigger(string name) { set.Remove(name); }
-		public void SetBool(string name, bool value) { if (value) set.Add(name); else set.Remove(name); }
-		public bool GetBool(string name) { return set.Contains(name); }
+		public void SetTrigger(string name) { }
 	}
 }

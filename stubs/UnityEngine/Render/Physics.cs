@@ -5,9 +5,8 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		[SerializeField] bool m_Enabled = true, m_IsTrigger;
+		[SerializeField] bool m_Enabled = true;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		internal virtual bool Cast(Ray r, float max, out RaycastHit hit) { hit = new RaycastHit(); return false; }
 	}
@@ -53,12 +52,8 @@ namespace UnityEngine
 				if (t0 > t1) return false;
 			}
 			if (axis < 0) return false;
-			var n = Vector3.zero;
-			n[axis] = d[axis] > 0 ? -1 : 1;
-			hit.collider = this;
 			hit.distance = t0;
 			hit.point = r.GetPoint(t0);
-			hit.normal = (t.rotation * Vector3.Scale(n, inv)).normalized;
 			return true;
 		}
 	}
@@ -68,20 +63,12 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
-		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = -1;
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit h;
-			return Raycast(new Ray(origin, direction), out h, maxDistance, layerMask);
-		}
+		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer;
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);

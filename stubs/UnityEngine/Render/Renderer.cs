@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityEngine
@@ -75,11 +75,10 @@ namespace UnityEngine
 
 	public sealed class Mesh : Object
 	{
-		Vector3[] v = new Vector3[0], n = new Vector3[0];
+		Vector3[] v = new Vector3[0];
 		Vector2[] uv0 = new Vector2[0];
 		Color[] col = new Color[0];
 		int[] tri = new int[0];
-		public Bounds bounds { get; set; }
 		public int vertexCount { get { return v.Length; } }
 		public Vector3[] vertices
 		{
@@ -87,13 +86,11 @@ namespace UnityEngine
 			set
 			{
 				v = (Vector3[])value.Clone();
-				if (n.Length != v.Length) n = new Vector3[0];
 				if (uv0.Length != v.Length) uv0 = new Vector2[0];
 				if (col.Length != v.Length) col = new Color[0];
 				RecalculateBounds();
 			}
 		}
-		public Vector3[] normals { get { return (Vector3[])n.Clone(); } set { if (Fits(value.Length, "normals")) n = (Vector3[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])uv0.Clone(); } set { if (Fits(value.Length, "uv")) uv0 = (Vector2[])value.Clone(); } }
 		public Color[] colors { get { return (Color[])col.Clone(); } set { if (Fits(value.Length, "colors")) col = (Color[])value.Clone(); } }
 		public int[] triangles
@@ -113,26 +110,10 @@ namespace UnityEngine
 			Debug.LogError("Mesh." + what + " is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
 			return false;
 		}
-		public void Clear() { v = new Vector3[0]; n = new Vector3[0]; uv0 = new Vector2[0]; col = new Color[0]; tri = new int[0]; bounds = new Bounds(); }
-		// Area-weighted face normals summed per vertex (clockwise winding is the front face, as in Unity).
-		public void RecalculateNormals()
-		{
-			var r = new Vector3[v.Length];
-			for (int i = 0; i + 2 < tri.Length; i += 3)
-			{
-				Vector3 a = v[tri[i]], fn = Vector3.Cross(v[tri[i + 1]] - a, v[tri[i + 2]] - a);
-				r[tri[i]] += fn; r[tri[i + 1]] += fn; r[tri[i + 2]] += fn;
-			}
-			for (int i = 0; i < r.Length; i++) r[i] = r[i].normalized;
-			n = r;
-		}
-		public void RecalculateBounds()
-		{
-			if (v.Length == 0) { bounds = new Bounds(); return; }
-			var b = new Bounds(v[0], Vector3.zero);
-			foreach (var p in v) b.Encapsulate(p);
-			bounds = b;
-		}
+		public void Clear() { v = new Vector3[0]; uv0 = new Vector2[0]; col = new Color[0]; tri = new int[0]; }
+		// A mesh here keeps no normals or bounds (nothing reads them back), so there is nothing to recalculate.
+		public void RecalculateNormals() { }
+		public void RecalculateBounds() { }
 		// A member-wise copy: the arrays are never written in place, so sharing them is safe.
 		internal Mesh Copy(string newName)
 		{
@@ -156,28 +137,19 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		Dictionary<string, Vector4> vecs = new Dictionary<string, Vector4>();
-		Dictionary<string, float> floats = new Dictionary<string, float>();
-		Dictionary<string, Texture> texs = new Dictionary<string, Texture>();
 		public Shader shader { get; set; }
-		public Material(Shader shader) { this.shader = shader; vecs["_Color"] = Color.white; texs["_MainTex"] = null; }
+		public Material(Shader shader) { this.shader = shader; vecs["_Color"] = Color.white; }
 		public Material(Material source) { name = source.name; CopyFrom(source); }
 		void CopyFrom(Material s)
 		{
 			shader = s.shader;
-			vecs = new Dictionary<string, Vector4>(s.vecs); floats = new Dictionary<string, float>(s.floats); texs = new Dictionary<string, Texture>(s.texs);
+			vecs = new Dictionary<string, Vector4>(s.vecs);
 		}
 		internal override Object CloneAsset() { var m = (Material)base.CloneAsset(); m.CopyFrom(this); return m; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetColor(string propertyName, Color c) { vecs[propertyName] = c; }
 		public Color GetColor(string propertyName) { Vector4 v; return vecs.TryGetValue(propertyName, out v) ? (Color)v : new Color(0, 0, 0, 0); }
 		public void SetVector(string propertyName, Vector4 v) { vecs[propertyName] = v; }
-		public Vector4 GetVector(string propertyName) { Vector4 v; vecs.TryGetValue(propertyName, out v); return v; }
-		public void SetFloat(string propertyName, float f) { floats[propertyName] = f; }
-		public float GetFloat(string propertyName) { float f; floats.TryGetValue(propertyName, out f); return f; }
-		public void SetTexture(string propertyName, Texture t) { texs[propertyName] = t; }
-		public Texture GetTexture(string propertyName) { Texture t; texs.TryGetValue(propertyName, out t); return t; }
-		public bool HasProperty(string propertyName) { return vecs.ContainsKey(propertyName) || floats.ContainsKey(propertyName) || texs.ContainsKey(propertyName); }
 	}
 
 	public enum LightShadows { None, Hard, Soft }
@@ -185,10 +157,8 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] float m_Intensity = 1;
 		[SerializeField] LightShadows m_Shadows;
 		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
 		public LightShadows shadows { get { return m_Shadows; } set { m_Shadows = value; } }
 	}
 }

@@ -11,9 +11,7 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { data = bytes; }
-		public byte[] bytes { get { return (byte[])data.Clone(); } }
 		public string text { get { using (var r = new StreamReader(new MemoryStream(data), Encoding.UTF8, true)) return r.ReadToEnd(); } }
 		public override string ToString() { return text; }
 	}
@@ -23,7 +21,6 @@ namespace UnityEngine
 		static readonly string[] textExt = { ".txt", ".bytes", ".json", ".xml", ".csv", ".lang", ".html", ".htm", ".yaml" };
 		// One object per file and asset type, as Unity returns the same asset on every load.
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-		internal static void Reset() { cache.Clear(); }
 		static string Root { get { return Path.Combine(Application.dataPath ?? "", "Resources"); } }
 
 		static Type KindOf(string file)

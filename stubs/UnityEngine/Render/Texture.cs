@@ -12,7 +12,7 @@ namespace UnityEngine
 		public int height { get { return h; } }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, RGB565 = 7, DXT1 = 10 }
 
 	public class RenderTexture : Texture
 	{
@@ -38,7 +38,6 @@ namespace UnityEngine
 		Color32 Store(Color c) { Color32 p = c; if (Opaque) p.a = 255; return p; }
 		int Index(int x, int y) { x %= w; if (x < 0) x += w; y %= h; if (y < 0) y += h; return y * w + x; }
 		public void SetPixel(int x, int y, Color color) { px[Index(x, y)] = Store(color); }
-		public Color GetPixel(int x, int y) { return px[Index(x, y)]; }
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors); }
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
@@ -46,7 +45,6 @@ namespace UnityEngine
 			for (int j = 0; j < blockHeight; j++)
 				for (int i = 0; i < blockWidth; i++) px[Index(x + i, y + j)] = Store(colors[j * blockWidth + i]);
 		}
-		public Color[] GetPixels() { var r = new Color[px.Length]; for (int i = 0; i < px.Length; i++) r[i] = px[i]; return r; }
 		// Pixels live only in memory, so there is nothing to upload.
 		public void Apply() { }
 		// Copies a block of RenderTexture.active (or of the blank screen when none is active) to (destX, destY).
@@ -113,17 +111,9 @@ namespace UnityEngine
 		}
 	}
 
+	// Only an identity: nothing reads a sprite's texture or layout back.
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		// In pixels from the rect's bottom-left corner, as Unity reports it.
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-		{
-			return new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit };
-		}
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
 	}
 }

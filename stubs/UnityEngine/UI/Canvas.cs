@@ -49,32 +49,28 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(Canvas))]
 	public class CanvasScaler : EventSystems.UIBehaviour
 	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
 
+		// The reference layout is 800 x 600, matched on its width.
+		const float ReferenceWidth = 800, ReferenceHeight = 600, MatchWidthOrHeight = 0;
 		[SerializeField] ScaleMode m_UiScaleMode;
-		[SerializeField] float m_ScaleFactor = 1f;
-		[SerializeField] Vector2 m_ReferenceResolution = new Vector2(800, 600);
-		[SerializeField] float m_MatchWidthOrHeight;
 		Canvas m_Canvas;
 
 		public ScaleMode uiScaleMode { get { return m_UiScaleMode; } set { m_UiScaleMode = value; } }
-		public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = Mathf.Max(0.01f, value); } }
-		public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
-		public float matchWidthOrHeight { get { return m_MatchWidthOrHeight; } set { m_MatchWidthOrHeight = value; } }
 
 		protected override void OnEnable() { base.OnEnable(); m_Canvas = GetComponent<Canvas>(); Handle(); }
 		protected override void OnDisable() { if (m_Canvas) m_Canvas.scaleFactor = 1f; base.OnDisable(); }
 		protected virtual void Update() { Handle(); }
 
-		// ScaleWithScreenSize: the screen/reference ratios of width and height blended in log space by matchWidthOrHeight.
+		// ScaleWithScreenSize: the screen/reference ratios of width and height blended in log space by MatchWidthOrHeight.
 		protected virtual void Handle()
 		{
 			if (!m_Canvas) return;
-			float s = m_ScaleFactor;
+			float s = 1f;
 			if (m_UiScaleMode == ScaleMode.ScaleWithScreenSize)
 			{
-				float lw = Mathf.Log(Screen.width / m_ReferenceResolution.x, 2), lh = Mathf.Log(Screen.height / m_ReferenceResolution.y, 2);
-				s = Mathf.Pow(2, Mathf.Lerp(lw, lh, m_MatchWidthOrHeight));
+				float lw = Mathf.Log(Screen.width / ReferenceWidth, 2), lh = Mathf.Log(Screen.height / ReferenceHeight, 2);
+				s = Mathf.Pow(2, Mathf.Lerp(lw, lh, MatchWidthOrHeight));
 			}
 			m_Canvas.scaleFactor = s;
 		}

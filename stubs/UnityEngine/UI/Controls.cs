@@ -9,10 +9,10 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
-		[SerializeField] bool m_IsOn;
+		[SerializeField] bool on;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
-		public bool isOn { get { return m_IsOn; } set { if (m_IsOn != value) { m_IsOn = value; onValueChanged.Invoke(value); } } }
+		public bool isOn { get { return on; } set { if (on != value) { on = value; onValueChanged.Invoke(value); } } }
 
 		void Flip() { if (IsActive() && IsInteractable()) isOn = !isOn; }
 		public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Flip(); }
@@ -23,29 +23,28 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 
-		[SerializeField] float m_MinValue, m_MaxValue = 1f;
-		[SerializeField] bool m_WholeNumbers;
-		[SerializeField] protected float m_Value;
-		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
+		[SerializeField] float min, max = 1f;
+		[SerializeField] bool whole;
+		[SerializeField] protected float current;
+		[SerializeField] SliderEvent changed = new SliderEvent();
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
-		public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
-		public float normalizedValue { get { return Mathf.InverseLerp(m_MinValue, m_MaxValue, value); } set { value = Mathf.Lerp(m_MinValue, m_MaxValue, value); Set(value); } }
-		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+		public float minValue { get { return min; } set { min = value; Set(current); } }
+		public float maxValue { get { return max; } set { max = value; Set(current); } }
+		public bool wholeNumbers { get { return whole; } set { whole = value; Set(current); } }
+		public virtual float value { get { return whole ? Mathf.Round(current) : current; } set { Set(value); } }
+		public SliderEvent onValueChanged { get { return changed; } set { changed = value; } }
 
 		// Clamped to the range (rounded for whole numbers); listeners hear only real changes.
 		protected virtual void Set(float input)
 		{
-			float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-			if (m_WholeNumbers) v = Mathf.Round(v);
-			if (m_Value == v) return;
-			m_Value = v;
-			m_OnValueChanged.Invoke(v);
+			float v = Mathf.Clamp(input, min, max);
+			if (whole) v = Mathf.Round(v);
+			if (current == v) return;
+			current = v;
+			changed.Invoke(v);
 		}
 
-		float step { get { return m_WholeNumbers ? 1 : (m_MaxValue - m_MinValue) * 0.1f; } }
+		float step { get { return whole ? 1 : (max - min) * 0.1f; } }
 
 		// Left/right step the value unless navigation leads elsewhere on that side.
 		public override void OnMove(AxisEventData eventData)
@@ -64,40 +63,19 @@ namespace UnityEngine.UI
 
 	public class Scrollbar : Selectable
 	{
-		[Serializable] public class ScrollEvent : UnityEvent<float> { }
-
-		[SerializeField] float m_Value;
 		[SerializeField] float m_Size = 0.2f;
-		[SerializeField] int m_NumberOfSteps;
-		[SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
 
-		// With numberOfSteps > 1 the value snaps to one of that many evenly spaced positions.
-		public float value
-		{
-			get { return m_NumberOfSteps > 1 ? Mathf.Round(m_Value * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1) : m_Value; }
-			set { Set(value); }
-		}
 		public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-		public int numberOfSteps { get { return m_NumberOfSteps; } set { m_NumberOfSteps = value; Set(m_Value); } }
-		public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-		void Set(float input)
-		{
-			float old = value;
-			m_Value = Mathf.Clamp01(input);
-			if (old != value) m_OnValueChanged.Invoke(value);
-		}
 	}
 
 	public class ScrollRect : UIBehaviour
 	{
 		[SerializeField] RectTransform m_Content, m_Viewport;
-		[SerializeField] bool m_Horizontal = true, m_Vertical = true;
+		[SerializeField] bool m_Horizontal = true;
 
 		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
 		public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
 		public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-		public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
 		RectTransform viewRect { get { return m_Viewport != null ? m_Viewport : transform as RectTransform; } }
 
 		public Vector2 normalizedPosition
@@ -147,28 +125,22 @@ namespace UnityEngine.UI
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 
 		[SerializeField] protected Text m_TextComponent;
-		[SerializeField] protected Graphic m_Placeholder;
-		[SerializeField] int m_CharacterLimit;
 		[SerializeField] protected string m_Text = "";
 		[SerializeField] OnChangeEvent m_OnValueChange = new OnChangeEvent();
 		[SerializeField] SubmitEvent m_EndEdit = new SubmitEvent();
 		bool m_Focused, m_AllSelected;
 
 		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
-		public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
-		public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
 		public OnChangeEvent onValueChange { get { return m_OnValueChange; } set { m_OnValueChange = value; } }
 		public SubmitEvent onEndEdit { get { return m_EndEdit; } set { m_EndEdit = value; } }
-		public bool isFocused { get { return m_Focused; } }
 
-		// Every change shows in the text component (placeholder only while empty) and fires onValueChange.
+		// Every change shows in the text component and fires onValueChange.
 		public string text
 		{
 			get { return m_Text; }
 			set
 			{
 				value = value ?? "";
-				if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit) value = value.Substring(0, m_CharacterLimit);
 				if (m_Text == value) return;
 				m_Text = value;
 				UpdateLabel();
@@ -179,7 +151,6 @@ namespace UnityEngine.UI
 		void UpdateLabel()
 		{
 			if (m_TextComponent != null) m_TextComponent.text = m_Text;
-			if (m_Placeholder != null) m_Placeholder.enabled = m_Text.Length == 0;
 		}
 
 		// Focus selects all the text, so the first key typed replaces it.

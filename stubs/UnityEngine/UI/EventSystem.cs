@@ -35,14 +35,11 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
+		public enum InputButton { Left }
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public InputButton button { get; set; }
-		public Vector2 position { get; set; }
-		public GameObject pointerEnter { get; set; }
 		public GameObject pointerPress { get; set; }
-		public GameObject rawPointerPress { get; set; }
 		public bool eligibleForClick { get; set; }
 		public int clickCount { get; set; }
 		public float clickTime { get; set; }
@@ -52,7 +49,6 @@ namespace UnityEngine.EventSystems
 	public class AxisEventData : BaseEventData
 	{
 		public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public Vector2 moveVector { get; set; }
 		public MoveDirection moveDir { get; set; }
 	}
 
@@ -147,12 +143,10 @@ namespace UnityEngine.EventSystems
 			get { return s_Systems.Count > 0 ? s_Systems[s_Systems.Count - 1] : null; }
 			set { s_Systems.Remove(value); if (value != null) s_Systems.Add(value); }
 		}
-		internal static void ResetAll() { s_Systems.Clear(); }
 
 		public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
 		public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
 		public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
-		public bool alreadySelecting { get { return m_Selecting; } }
 
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
 		{

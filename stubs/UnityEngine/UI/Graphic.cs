@@ -7,9 +7,6 @@ namespace UnityEngine
 	public struct UIVertex
 	{
 		public Vector3 position;
-		public Color32 color;
-		public Vector2 uv0;
-		public static UIVertex simpleVert = new UIVertex { color = new Color32(255, 255, 255, 255) };
 	}
 }
 
@@ -21,7 +18,6 @@ namespace UnityEngine.UI
 		readonly List<UIVertex> m_Verts = new List<UIVertex>();
 		readonly List<int> m_Indices = new List<int>();
 
-		public int currentVertCount { get { return m_Verts.Count; } }
 		public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
 		public void AddTriangle(int a, int b, int c) { m_Indices.Add(a); m_Indices.Add(b); m_Indices.Add(c); }
 
@@ -97,24 +93,22 @@ namespace UnityEngine.UI
 				if (c is IMeshModifier) ((IMeshModifier)c).ModifyMesh(m_Mesh);
 		}
 
-		// Default mesh: one quad over the rect in the graphic's colour.
+		// Default mesh: one quad over the rect.
 		protected virtual void OnPopulateMesh(VertexHelper vh)
 		{
 			var rt = rectTransform;
 			if (rt == null) return;
 			var r = rt.rect;
-			AddQuad(vh, r.xMin, r.yMin, r.xMax, r.yMax, color);
+			AddQuad(vh, r.xMin, r.yMin, r.xMax, r.yMax);
 		}
 
-		internal static void AddQuad(VertexHelper vh, float x0, float y0, float x1, float y1, Color c)
+		internal static void AddQuad(VertexHelper vh, float x0, float y0, float x1, float y1)
 		{
-			var v = UIVertex.simpleVert;
-			v.color = c;
 			var q = new UIVertex[4];
-			v.position = new Vector3(x0, y1); v.uv0 = new Vector2(0, 1); q[0] = v;
-			v.position = new Vector3(x1, y1); v.uv0 = new Vector2(1, 1); q[1] = v;
-			v.position = new Vector3(x1, y0); v.uv0 = new Vector2(1, 0); q[2] = v;
-			v.position = new Vector3(x0, y0); v.uv0 = new Vector2(0, 0); q[3] = v;
+			q[0].position = new Vector3(x0, y1);
+			q[1].position = new Vector3(x1, y1);
+			q[2].position = new Vector3(x1, y0);
+			q[3].position = new Vector3(x0, y0);
 			vh.AddUIVertexQuad(q);
 		}
 
@@ -128,27 +122,23 @@ namespace UnityEngine.UI
 		{
 			foreach (var g in c.GetComponentsInChildren<Graphic>()) g.SetVerticesDirty();
 		}
-
-		internal static void ResetAll() { s_Dirty.Clear(); }
 	}
 
 	public abstract class MaskableGraphic : Graphic { }
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+		public enum Type { Simple, Filled }
+		public enum FillMethod { Horizontal, Vertical, Radial360 }
 
 		[SerializeField] Sprite m_Sprite;
 		[SerializeField] Type m_Type;
-		[SerializeField] bool m_PreserveAspect;
 		[SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
 		[SerializeField] float m_FillAmount = 1f;
 		[SerializeField] bool m_FillClockwise = true;
 
 		public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite != value) { m_Sprite = value; SetAllDirty(); } } }
 		public Type type { get { return m_Type; } set { m_Type = value; SetVerticesDirty(); } }
-		public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; SetVerticesDirty(); } }
 		public FillMethod fillMethod { get { return m_FillMethod; } set { m_FillMethod = value; SetVerticesDirty(); } }
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
 		public bool fillClockwise { get { return m_FillClockwise; } set { m_FillClockwise = value; SetVerticesDirty(); } }
@@ -162,30 +152,26 @@ namespace UnityEngine.UI
 			float x1 = r.xMax, y1 = r.yMax;
 			if (m_Type == Type.Filled && m_FillMethod == FillMethod.Horizontal) x1 = r.xMin + r.width * m_FillAmount;
 			if (m_Type == Type.Filled && m_FillMethod == FillMethod.Vertical) y1 = r.yMin + r.height * m_FillAmount;
-			if (m_Type != Type.Filled || m_FillAmount > 0) AddQuad(vh, r.xMin, r.yMin, x1, y1, color);
+			if (m_Type != Type.Filled || m_FillAmount > 0) AddQuad(vh, r.xMin, r.yMin, x1, y1);
 		}
 	}
 
 	public class RawImage : MaskableGraphic
 	{
 		[SerializeField] Texture m_Texture;
-		[SerializeField] Rect m_UVRect = new Rect(0, 0, 1, 1);
 
 		public Texture texture { get { return m_Texture; } set { if (m_Texture != value) { m_Texture = value; SetAllDirty(); } } }
 		public override Texture mainTexture { get { return m_Texture; } }
-		public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; SetVerticesDirty(); } }
 	}
 
 	// Layout hints for layout groups (-1 = not set).
 	public class LayoutElement : UIBehaviour
 	{
-		[SerializeField] float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1, m_FlexibleWidth = -1, m_FlexibleHeight = -1;
+		[SerializeField] float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1;
 
 		public float minWidth { get { return m_MinWidth; } set { m_MinWidth = value; } }
 		public float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; } }
 		public float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }
 		public float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; } }
-		public float flexibleWidth { get { return m_FlexibleWidth; } set { m_FlexibleWidth = value; } }
-		public float flexibleHeight { get { return m_FlexibleHeight; } set { m_FlexibleHeight = value; } }
 	}
 }

@@ -49,7 +49,6 @@ namespace UnityEngine.EventSystems
 				if (!chain.Contains(g)) { ExecuteEvents.Execute(g, p, ExecuteEvents.pointerExitHandler); p.hovered.Remove(g); }
 			for (int i = chain.Count - 1; i >= 0; i--)
 				if (!p.hovered.Contains(chain[i])) { ExecuteEvents.Execute(chain[i], p, ExecuteEvents.pointerEnterHandler); p.hovered.Add(chain[i]); }
-			p.pointerEnter = over;
 		}
 
 		// One left click at the target: enter, down (a Selectable selects itself), deselect if the selection lies elsewhere, up, click.
@@ -59,8 +58,6 @@ namespace UnityEngine.EventSystems
 			var p = m_Pointer;
 			p.Reset();
 			var over = Hit(target);
-			var rt = over == null ? null : over.transform as RectTransform;
-			p.position = rt != null ? (Vector2)rt.position : Vector2.zero;
 			Hover(p, over);
 			p.eligibleForClick = true;
 			if (ExecuteEvents.GetEventHandler<ISelectHandler>(over) != eventSystem.currentSelectedGameObject) eventSystem.SetSelectedGameObject(null, p);
@@ -70,13 +67,12 @@ namespace UnityEngine.EventSystems
 			p.clickCount = pressed != null && pressed == m_LastPress && now - p.clickTime < 0.3f ? p.clickCount + 1 : 1;
 			p.clickTime = now;
 			p.pointerPress = pressed;
-			p.rawPointerPress = over;
 			ExecuteEvents.Execute(p.pointerPress, p, ExecuteEvents.pointerUpHandler);
 			if (p.pointerPress != null && p.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(over) && p.eligibleForClick)
 				ExecuteEvents.Execute(p.pointerPress, p, ExecuteEvents.pointerClickHandler);
 			p.eligibleForClick = false;
 			m_LastPress = pressed;
-			p.pointerPress = p.rawPointerPress = null;
+			p.pointerPress = null;
 		}
 
 		protected void ProcessQueuedClicks()
@@ -119,16 +115,14 @@ namespace UnityEngine.EventSystems
 
 		protected bool SendMoveEventToSelectedObject()
 		{
-			Vector2 v = Vector2.zero;
 			MoveDirection dir = MoveDirection.None;
-			if (Input.GetKeyDown(KeyCode.LeftArrow)) { v.x = -1; dir = MoveDirection.Left; }
-			else if (Input.GetKeyDown(KeyCode.RightArrow)) { v.x = 1; dir = MoveDirection.Right; }
-			else if (Input.GetKeyDown(KeyCode.UpArrow)) { v.y = 1; dir = MoveDirection.Up; }
-			else if (Input.GetKeyDown(KeyCode.DownArrow)) { v.y = -1; dir = MoveDirection.Down; }
+			if (Input.GetKeyDown(KeyCode.LeftArrow)) dir = MoveDirection.Left;
+			else if (Input.GetKeyDown(KeyCode.RightArrow)) dir = MoveDirection.Right;
+			else if (Input.GetKeyDown(KeyCode.UpArrow)) dir = MoveDirection.Up;
+			else if (Input.GetKeyDown(KeyCode.DownArrow)) dir = MoveDirection.Down;
 			if (dir == MoveDirection.None) return false;
 			if (m_Axis == null) m_Axis = new AxisEventData(eventSystem);
 			m_Axis.Reset();
-			m_Axis.moveVector = v;
 			m_Axis.moveDir = dir;
 			ExecuteEvents.Execute(eventSystem.currentSelectedGameObject, m_Axis, ExecuteEvents.moveHandler);
 			return m_Axis.used;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI Selectable, Navigation and Button: interactability (CanvasGroups included), selection states, keyboard navigation, clicks and submit.
+// Stand-in for UnityEngine.UI Selectable, Navigation and Button: interactability (CanvasGroups included), keyboard navigation, clicks and submit.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -24,89 +24,47 @@ namespace UnityEngine.UI
 
 	public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
-		protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
-
 		// Every enabled Selectable: the candidates of automatic navigation.
-		internal static readonly List<Selectable> s_List = new List<Selectable>();
-		[SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
-		[SerializeField] Transition m_Transition = Transition.ColorTint;
-		[SerializeField] Graphic m_TargetGraphic;
-		[SerializeField] bool m_Interactable = true;
-		bool m_PointerInside, m_PointerDown, m_HasSelection;
-		SelectionState? m_Shown;
+		static readonly List<Selectable> candidates = new List<Selectable>();
+		[SerializeField] Navigation nav = Navigation.defaultNavigation;
+		[SerializeField] Graphic targetGraphic;
+		[SerializeField] bool canInteract = true;
 
-		public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
-		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
-		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-		public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
+		public Navigation navigation { get { return nav; } set { nav = value; } }
+		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 		public Animator animator { get { return GetComponent<Animator>(); } }
 
 		// Turning interaction off drops the selection from this object.
 		public bool interactable
 		{
-			get { return m_Interactable; }
+			get { return canInteract; }
 			set
 			{
-				if (m_Interactable == value) return;
-				m_Interactable = value;
+				if (canInteract == value) return;
+				canInteract = value;
 				var es = EventSystem.current;
 				if (!value && es != null && es.currentSelectedGameObject == gameObject) es.SetSelectedGameObject(null);
-				Evaluate();
 			}
 		}
 
 		// Own flag, and every enabled CanvasGroup above up to one that ignores its parents.
 		public virtual bool IsInteractable()
 		{
-			return m_Interactable && CanvasGroup.AllAllow(transform, g => g.interactable);
+			return canInteract && CanvasGroup.AllAllow(transform, g => g.interactable);
 		}
 
-		protected override void Awake() { base.Awake(); if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>(); }
+		protected override void Awake() { base.Awake(); if (targetGraphic == null) targetGraphic = GetComponent<Graphic>(); }
 
 		protected override void OnEnable()
 		{
 			base.OnEnable();
-			s_List.Add(this);
-			var es = EventSystem.current;
-			m_HasSelection = es != null && es.currentSelectedGameObject == gameObject;
-			m_Shown = null;
-			Evaluate();
+			candidates.Add(this);
 		}
 
 		protected override void OnDisable()
 		{
-			s_List.Remove(this);
-			m_PointerInside = m_PointerDown = m_HasSelection = false;
+			candidates.Remove(this);
 			base.OnDisable();
-		}
-
-		protected SelectionState currentSelectionState
-		{
-			get
-			{
-				if (!IsInteractable()) return SelectionState.Disabled;
-				if (m_PointerDown) return SelectionState.Pressed;
-				return m_HasSelection || m_PointerInside ? SelectionState.Highlighted : SelectionState.Normal;
-			}
-		}
-
-		void Evaluate() { if (IsActive()) DoStateTransition(currentSelectionState); }
-
-		// Only the Animation transition has an effect here (there is no renderer to tint or swap sprites on).
-		protected virtual void DoStateTransition(SelectionState state)
-		{
-			if (m_Shown == state) return;
-			m_Shown = state;
-			var a = animator;
-			if (m_Transition == Transition.Animation && a != null) a.SetTrigger(state.ToString());
-		}
-
-		public virtual void Select()
-		{
-			var es = EventSystem.current;
-			if (es == null || es.alreadySelecting) return;
-			es.SetSelectedGameObject(gameObject);
 		}
 
 		static Vector3 Center(Selectable s)
@@ -122,7 +80,7 @@ namespace UnityEngine.UI
 			Vector3 pos = Center(this);
 			Selectable best = null;
 			float bestScore = 0;
-			foreach (var s in s_List)
+			foreach (var s in candidates)
 			{
 				if (s == this || s == null || !s.IsInteractable() || s.navigation.mode == Navigation.Mode.None) continue;
 				Vector3 v = Center(s) - pos;
@@ -136,14 +94,14 @@ namespace UnityEngine.UI
 
 		Selectable Find(Navigation.Mode axis, Selectable explicitTarget, Vector3 dir)
 		{
-			if (m_Navigation.mode == Navigation.Mode.Explicit) return explicitTarget;
-			return (m_Navigation.mode & axis) != 0 ? FindSelectable(dir) : null;
+			if (nav.mode == Navigation.Mode.Explicit) return explicitTarget;
+			return (nav.mode & axis) != 0 ? FindSelectable(dir) : null;
 		}
 
-		public virtual Selectable FindSelectableOnLeft() { return Find(Navigation.Mode.Horizontal, m_Navigation.selectOnLeft, Vector3.left); }
-		public virtual Selectable FindSelectableOnRight() { return Find(Navigation.Mode.Horizontal, m_Navigation.selectOnRight, Vector3.right); }
-		public virtual Selectable FindSelectableOnUp() { return Find(Navigation.Mode.Vertical, m_Navigation.selectOnUp, Vector3.up); }
-		public virtual Selectable FindSelectableOnDown() { return Find(Navigation.Mode.Vertical, m_Navigation.selectOnDown, Vector3.down); }
+		public virtual Selectable FindSelectableOnLeft() { return Find(Navigation.Mode.Horizontal, nav.selectOnLeft, Vector3.left); }
+		public virtual Selectable FindSelectableOnRight() { return Find(Navigation.Mode.Horizontal, nav.selectOnRight, Vector3.right); }
+		public virtual Selectable FindSelectableOnUp() { return Find(Navigation.Mode.Vertical, nav.selectOnUp, Vector3.up); }
+		public virtual Selectable FindSelectableOnDown() { return Find(Navigation.Mode.Vertical, nav.selectOnDown, Vector3.down); }
 
 		public virtual void OnMove(AxisEventData eventData)
 		{
@@ -162,22 +120,15 @@ namespace UnityEngine.UI
 		{
 			if (eventData.button != PointerEventData.InputButton.Left) return;
 			var es = EventSystem.current;
-			if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && es != null) es.SetSelectedGameObject(gameObject, eventData);
-			m_PointerDown = true;
-			Evaluate();
+			if (IsInteractable() && nav.mode != Navigation.Mode.None && es != null) es.SetSelectedGameObject(gameObject, eventData);
 		}
 
-		public virtual void OnPointerUp(PointerEventData eventData)
-		{
-			if (eventData.button != PointerEventData.InputButton.Left) return;
-			m_PointerDown = false;
-			Evaluate();
-		}
-
-		public virtual void OnPointerEnter(PointerEventData eventData) { m_PointerInside = true; Evaluate(); }
-		public virtual void OnPointerExit(PointerEventData eventData) { m_PointerInside = false; Evaluate(); }
-		public virtual void OnSelect(BaseEventData eventData) { m_HasSelection = true; Evaluate(); }
-		public virtual void OnDeselect(BaseEventData eventData) { m_HasSelection = false; Evaluate(); }
+		// Pointer and selection changes only matter to subclasses here: there is no transition to show them.
+		public virtual void OnPointerUp(PointerEventData eventData) { }
+		public virtual void OnPointerEnter(PointerEventData eventData) { }
+		public virtual void OnPointerExit(PointerEventData eventData) { }
+		public virtual void OnSelect(BaseEventData eventData) { }
+		public virtual void OnDeselect(BaseEventData eventData) { }
 	}
 
 	public class Button : Selectable, IPointerClickHandler, ISubmitHandler

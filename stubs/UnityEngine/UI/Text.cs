@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Font : Object
 	{
 		public Font() { }
-		public Font(string name) { this.name = name; }
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -14,8 +13,6 @@ namespace UnityEngine
 	public struct UILineInfo
 	{
 		public int startCharIdx;
-		public int height;
-		public float topY;
 	}
 
 	public struct UICharInfo
@@ -33,7 +30,6 @@ namespace UnityEngine
 		public IList<UILineInfo> lines { get { return m_Lines; } }
 		public IList<UICharInfo> characters { get { return m_Chars; } }
 		public int lineCount { get { return m_Lines.Count; } }
-		public int characterCount { get { return m_Chars.Count; } }
 
 		internal void Populate(string text, int fontSize, float lineSpacing, TextAnchor anchor, Rect rect, float ppu)
 		{
@@ -64,7 +60,7 @@ namespace UnityEngine
 				int s = starts[k], e = k + 1 < starts.Count ? starts[k + 1] : text.Length, v = e;
 				while (v > s && (text[v - 1] == '\n' || text[v - 1] == ' ')) v--;
 				float y = top - k * lh, x0 = rect.xMin * ppu + (maxW - (v - s) * cw) * col / 2;
-				m_Lines.Add(new UILineInfo { startCharIdx = s, height = (int)lh, topY = y });
+				m_Lines.Add(new UILineInfo { startCharIdx = s });
 				for (int i = s; i < e; i++)
 					m_Chars.Add(new UICharInfo { cursorPos = new Vector2(x0 + (i - s) * cw, y), charWidth = text[i] == '\n' ? 0 : cw });
 			}
@@ -103,27 +99,6 @@ namespace UnityEngine.UI
 		// The layout of the current text in the current rect (brought up to date if a rebuild is pending).
 		public TextGenerator cachedTextGenerator { get { if (dirty) Rebuild(); return m_Cache; } }
 
-		public virtual float preferredWidth
-		{
-			get
-			{
-				int n = 0;
-				foreach (var l in m_Text.Split('\n')) n = Mathf.Max(n, l.Length);
-				return n * m_FontSize * 0.5f;
-			}
-		}
-
-		public virtual float preferredHeight
-		{
-			get
-			{
-				var g = new TextGenerator();
-				var rt = rectTransform;
-				g.Populate(m_Text, m_FontSize, m_LineSpacing, m_Alignment, rt ? rt.rect : new Rect(), 1f);
-				return g.lineCount * m_FontSize * m_LineSpacing;
-			}
-		}
-
 		// Lays the text out, then one quad per character (six stream vertices each, as mesh effects expect).
 		protected override void OnPopulateMesh(VertexHelper vh)
 		{
@@ -131,7 +106,7 @@ namespace UnityEngine.UI
 			float ppu = pixelsPerUnit;
 			m_Cache.Populate(m_Text, m_FontSize, m_LineSpacing, m_Alignment, rt ? rt.rect : new Rect(), ppu);
 			foreach (var c in m_Cache.characters)
-				AddQuad(vh, c.cursorPos.x / ppu, c.cursorPos.y / ppu - m_FontSize, (c.cursorPos.x + c.charWidth) / ppu, c.cursorPos.y / ppu, color);
+				AddQuad(vh, c.cursorPos.x / ppu, c.cursorPos.y / ppu - m_FontSize, (c.cursorPos.x + c.charWidth) / ppu, c.cursorPos.y / ppu);
 		}
 	}
 }
