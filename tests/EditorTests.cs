@@ -94,7 +94,7 @@ public class EditorTests
 			Host.Click("LightXSlider");
 			Host.Press("LeftArrow");
 			Assert.Equal(new Vector3(-22, -30, 0), controller.mapData.LevelLightRotation);
-			Assert.True(Vector3.Distance(Quaternion.Euler(-22, -30, 0) * Vector3.forward, GameObject.Find("MainLight").transform.forward) < 0.001f);
+			Assert.True((Quaternion.Euler(-22, -30, 0) * Vector3.forward - GameObject.Find("MainLight").transform.forward).magnitude < 0.001f);
 			Host.Click("btnToolPlayer");
 			Host.Click("PlayerRotationSlider");
 			Host.Press("RightArrow");
@@ -107,7 +107,7 @@ public class EditorTests
 			Assert.Single(patrol, new Vector3(3, 0, 0));
 			Assert.Contains(patrol, p => p.x == 0 && p.z >= 2);
 			Assert.DoesNotContain(patrol, p => p.x == 0 && p.z <= 1);
-			Assert.All(patrol.Skip(1).Zip(patrol), s => Assert.True(Vector3.Distance(s.First, s.Second) < 1.5f));
+			Assert.All(patrol.Skip(1).Zip(patrol), s => Assert.True((s.First - s.Second).magnitude < 1.5f));
 			Host.Click("btnToolTexts");
 			TypeAt("btnEditText", "Mind the gap");
 			Host.Click("btnToolLevel");
@@ -248,14 +248,14 @@ public class EditorTests
 			GameController controller = Scenes.Controller;
 			Host.Click("btnToolGuards");
 			Pathfinding.GridGraph grid = (Pathfinding.GridGraph)controller.pathfinding.graphs[0];
-			Assert.Equal(controller.editorLayerMask.value, grid.collision.heightMask.value);
+			Assert.Equal((int)controller.editorLayerMask, (int)grid.collision.heightMask);
 			Assert.True(grid.nodes[14 * 31 + 12].walkable);
 			Assert.False(grid.nodes[14 * 31 + 15].walkable);
 			Assert.False(grid.nodes[14 * 31 + 9].walkable);
 			Assert.False(grid.nodes[0].walkable); // no floor there
 			controller.inGameLayermask = 0;
 			controller.ScanPathfinding();
-			Assert.Equal(0, grid.collision.heightMask.value);
+			Assert.Equal(0, (int)grid.collision.heightMask);
 			Assert.DoesNotContain(grid.nodes, n => n.walkable);
 
 			Pathfinding.AstarSerializer settings = new Pathfinding.AstarSerializer();

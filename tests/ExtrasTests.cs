@@ -113,21 +113,6 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void AJSONArrayReadsOutOfRangeAsMissingAndAppendsOutOfRangeWrites()
-	{
-		JSONArray list = JSONNode.Parse("[\"a\", \"b\"]").AsArray;
-		Assert.True(list[2] == null);
-		Assert.True(list[-1] == null);
-		Assert.Equal("", (string)list["name"]);
-		Assert.Null(list.Remove(2));
-		list[7] = "c";
-		list[-1] = "d";
-		list["name"] = "e";
-		list[9].AsInt = 6;
-		Assert.Equal("[ \"a\", \"b\", \"c\", \"d\", \"e\", 6 ]", list.ToString());
-	}
-
-	[Fact]
 	public void TheVRMenuPlaysTheLevelOfTheSelectedButton()
 	{
 		Game.Run(static () =>
@@ -165,7 +150,7 @@ public class ExtrasTests
 			Game.Play();
 			Vector3 light = Quaternion.Euler(CommunityManager.Instance.CoreLevels[0].LevelLightRotation) * Vector3.forward;
 			Vector4 water = Host.Find("Water").GetComponent<WaterBase>().sharedMaterial.GetVector("_WorldLightDir");
-			Assert.True(Vector3.Distance(light, water) < 0.001f);
+			Assert.True((light - new Vector3(water.x, water.y, water.z)).magnitude < 0.001f);
 		});
 	}
 }

@@ -1,5 +1,6 @@
 // J2 menus, J19 dialogs and notices, J20 HUD and UI helpers; and the rules they rest on.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -91,11 +92,11 @@ public class MenuTests
 			AchievementManager.UnlockAchievement(EAchievementID.ACH_Story25Percent); // as the statistics unlock one
 			Scenes.Controller.changeMode(mode.WinMap); // the player's reaching the target, not in this code
 			Host.Wait(1.5f);
-			Assert.Equal(2, toasts.childCount);
+			Assert.Equal(2, toasts.Cast<Transform>().Count());
 			Assert.Contains("The Corridor", Host.VisibleTexts());
 			Assert.Contains("ACH_Story25Percent", Host.VisibleTexts());
 			Host.Wait(2);
-			Assert.Equal(0, toasts.childCount);
+			Assert.Empty(toasts);
 		});
 	}
 
@@ -117,7 +118,7 @@ public class MenuTests
 			context.ShowContextMenu(0, "UI_CONTROLS_CONTEXT", LanguagesDatabase.GetLanguageValue("UI_CONTEXT_HELP_LOCKER"), locker.transform);
 			Host.Wait(0.5f);
 			Assert.Equal("Hide in a locker. Press SPACE to get in and out.", tutorial.text);
-			Assert.Equal(0, tutorial.transform.childCount);
+			Assert.Empty(tutorial.transform);
 			Assert.Equal(Vector2.zero, ((RectTransform)context.transform).anchoredPosition);
 			locker.transform.position = new Vector3(2, 0, 10);
 			EngineHost.Step();
@@ -150,11 +151,11 @@ public class MenuTests
 			EngineHost.Step();
 			Assert.False(ProgressionManager.GamePadActive);
 			GameObject scrollbar = Host.Find("CreditsScroll").transform.Find("CreditsScrollbar").gameObject;
-			UnityEngine.Screen.SetResolution(1280, 720, true);
+			UnityEngine.Screen.SetResolution(1280, 720, true, 60);
 			EngineHost.Step();
 			EngineHost.Step();
 			Assert.True(scrollbar.activeSelf);
-			UnityEngine.Screen.SetResolution(1600, 1600, true);
+			UnityEngine.Screen.SetResolution(1600, 1600, true, 60);
 			EngineHost.Step();
 			EngineHost.Step();
 			Assert.False(scrollbar.activeSelf);
@@ -194,7 +195,7 @@ public class MenuTests
 
 	static UIVertex Corner(int x, int y)
 	{
-		UIVertex v = UIVertex.simpleVert;
+		UIVertex v = new UIVertex();
 		v.position = new Vector3(x * 20, y * 40);
 		return v;
 	}

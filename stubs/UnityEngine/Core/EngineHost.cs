@@ -21,6 +21,10 @@ namespace UnityEngine
 		internal static int tick;
 		static bool quitSent;
 
+		static readonly List<string> logs = new List<string>(), errors = new List<string>();
+
+		public static IReadOnlyList<string> Logs { get { return logs; } }
+		public static IReadOnlyList<string> Errors { get { return errors; } }
 		public static bool EchoLogs { get; set; }
 		public static bool QuitRequested { get; set; }
 
@@ -154,11 +158,19 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool held) { if (held) Input.pending.Add(key); else Input.pending.Remove(key); }
 		public static void PressKey(KeyCode key) { Input.pending.Add(key); Input.pressed.Add(key); }
 		public static void TypeText(string text) { Input.typed += text; }
+		public static void SetJoystickNames(params string[] names) { Input.joysticks = names; }
+		// The display's resolution list (Screen.resolutions); the current resolution is left as it is.
+		public static void SetResolutions(params Resolution[] r) { Screen.all = (Resolution[])r.Clone(); }
 
 		internal static void AddLog(LogType type, string text, string stackTrace)
 		{
 			var line = type + ": " + text;
-			if (EchoLogs) Console.Error.WriteLine(stackTrace.Length > 0 ? line + "\n" + stackTrace : line);
+			lock (logs)
+			{
+				logs.Add(line);
+				if (type == LogType.Error || type == LogType.Exception) errors.Add(line);
+				if (EchoLogs) Console.Error.WriteLine(stackTrace.Length > 0 ? line + "\n" + stackTrace : line);
+			}
 			Application.RaiseLog(text, stackTrace, type);
 		}
 	}

@@ -19,7 +19,8 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool anyKeyDown { get { foreach (var k in held) if (!prev.Contains(k)) return true; return false; } }
 		public static float GetAxis(string axisName) { return 0f; }
-		public static string[] GetJoystickNames() { return new string[0]; }
+		internal static string[] joysticks = new string[0];
+		public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
 
 		internal static void BeginFrame()
 		{

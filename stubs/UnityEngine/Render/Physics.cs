@@ -69,6 +69,7 @@ namespace UnityEngine
 			if (filter == null || filter.sharedMesh == null) return false;
 			Vector3[] v = filter.sharedMesh.vertices;
 			int[] tri = filter.sharedMesh.triangles;
+			bool found = false;
 			for (int i = 0; i + 2 < tri.Length; i += 3)
 			{
 				Vector3 a = transform.TransformPoint(v[tri[i]]), e1 = transform.TransformPoint(v[tri[i + 1]]) - a, e2 = transform.TransformPoint(v[tri[i + 2]]) - a;
@@ -76,13 +77,13 @@ namespace UnityEngine
 				float det = Vector3.Dot(e1, p);
 				if (Math.Abs(det) < 1e-12f) continue;
 				float u = Vector3.Dot(s, p) / det, w = Vector3.Dot(r.direction, q) / det, d = Vector3.Dot(e2, q) / det;
-				if (u < 0 || w < 0 || u + w > 1 || d < 0 || d > max || (hit.collider != null && d >= hit.distance)) continue;
-				hit.collider = this;
+				if (u < 0 || w < 0 || u + w > 1 || d < 0 || d > max) continue;
+				max = d;
+				found = true;
 				hit.distance = d;
 				hit.point = r.GetPoint(d);
-				hit.normal = Vector3.Cross(e1, e2).normalized;
 			}
-			return hit.collider != null;
+			return found;
 		}
 	}
 

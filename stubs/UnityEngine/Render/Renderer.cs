@@ -150,6 +150,7 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color c) { vecs[propertyName] = c; }
 		public Color GetColor(string propertyName) { Vector4 v; return vecs.TryGetValue(propertyName, out v) ? (Color)v : new Color(0, 0, 0, 0); }
 		public void SetVector(string propertyName, Vector4 v) { vecs[propertyName] = v; }
+		public Vector4 GetVector(string propertyName) { Vector4 v; vecs.TryGetValue(propertyName, out v); return v; }
 	}
 
 	public enum LightShadows { None, Hard, Soft }

@@ -38,6 +38,7 @@ namespace UnityEngine
 		Color32 Store(Color c) { Color32 p = c; if (Opaque) p.a = 255; return p; }
 		int Index(int x, int y) { x %= w; if (x < 0) x += w; y %= h; if (y < 0) y += h; return y * w + x; }
 		public void SetPixel(int x, int y, Color color) { px[Index(x, y)] = Store(color); }
+		public Color GetPixel(int x, int y) { return px[Index(x, y)]; }
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors); }
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
@@ -45,6 +46,7 @@ namespace UnityEngine
 			for (int j = 0; j < blockHeight; j++)
 				for (int i = 0; i < blockWidth; i++) px[Index(x + i, y + j)] = Store(colors[j * blockWidth + i]);
 		}
+		public Color[] GetPixels() { var r = new Color[px.Length]; for (int i = 0; i < px.Length; i++) r[i] = px[i]; return r; }
 		// Pixels live only in memory, so there is nothing to upload.
 		public void Apply() { }
 		// Copies a block of RenderTexture.active (or of the blank screen when none is active) to (destX, destY).
@@ -114,6 +116,7 @@ namespace UnityEngine
 	// Only an identity: nothing reads a sprite's texture or layout back.
 	public sealed class Sprite : Object
 	{
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
+		public Texture2D texture { get; private set; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
 	}
 }
