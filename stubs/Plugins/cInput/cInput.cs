@@ -83,19 +83,30 @@ public static class cInput
 		get { return Path.Combine(Application.persistentDataPath, "cInput.txt"); }
 	}
 
+	// The kept bindings by action, read from the file once after each write
+	static Dictionary<string, string[]> _kept;
+
 	static string[] Kept(string action)
 	{
-		if (File.Exists(KeptFile))
-			foreach (string line in File.ReadAllLines(KeptFile))
-				if (line.StartsWith(action + "\t"))
-					return line.Split('\t');
-		return null;
+		if (_kept == null)
+		{
+			_kept = new Dictionary<string, string[]>();
+			if (File.Exists(KeptFile))
+				foreach (string line in File.ReadAllLines(KeptFile))
+				{
+					string[] keys = line.Split('\t');
+					_kept[keys[0]] = keys;
+				}
+		}
+		string[] kept;
+		return _kept.TryGetValue(action, out kept) ? (string[])kept.Clone() : null;
 	}
 
 	static void Keep()
 	{
 		Directory.CreateDirectory(Application.persistentDataPath);
 		File.WriteAllLines(KeptFile, _actions.ConvertAll(a => string.Join("\t", a.Keys)));
+		_kept = null;
 	}
 
 	public static void SetAxis(string axis, string negativeAction, string positiveAction)
