@@ -207,7 +207,9 @@ public class AchievementManager : MonoBehaviour
         {   return;     }
 
         _achievementStatus["Stats"][statName].AsInt += modifier;
-        RunCheck(statName);
+
+        if (bCheckAchievement)
+            RunCheck(statName);
     }
 
     public static int GetStatValue(string statName)
