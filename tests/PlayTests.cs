@@ -347,6 +347,14 @@ public class PlayTests
 			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
 			Host.Click("btnCloseText");
 			Assert.Empty(AudioController.GetPlayingAudioObjectsInCategory("Voiceover"));
+
+			// The next dialogue's clip is missing: nothing plays, and no dialogue is left playing.
+			ProgressionManager.TotalMapsCompleted = 2;
+			Object.FindObjectOfType<AudioController>().AudioCategories.Single(c => c.Name == "Voiceover").AudioItems[1].Name = "";
+			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
+			Host.Click("btnCloseText");
+			Host.Wait(1);
+			Assert.False(ProgressionManager.IsDialoguePlaying);
 		});
 	}
 

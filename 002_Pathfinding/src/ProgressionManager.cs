@@ -865,6 +865,7 @@ public class ProgressionManager : MonoBehaviour
             if (_activeRatchetData.VOAudioObject == null)
             {
                 Debug.LogError("<b>Missing audio object</b>");
+                IsDialoguePlaying = false;
             }
             else
             {
