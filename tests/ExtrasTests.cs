@@ -1,10 +1,11 @@
-// J18 the vision cone, J21 the library pieces and the debug scripts, J22 VR, J23 water; and the
-// rules they rest on.
+// J18 the vision cone, J20 the context prompt's glyphs, J21 the library pieces and the debug scripts, J22 VR,
+// J23 water; and the rules they rest on.
 using System;
 using System.IO;
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class ExtrasTests
@@ -63,6 +64,24 @@ public class ExtrasTests
 			wall.SetActive(false);
 			cone.UpdateVisionCone(0.5f);
 			Assert.All(Rim(cone), p => Assert.Equal(5, p.magnitude, 3));
+		});
+	}
+
+	// J20: a prompt naming two actions on one line puts each pad glyph into its own gap.
+	[Fact]
+	public void AContextPromptPutsEachGlyphIntoItsOwnGap()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			EngineHost.SetJoystickNames("Wireless Controller");
+			EngineHost.Step();
+			Text tutorial = Host.Find("ContextTutorialText").GetComponent<Text>();
+			Host.Find("ContextPanel").GetComponent<UICanvasContextPanel>().ShowContextMenu(0, "UI_CONTROLS_CONTEXT", "Press {CONTEXTACTION} or {WHISTLE}.", new GameObject("Alarm").transform);
+			Host.Wait(0.5f);
+			string gap = new string(' ', 7);
+			Assert.Equal("Press " + gap + " or " + gap + ".", tutorial.text);
+			Assert.Equal(new[] { "Icon_A(Clone)", "Icon_X(Clone)" }, tutorial.transform.Cast<Transform>().Select(t => t.name));
 		});
 	}
 

@@ -112,12 +112,14 @@ public class UICanvasContextPanel : MonoBehaviour {
             // Only upper-case letters inside braces count, so {JUMP} matches while {Jump} or
             // {JUMP_1} are left as they are.
             MatchCollection matches = Regex.Matches(sliceText, "{[A-Z]+}");
+            int lineMarkers = markers.Count;
 
             foreach (Match match in matches) {
                 // Only placeholders turned into a space gap are recorded, since only those need a
-                // glyph in the second pass.
-                if(ProcessIcon(match.Value, ref textcache, sliceText)){
-                    markers.Add(match.Value);
+                // glyph in the second pass; each goes before the ones already met on its line, so
+                // reading the list from its end gives a line's markers in reading order.
+                if(ProcessIcon(match.Value, ref textcache, ref sliceText)){
+                    markers.Insert(lineMarkers, match.Value);
                 }
                 info = tTutorialText.cachedTextGenerator;
                 if (info.lineCount != cacheLineCount)
@@ -209,22 +211,25 @@ public class UICanvasContextPanel : MonoBehaviour {
     /// <summary>
     /// On keyboard and mouse, a mouse-bound action becomes a space gap and returns true, while any
     /// other action becomes key text and returns false; on a gamepad every placeholder becomes a
-    /// gap. string.Replace swaps every copy of the line slice in the whole text, and the forced
-    /// canvas update refreshes the layout that DoText reads next.
+    /// gap. string.Replace swaps every copy of the line slice in the whole text, the slice becomes
+    /// its replacement for the next placeholder on the line, and the forced canvas update
+    /// refreshes the layout that DoText reads next.
     /// </summary>
-    bool ProcessIcon(string rep, ref string strBase, string strChunk) {
+    bool ProcessIcon(string rep, ref string strBase, ref string strChunk) {
         if (!ProgressionManager.GamePadActive) {
 
             if (ProgressionManager.IsActionBoundToMouse(rep)) {
 
                 string repl = strChunk.Replace(rep, "       ");
                 strBase = strBase.Replace(strChunk, repl);
+                strChunk = repl;
                 tTutorialText.text = strBase;
                 Canvas.ForceUpdateCanvases();
                 return true;
             } else {
                 string repl = strChunk.Replace(rep, ProgressionManager.GetKBActionForThing(rep));
                 strBase = strBase.Replace(strChunk, repl);
+                strChunk = repl;
                 tTutorialText.text = strBase;
                 Canvas.ForceUpdateCanvases();
                 return false;
@@ -239,6 +244,7 @@ public class UICanvasContextPanel : MonoBehaviour {
             string repl = strChunk.Replace(rep, "       ");
 
             strBase = strBase.Replace(strChunk, repl);
+            strChunk = repl;
             tTutorialText.text = strBase;
             Canvas.ForceUpdateCanvases();
             return true;
