@@ -85,6 +85,10 @@ public class PlayTests
 			Assert.Contains("Walk to the target at the far end of the hall and press SPACE to finish.", Host.VisibleTexts());
 			Host.Click("btnCloseText");
 			Assert.DoesNotContain("OK", Host.VisibleTexts());
+			UIEventTriggers.InGameShowText("Press {CONTEXTACTION} or {USEACTION} to finish.");
+			Host.Wait(0.5f);
+			Assert.Contains("Press SPACE or " + new string(' ', 7) + " to finish.", Host.VisibleTexts());
+			Host.Click("btnCloseText");
 
 			Host.Press("pause");
 			Assert.Contains("Restart checkpoint", Host.VisibleTexts());

@@ -97,7 +97,7 @@ public class UICanvasTextPanel : MonoBehaviour {
             {
 	            // Only tokens that became gaps are recorded, in order, so the second pass can pair
 	            // each gap with its token through mPointer.
-	            if (ProcessIcon(match.Value, ref textcache,strChunk,i,info)) {
+	            if (ProcessIcon(match.Value, ref textcache,ref strChunk,i,info)) {
 	            	markers.Add(match.Value);
 	            }
             }
@@ -130,11 +130,10 @@ public class UICanvasTextPanel : MonoBehaviour {
 				strChunk = textcache.Substring(info.lines[i].startCharIdx, info.lines[i + 1].startCharIdx - info.lines[i].startCharIdx);
 			} else {strChunk = textcache.Substring(info.lines[i].startCharIdx); }
 
-			// A run of seven spaces marks a gap, and IndexOf finds only the first one on each
-			// line.
+			// A run of seven spaces marks a gap; each gap on the line is found in turn.
 			int index = strChunk.IndexOf("       ");
 
-			if (index !=-1) {
+			while (index !=-1) {
 				markerIndex = info.lines[i].startCharIdx + index;
 				estLength=0;
 				// Adds up glyph widths from the line start through the gap's first space, then
@@ -158,6 +157,7 @@ public class UICanvasTextPanel : MonoBehaviour {
 				}
 
 				mPointer++;
+				index = strChunk.IndexOf("       ", index + 7);
 			}
 		}
 
@@ -165,22 +165,25 @@ public class UICanvasTextPanel : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// After each replacement the whole text is rewritten and the canvas is forced to update, so
-	/// the line indices match the new text. Returns true when a gap was left for an icon, which
+	/// After each replacement the whole text is rewritten, the line's chunk becomes its replacement
+	/// for the next token on the line, and the canvas is forced to update, so the line indices
+	/// match the new text. Returns true when a gap was left for an icon, which
 	/// happens always with a gamepad, or on keyboard when the action is bound to the mouse;
 	/// otherwise the keyboard key name is inserted.
 	/// </summary>
-	bool ProcessIcon(string rep,ref string strBase,string strChunk,int lineIndex,TextGenerator info) {
+	bool ProcessIcon(string rep,ref string strBase,ref string strChunk,int lineIndex,TextGenerator info) {
 		if (ProgressionManager.GamePadActive==false) {
 			if (ProgressionManager.IsActionBoundToMouse(rep)) {
 				string sub = strChunk.Replace(rep, "       ");
 				strBase = strBase.Replace(strChunk, sub);
+				strChunk = sub;
 				textArea.text = strBase;
 				Canvas.ForceUpdateCanvases();
 				return true;
 			} 
 			string strSub = strChunk.Replace(rep, ProgressionManager.GetKBActionForThing(rep));
 			strBase = strBase.Replace(strChunk, strSub);
+			strChunk = strSub;
 			textArea.text = strBase;
 			Canvas.ForceUpdateCanvases();
 			return false;
@@ -188,6 +191,7 @@ public class UICanvasTextPanel : MonoBehaviour {
 
 		string subconst = strChunk.Replace(rep, "       ");
 		strBase = strBase.Replace(strChunk, subconst);
+		strChunk = subconst;
 		textArea.text = strBase;
 		Canvas.ForceUpdateCanvases();
 		return true;
