@@ -36,7 +36,7 @@ public class LanguagesDatabase {
     const string DB_PATH = "Languages/database";
     static Dictionary<string, Dictionary<string, string>> _library;
 
-    static Dictionary<string,Dictionary<string,string>> _customLibrary;
+    static Dictionary<string,Dictionary<string,string>> _customLibrary = new Dictionary<string,Dictionary<string,string>>();
 
     private static string _activeLanguage;
     private static string _customLanguageKeyID;
@@ -96,6 +96,9 @@ public class LanguagesDatabase {
         for (int i = 1; i < allLines.Length; i++)
         {
             string[] split = allLines[i].Split('=');
+            // A line without '=', such as a blank one, holds no key and is skipped.
+            if (split.Length < 2)
+                continue;
             // Only the first '=' separates key from value, so for 'A=x=y' the split has three
             // parts and the loop rejoins them as 'x=y'.
             if (split.Length > 2)
