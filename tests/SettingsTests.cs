@@ -198,7 +198,7 @@ public class SettingsTests
 		Game.Run(static () =>
 		{
 			string[] english = File.ReadAllLines(Path.Combine(Host.Root, "Assets/StreamingAssets/Languages/English.lang"));
-			Game.Put("StreamingAssets/Languages/Second.lang", string.Join("\n", english.Skip(1).Select(l => l.Insert(l.IndexOf('=') + 1, "2:")).Prepend("SECOND")));
+			Game.Put("StreamingAssets/Languages/Second.lang", string.Join("\n", english.Skip(1).Select(l => l.Insert(l.IndexOf('=') + 1, "2:")).Prepend("").Prepend("SECOND")));
 			Game.Start();
 			Host.Execute("ngui");
 			Host.Click("btnCustomize");
@@ -207,6 +207,8 @@ public class SettingsTests
 			Host.Click("btnBasicSettings");
 			Host.Click("Language");
 			Host.Press("RightArrow");
+			Assert.Equal("SECOND", LanguagesDatabase.GetActiveLanguage());
+			Assert.False(LanguagesDatabase.SetCustomLanguageAsActive("SECOND"));
 			Assert.Equal("SECOND", LanguagesDatabase.GetActiveLanguage());
 			Assert.Contains("2:Apply", Host.VisibleTexts());
 			Assert.Contains("2:Back", Host.VisibleTexts());
@@ -279,6 +281,10 @@ public class SettingsTests
 			// The older panel offers them too; its Discard puts back the colour it found.
 			Host.Execute("ngui");
 			Host.Click("btnCustomize");
+			System.Collections.Generic.List<string> chosen = new System.Collections.Generic.List<string>();
+			Messenger<string>.AddListener(UIEvents.CHANGE_CHARACTER, chosen.Add);
+			Host.Click("2 - Midge");
+			Assert.Equal(new[] { "midge" }, chosen);
 			Host.Click("1 - Alan_Your_Buddy");
 			Assert.Equal("alan", Scenes.Controller.playerPrefab.name);
 			Color before = Colour(Scenes.Controller.alan, "_ColorTwo");
@@ -292,6 +298,13 @@ public class SettingsTests
 			Host.Click("NguiColour2/Green");
 			Host.Click("btnCustomizationBack");
 			SettingsManager.LoadSettings();
+			Assert.Equal(Color.green, SettingsManager.Settings.GetCharacterCustomization("Alan").ColorTwo);
+			// The character screen, which opens the older panel with it, discards a colour kept there.
+			Host.Click("btnCustomization");
+			Host.Click("1 - Alan_Your_Buddy");
+			Host.Click("NguiColour2/Red");
+			Host.Click("btnCustomizationBack");
+			Host.Click("btnLeft");
 			Assert.Equal(Color.green, SettingsManager.Settings.GetCharacterCustomization("Alan").ColorTwo);
 		}, work);
 		Directory.Delete(work, true);

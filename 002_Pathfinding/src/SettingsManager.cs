@@ -169,7 +169,8 @@ public static class SettingsManager
 			clone.ActiveLanguage = ActiveLanguage;
 			clone.SelectedCharacter = SelectedCharacter;
 			
-			clone.Customization = (CharacterCustomization[])Customization.Clone();
+			for(int i=0; i<Customization.Length; i++)
+				clone.SetCharacterCustomization(Customization[i].Name, Customization[i].ColorOne, Customization[i].ColorTwo, Customization[i].ColorThree, Customization[i].ColorFour);
 						
 			return clone;
 		}

@@ -71,25 +71,17 @@ public class UICharacterCustomizationController : MonoBehaviour {
 			break;
 		case "2 - Midge":
 			if (ProgressionManager.CharacterUnlocked(ECharacter.Midge)) {
-				Messenger<string>.Broadcast(UIEvents.CHANGE_CHARACTER, "alan");
-				SetMaterials(alanMaterials);
+				Messenger<string>.Broadcast(UIEvents.CHANGE_CHARACTER, "midge");
+				SetMaterials(midgeMaterials);
 				ToggleColourPanels(true);
 			}
-				
-			Messenger<string>.Broadcast(UIEvents.CHANGE_CHARACTER, "midge");
-			SetMaterials(midgeMaterials);
-			ToggleColourPanels(true);
 			break;
 		case "3 - Gisborn":
 			if (ProgressionManager.CharacterUnlocked(ECharacter.Gisborne)) {
-				Messenger<string>.Broadcast(UIEvents.CHANGE_CHARACTER, "alan");
-				SetMaterials(alanMaterials);
+				Messenger<string>.Broadcast(UIEvents.CHANGE_CHARACTER, "gisborne");
+				SetMaterials(gisbornMaterials);
 				ToggleColourPanels(true);
 			}
-				
-			Messenger<string>.Broadcast(UIEvents.CHANGE_CHARACTER, "gisborne");
-			SetMaterials(gisbornMaterials);
-			ToggleColourPanels(true);
 			break;
 		}
 	}
