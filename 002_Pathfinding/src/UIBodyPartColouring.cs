@@ -122,9 +122,10 @@ public class UIBodyPartColouring : MonoBehaviour {
 	}
 
 	public void Discard () {
-		if (targetMaterials != null && targetMaterials.Length >= 2) {
-			targetMaterials [0].SetColor (targetShaderProp, m_previousColor); 
-			targetMaterials [1].SetColor (targetShaderProp, m_previousColor); 
+		if (targetMaterials != null) {
+			for (int i = 0; i < targetMaterials.Length; ++i) {
+				targetMaterials [i].SetColor (targetShaderProp, m_previousColor); 
+			}
 			m_selectedColor = m_previousColor; 
 		}
 	}

@@ -94,9 +94,9 @@ public class UILanguageLabelParent : MonoBehaviour
         if(RightArrow != null)
         {
             pos = LabelsInGroup[LabelsInGroup.Length - 1].transform.localPosition;
-            // Unlike the loop above, this offset uses the last button's own transform scale, not
-            // its background's, plus a fixed 51 units.
-            pos.x += LabelsInGroup[LabelsInGroup.Length - 1].transform.localScale.x;
+            // As in the loop above, the offset is the last button's background width, plus a fixed
+            // 51 units.
+            pos.x += LabelsInGroup[LabelsInGroup.Length - 1].backgroundSprite.transform.localScale.x;
             pos.x += 51f;
             RightArrow.transform.localPosition = pos;
         }
