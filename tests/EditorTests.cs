@@ -235,6 +235,13 @@ public class EditorTests
 			string code = new MapIconGenerator().GenerateCommunityMapCode(copy);
 			Assert.Equal(961, code.Length);
 			Assert.Equal(('9', '1', '5', '0'), (code[15 * 31 + 12], code[10 * 31 + 12], code[3 * 31 + 4], code[0]));
+
+			// A new editor level is written with no guards.
+			MapObject fresh = new MapObject();
+			fresh.SetupEditorLevel();
+			fresh.LocalFilePath = UserLevel("Fresh");
+			fresh.SaveFile();
+			Assert.Empty(new MapObject(UserLevel("Fresh"), ELevelType.UserCreated).LevelEnemies);
 		});
 	}
 

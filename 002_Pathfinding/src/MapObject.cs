@@ -922,6 +922,7 @@ public class MapObject
         this._mapCreator = CommunityManager.Instance.CommunityUsername;
 
         this._levelProps = new List<PropData>();
+        this._levelEnemies = new List<EnemyData>();
         this._levelText = new List<TextData>();
     }
 
