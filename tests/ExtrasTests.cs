@@ -86,6 +86,18 @@ public class ExtrasTests
 	}
 
 	[Fact]
+	public void TheTargetWindowShowsTheTargetItIsSetTo()
+	{
+		Game.Run(static () =>
+		{
+			Game.Start();
+			Host.Execute("ngui");
+			Host.Find("TargetWindow").GetComponent<UITargetWindow>().SetSliderToName("The Assassin");
+			Assert.Equal("The Assassin", Host.Find("TargetName").GetComponent<UILabel>().text);
+		});
+	}
+
+	[Fact]
 	public void TheLibraryPiecesCutALongLevelNameKeepTheCompletedLevelsAndPickTheLevelMusic()
 	{
 		Game.Run(static () =>

@@ -22,6 +22,7 @@ public class UITargetWindow : MonoBehaviour {
                 break;
             }
         }
+        OnSliderChange();
     }
 
     public void IncrementValue(int iAmount) {
