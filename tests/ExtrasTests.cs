@@ -38,6 +38,11 @@ public class ExtrasTests
 			Host.Wait(0.1f);
 			Assert.All(cone.GetComponent<MeshFilter>().sharedMesh.colors, c => Assert.Equal(Color.red, c));
 			Assert.Same(cone.ConeMaterial, cone.GetComponent<MeshRenderer>().sharedMaterial);
+			// A sweep moved past 360 degrees is drawn back from its end: 270 to 360.
+			cone.SweepStart = 300;
+			Host.Wait(0.1f);
+			Assert.Equal(128, Rim(cone).Length);
+			Assert.All(Rim(cone), p => Assert.True(p.x >= -1e-3f && p.z <= 1e-3f));
 		});
 	}
 

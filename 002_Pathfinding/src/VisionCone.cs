@@ -169,7 +169,7 @@ public class VisionCone : MonoBehaviour {
 		
 		// Degrees become segment counts by truncation, so start 90 and size 180 give segments 64
 		// to 191; size is forced to at least one segment.
-		var start = (int) (circleResolution * (SweepStart / 360f));
+		var start = (int) (circleResolution * (Mathf.Min(SweepStart, 360 - SweepSize) / 360f));
 		var size = (int) (circleResolution * (SweepSize / 360f));
 		if (size < 1) size = 1;
 		
@@ -207,7 +207,7 @@ public class VisionCone : MonoBehaviour {
 		Vector3 pos = transform.position;
 		RaycastHit rayInfo;
 		//cone
-		var start = (int) (circleResolution * (SweepStart / 360f));
+		var start = (int) (circleResolution * (Mathf.Min(SweepStart, 360 - SweepSize) / 360f));
 		var size = (int) (circleResolution * (SweepSize / 360f));
 
 		if (size < 1) size = 1;
