@@ -43,6 +43,10 @@ public class ExtrasTests
 			Host.Wait(0.1f);
 			Assert.Equal(128, Rim(cone).Length);
 			Assert.All(Rim(cone), p => Assert.True(p.x >= -1e-3f && p.z <= 1e-3f));
+			// A cone that its guard has not updated yet builds its whole sweep on its own first frame.
+			VisionCone idle = new GameObject("Cone").AddComponent<VisionCone>();
+			Host.Wait(0.1f);
+			Assert.Equal(256 * 3, idle.GetComponent<MeshFilter>().sharedMesh.triangles.Length);
 		});
 	}
 

@@ -1,8 +1,8 @@
 /*
  * Builds a flat disc mesh of 256 wedge segments in the object's local XY plane, keeps only the
  * segments inside a sweep of degrees, and gives every vertex one colour. Property setters only set
- * flags, which Update or UpdateVisionCone act on later. UpdateVisionCone also runs Init on its
- * first call, and while the renderer is visible it casts a ray along each swept edge so the rim
+ * flags, which Update or UpdateVisionCone act on later. Either runs Init on its first call, and
+ * while the renderer is visible UpdateVisionCone casts a ray along each swept edge so the rim
  * stops at obstacles on ShadowLayer. Init must run before any mesh is built, because it fills the
  * lookup table and the filter.
  */
@@ -115,6 +115,9 @@ public class VisionCone : MonoBehaviour {
 	}
 	
 	void Update() {
+		if (init == false) {
+			Init();
+		}
 		if (rebuild) {
 			CreateMesh();
 			rebuild = false;
