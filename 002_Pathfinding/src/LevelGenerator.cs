@@ -419,7 +419,7 @@ public class LevelGenerator : MonoBehaviour {
 		for(int p = 0; p < wallTris.Count/3; p++)
 		{
 			Color color = Color.white;
-			Vector3 v3Tri = vertices[wallTris[p]];
+			Vector3 v3Tri = vertices[wallTris[p*3]];
 			float fColorBoost = Mathf.PerlinNoise(v3Tri.y+v3Tri.x, v3Tri.z);
 			color = color * fColorBoost;
 
@@ -443,7 +443,7 @@ public class LevelGenerator : MonoBehaviour {
 		for(int p = 0; p < lowWallTris.Count/3; p++)
 		{
 			Color color = Color.white;
-			Vector3 v3Tri = wallVertices[lowWallTris[p]];
+			Vector3 v3Tri = wallVertices[lowWallTris[p*3]];
 			float fColorBoost = Mathf.PerlinNoise(v3Tri.y+v3Tri.x, v3Tri.z);
 			color = color * fColorBoost;
 
@@ -572,7 +572,7 @@ public class LevelGenerator : MonoBehaviour {
 		for(int i = 0; i < triangles.Count/3; i++)
 		{
 			Color color = Color.white;
-			Vector3 v3Tri = vertices[triangles[i]];
+			Vector3 v3Tri = vertices[triangles[i*3]];
 
 			float fColorBoost = Mathf.PerlinNoise(v3Tri.y+v3Tri.x, v3Tri.z);
 

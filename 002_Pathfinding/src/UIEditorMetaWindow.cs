@@ -135,7 +135,10 @@ public class UIEditorMetaWindow : UIEditorWindow
 
             metaData.SaveFile(false);
 
-            gPreviouslySelectedButton = EventSystem.current.currentSelectedGameObject;
+            if (EventSystem.current.currentSelectedGameObject != gOverwritePanelButton)
+            {
+                gPreviouslySelectedButton = EventSystem.current.currentSelectedGameObject;
+            }
 
             if (!bUploadAfterSave)
             {
