@@ -1,6 +1,7 @@
 // J2 menus, J19 dialogs and notices, J20 HUD and UI helpers; and the rules they rest on.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -84,6 +85,11 @@ public class MenuTests
 			EngineHost.Step();
 			Assert.Contains("Please wait", Host.VisibleTexts());
 			Host.Wait(2);
+			Assert.Equal(0, Host.Find("BufferingScreen").GetComponent<CanvasGroup>().alpha);
+			// A request that times out (the manager's wait, then its timeout event) leaves no wait behind.
+			Messenger.Broadcast(UIEvents.SHOW_BUFFERING);
+			((CommunityManager.InternetTimeout)typeof(CommunityManager).GetField("OnConnectionTimeout", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))(ERequestType.RequestAllLevels);
+			Host.Click("btnStaffPicks");
 			Assert.Equal(0, Host.Find("BufferingScreen").GetComponent<CanvasGroup>().alpha);
 
 			Transform toasts = Host.Find("UnlockWindow").transform;

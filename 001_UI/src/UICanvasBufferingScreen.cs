@@ -28,12 +28,16 @@ public class UICanvasBufferingScreen : MonoBehaviour
 
     void CommunityManager_OnNoInternetDetected()
     {
+        iBufferingCount = 0;
         bShow = false;
+        Messenger.Broadcast("UNBLOCK_INPUT");
     }
 
     void CommunityManager_OnConnectionTimeout(ERequestType requestType)
     {
+        iBufferingCount = 0;
         bShow = false;
+        Messenger.Broadcast("UNBLOCK_INPUT");
     }
 
 	void OnDisable()
