@@ -71,6 +71,9 @@ public class MenuTests
 			Assert.Equal("btnSaveLocal", EventSystem.current.currentSelectedGameObject.name);
 			Host.Press("Escape");
 			Host.Click("btnDiscardYes");
+			int answered = 0;
+			UIEventManager.ShowDialog("Saved", "Your level was saved.", () => answered++);
+			Host.Click("btnDialogOk");
 
 			// The NGUI level select's request shows a wait box, then a timed error box.
 			Host.Execute("ngui");
@@ -79,6 +82,7 @@ public class MenuTests
 			Host.Wait(1.5f);
 			Assert.DoesNotContain("ERROR\nNo levels with that name", Host.VisibleTexts());
 			Host.Execute("ngui");
+			Assert.Equal(1, answered);
 
 			Host.Click("btnLevelSelect");
 			EngineHost.Click(Host.Find("btnCommunity"));

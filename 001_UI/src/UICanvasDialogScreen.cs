@@ -42,7 +42,9 @@ public class UICanvasDialogScreen : MonoBehaviour
 		group.interactable = false;
 		if(callback != null)
 		{
-			callback();
+			UIDialogueCallback c = callback;
+			callback = null;
+			c();
 		}
 		
 		if(gPrevious != null)

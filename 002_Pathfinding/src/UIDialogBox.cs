@@ -36,6 +36,7 @@ public class UIDialogBox : MonoBehaviour {
 	}
 
 	void ShowDialogWithTimeout(string sTitle,string sMessage,float fTimeout) {
+		StopAllCoroutines ();
 		ShowDialog (sTitle, sMessage, DummyCallback);
 		bTimeoutRelevant = true;
 		StartCoroutine (Timeout(fTimeout));
@@ -54,7 +55,9 @@ public class UIDialogBox : MonoBehaviour {
 
 	void HideDialog() {
 		TweenAlpha.Begin (gPanel, 0.2f, 0f);
-		callback ();
+		UIDialogueCallback c = callback;
+		callback = null;
+		if (c != null) { c (); }
 
 
 	}
