@@ -196,6 +196,7 @@ public class LevelSelectionTests
 				Host.Click(star);
 				Host.Click("btnRate");
 			}
+			Assert.Equal(new[] { true, true, false, false, false }, LevelSelect.gRateScreen.GetComponent<UICanvasRateScreen>().RateButtons.Select(b => b.GetComponent<Image>().sprite != null));
 			ParseObject keep = Record("Castle Keep");
 			Assert.Equal(2.5f, keep.Get<float>("mapStarRating"));
 			Assert.Equal(new[] { 0, 1, 0, 0, 1, 0 }, keep.Get<System.Collections.Generic.List<int>>("mapRatingBreakdown"));

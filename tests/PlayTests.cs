@@ -180,6 +180,7 @@ public class PlayTests
 			Host.Click("btnCancelReport");
 			Host.Click("btnResume");
 			Game.Win();
+			Assert.Equal(new[] { "Star", "Star", "Star", "Star", null }, Enumerable.Range(1, 5).Select(i => Shown<Image>("btnRate" + i).sprite?.name));
 			Host.Click("btnRate5");
 			Host.Click("btnContinue");
 			Assert.Equal(4, ParseObject.GetQuery("mapObject").WhereEqualTo("mapName", "Castle Keep").FirstAsync().Result.Get<float>("mapStarRating"));

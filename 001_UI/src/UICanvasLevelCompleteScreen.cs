@@ -105,11 +105,11 @@ public class UICanvasLevelCompleteScreen : UICanvasScreen
 		{
 			if(i <= iNumber)
 			{
-				RateButtons[i].GetComponent<Image>().sprite = null;
+				RateButtons[i].GetComponent<Image>().sprite = Filled;
 			}
 			else
 			{
-				RateButtons[i].GetComponent<Image>().sprite = Filled;
+				RateButtons[i].GetComponent<Image>().sprite = null;
 			}
 		}
 		

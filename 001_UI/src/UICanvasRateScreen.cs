@@ -40,11 +40,11 @@ public class UICanvasRateScreen : MonoBehaviour
 		{
 			if(i <= iNumber)
 			{
-				RateButtons[i].GetComponent<Image>().sprite = null;
+				RateButtons[i].GetComponent<Image>().sprite = Filled;
 			}
 			else
 			{
-				RateButtons[i].GetComponent<Image>().sprite = Filled;
+				RateButtons[i].GetComponent<Image>().sprite = null;
 			}
 		}
 		
