@@ -77,6 +77,9 @@ public class LevelSelectionTests
 			Assert.Equal(new[] { "Castle Keep" }, Listed());
 			Host.Click("btnStaffPicks");
 			Assert.Equal(new[] { "Castle Keep" }, Listed());
+			Host.Click("btnCore");
+			Host.Click("btnStaffPicks");
+			Assert.Equal(new[] { "Castle Keep" }, Listed());
 			Host.Click("Castle Keep");
 			Assert.Contains(LevelSelect.MapLayoutImage.sprite.texture.GetPixels(), c => c.a > 0);
 			Game.Play();
@@ -144,6 +147,11 @@ public class LevelSelectionTests
 			Assert.False(LevelSelect.gNext.activeSelf);
 			Host.Click("btnPrevious");
 			Assert.Equal("Level 40", Listed()[0]);
+			// Another tab while the next page's list is still being laid out shows only its own levels.
+			EngineHost.Click(Host.Find("btnNext"));
+			for (int i = 0; i < 60 && Listed().Contains("Level 40"); i++) EngineHost.Step();
+			Host.Click("btnCore");
+			Assert.Equal(new[] { "1-Training Hall" }, Listed());
 		}, work);
 		Directory.Delete(work, true);
 	}

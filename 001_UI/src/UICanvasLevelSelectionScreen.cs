@@ -168,6 +168,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
     void CommunityManager_OnNoInternetDetected()
     {
+        _bCommunityRequestActive = false;
         if(iCurrentlySelectedIndex == 2)
         {
             ShowCore();
@@ -181,6 +182,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
     void CommunityManager_OnConnectionTimeout(ERequestType requestType)
     {
+        _bCommunityRequestActive = false;
     }
 
     void OnDisable()
@@ -199,6 +201,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
         LeaderboardManager.OnLevelTimesReceived -= HandleLevelTimesReceived;
 
+        _bCommunityRequestActive = false;
         ClearButtons();
     }
 
@@ -256,8 +259,8 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
         List<MapObject> maps = new List<MapObject>();
         maps = CommunityManager.Instance.CoreLevels;
 
-        StopCoroutine("SpawnButtons");
-        StartCoroutine(SpawnButtons(maps, true));
+        if (_spawnButtons != null) StopCoroutine(_spawnButtons);
+        _spawnButtons = StartCoroutine(SpawnButtons(maps, true));
 
         SetInitialSelection();
 
@@ -300,8 +303,8 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
         List<MapObject> maps = new List<MapObject>();
         CommunityManager.Instance.LoadUserCreated();
 
-        StopCoroutine("SpawnButtons");
-        StartCoroutine(SpawnButtons(CommunityManager.Instance.UserCreatedLevels));
+        if (_spawnButtons != null) StopCoroutine(_spawnButtons);
+        _spawnButtons = StartCoroutine(SpawnButtons(CommunityManager.Instance.UserCreatedLevels));
 
         SetInitialSelection();
 
@@ -454,7 +457,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
     {
         gNoLevels.SetActive(false);
 
-        prevCategory = iCurrentLeaderboardIndex;
+        prevCategory = iCurrentlySelectedIndex;
 
         foreach (var tf in Buttons[iCurrentlySelectedIndex].transform)
         {
@@ -498,8 +501,8 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
         gPrevious.SetActive(false);
         gNext.SetActive(false);
 
-        CommunityManager.Instance.RequestStaffPicks();
         _bCommunityRequestActive = true;
+        CommunityManager.Instance.RequestStaffPicks();
     }
 
     public void UpdateCommunityButtons()
@@ -573,6 +576,8 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
     float prevCommunityIndex;
     int _lastSelectedIndex;
     List<MapObject> _maps;
+    Coroutine _spawnButtons;
+    Sprite _mapIcon;
     List<MapObject> _onlineCache;
     float _lastReceivedTime;
 
@@ -589,8 +594,8 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
         if (result == ERequestResult.Success)
         {
-            StopCoroutine("SpawnButtons");
-            StartCoroutine(SpawnButtons(results));
+            if (_spawnButtons != null) StopCoroutine(_spawnButtons);
+            _spawnButtons = StartCoroutine(SpawnButtons(results));
             EventSystem.current.SetSelectedGameObject(gSearch);
         }
 
@@ -657,6 +662,10 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
         else if(obj.IsDownloadedCommunityFile)
         {
             SetupRightButton(RateCurrentlySelectedLevel, LanguagesDatabase.GetLanguageValue("UI_LEVEL_SELECT_RATE"));
+        }
+        else
+        {
+            SetupRightButton(false);
         }
 
         gInfo.SetActive(true);
@@ -725,8 +734,9 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
                 }
             }
         }
+        if (_mapIcon != null) { Destroy(_mapIcon.texture); Destroy(_mapIcon); }
         Texture2D generatedMap = new MapIconGenerator().GenerateMapIcon(obj);
-        MapLayoutImage.sprite = Sprite.Create(generatedMap, new Rect(0, 0, 31, 31), Vector2.one / 2);
+        MapLayoutImage.sprite = _mapIcon = Sprite.Create(generatedMap, new Rect(0, 0, 31, 31), Vector2.one / 2);
     }
 
     IEnumerator DoHandleLeaderboard()
