@@ -256,7 +256,10 @@ public class LevelSelectionTests
 			Assert.Equal(new[] { "1-Training Hall" }, NguiListed());
 			Host.Click("1-Training Hall");
 			Assert.Contains("Learn to move unseen and reach the target.", Host.VisibleTexts());
+			Host.Execute("ngui");
+			Host.Execute("ngui");
 			Host.Click("tabLocal");
+			Assert.Equal(Color.white, Host.Find("tabCoreLabel").GetComponent<UILabel>().color);
 			Assert.Equal(new[] { "Hideout" }, NguiListed());
 			Host.Click("NguiLevelButton(Clone)");
 			Assert.Contains("Quiet rooms", Host.VisibleTexts());

@@ -242,6 +242,8 @@ public class UILevelSelectScreen : MonoBehaviour {
         lLevelSelectButtons.Clear();
 
         levelSelectionPanel.ResetPosition();
+        topIndex = 10;
+        bottomIndex = 0;
     }
 
     public void OnSearch(string sSearch) {

@@ -4,7 +4,7 @@ public class UITabManager : MonoBehaviour {
     public UITabButton[] buttons;
     public UITabButton selectedBtn;
 
-    void OnEnable() {
+    void Awake() {
         foreach(UITabButton btn in buttons) {
             btn.Setup(this);
         }
