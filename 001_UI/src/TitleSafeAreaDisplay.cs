@@ -26,6 +26,7 @@ public class TitleSafeAreaDisplay : MonoBehaviour {
         if (!_blank) {
             _blank = new Texture2D(1, 1);
             _blank.SetPixel(0, 0, Color.white);
+            _blank.Apply();
             _blank.hideFlags = HideFlags.HideAndDontSave;
         }
         float w = GetComponent<Camera>().pixelWidth;

@@ -24,7 +24,10 @@ public class UICanvasLoadingScreen : UICanvasScreen
 		}
 	}
 	
-
+	private void OnDisable()
+	{
+		ProgressionManager.OnCutsceneEnded -= SetText;
+	}
 	
 	protected override void SetupCommonButtons ()
 	{

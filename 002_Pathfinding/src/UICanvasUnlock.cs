@@ -15,20 +15,20 @@ public class UICanvasUnlock : MonoBehaviour
 		group.alpha = 0;
 		while(group.alpha < 1)
 		{
-			group.alpha += Time.fixedDeltaTime;
+			group.alpha += Time.deltaTime;
 			yield return 0;
 		}
 
 		float fTime = 1.0f;
 		while(fTime > 0)
 		{
-			fTime -= Time.fixedDeltaTime;
+			fTime -= Time.deltaTime;
 			yield return 0;
 		}
 
 		while(group.alpha > 0)
 		{
-			group.alpha -= Time.fixedDeltaTime;
+			group.alpha -= Time.deltaTime;
 			yield return 0;
 		}
 

@@ -93,7 +93,7 @@ public class UICanvasVariableSlider : MonoBehaviour
 				sldValue.value = fValue;
 			}
 			
-			txtValue.text = string.Format("{0:0}", (fValue * (fRatchetValue/iNumberOfSteps)));
+			txtValue.text = string.Format("{0:0}", (sldValue.value * (fRatchetValue/iNumberOfSteps)));
 		} else {
 			if (fVal < 0 || fVal > sldValue.maxValue) {
 				fVal = Mathf.Clamp(fVal, 0, sldValue.maxValue);
