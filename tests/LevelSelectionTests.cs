@@ -113,15 +113,50 @@ public class LevelSelectionTests
 			Host.Click("2-The Corridor");
 			Assert.Equal(new[] { "No times yet" }, Times(s => s.txtName));
 
-			// A community level's times are on the community server, beside other players' times.
+			// A community level's times are on the community server, beside other players' times, and its
+			// ranks count only its own times; while the server is down, requests come back as failures.
+			Upload("Old Mill", "");
 			Upload("Castle Keep", "");
 			ParseObject keep = Record("Castle Keep");
 			foreach (int i in new[] { 1, 2, 3, 6 }) OtherPlayersTime(keep, "7656119000000000" + i, i);
+			OtherPlayersTime(Record("Old Mill"), "76561190000000008", 0.5f);
+			(bool, ELBRequestResult, int) submitted = default;
+			(bool, ELevelRequestType, ELBRequestResult) received = default;
+			LeaderboardManager.OnLeaderboardTimeSubmitted += (ok, map, result, rank, again) => submitted = (ok, result, rank);
+			LeaderboardManager.OnLevelTimesReceived += (ok, map, type, result, times) => received = (ok, type, result);
+			string board = Path.Combine(Game.Work, "persistent/ParseServer/lbCommunityLeaderboard.json");
+			File.Move(board, board + ".up");
+			File.WriteAllText(board, "502 Bad Gateway");
 			Host.Click("btnCommunity");
 			Host.Click("btnLeaderboardFilter");
+			Host.Click("btnLeaderboardFilter");
+			Assert.Equal((false, ELevelRequestType.UserSurrounding, ELBRequestResult.Failure), received);
 			Game.Play();
-			Assert.Equal(time = Win(), BestTimes()["Downloaded"][new MapObject(keep).MapID].AsFloat.ToString("0.0"));
-			Assert.Equal(new[] { "1.0", "2.0", time, "3.0", "6.0" }, Times(s => s.txtTime));
+			Win();
+			Assert.Equal((false, ELBRequestResult.Failure, -1), submitted);
+			File.Move(board + ".up", board, true);
+
+			// A first time on the board, then the times around it, one player level with it.
+			Host.Click("btnPlay");
+			Host.Wait(1.5f);
+			time = Win();
+			float best = BestTimes()["Downloaded"][new MapObject(keep).MapID].AsFloat;
+			Assert.Equal(time, best.ToString("0.0"));
+			Assert.Equal((true, ELBRequestResult.Success, 2), submitted);
+			Assert.Equal(new[] { "1.0", time, "2.0" }, Times(s => s.txtTime));
+			OtherPlayersTime(keep, "76561190000000009", best);
+			for (int i = 0; i < 3; i++) Host.Click("btnLeaderboardFilter");
+			Assert.Equal(new[] { "Player 76561190000000001", "Player", "Player 76561190000000009" }, Times(s => s.txtName));
+
+			// A faster time kept on the server from another computer stays, and gives the rank.
+			ParseObject mine = ParseObject.GetQuery("lbCommunityLeaderboard").WhereEqualTo("userID", CommunityManager.Instance.CommunityUserID).FirstAsync().Result;
+			mine["levelTime"] = 0.75f;
+			mine.SaveAsync();
+			Host.Click("btnPlay");
+			Host.Wait(1.2f);
+			Win();
+			Assert.Equal((true, ELBRequestResult.Success, 1), submitted);
+			Assert.Equal(0.75f, ParseObject.GetQuery("lbCommunityLeaderboard").WhereEqualTo("objectId", mine.ObjectId).FirstAsync().Result.Get<float>("levelTime"));
 		});
 	}
 

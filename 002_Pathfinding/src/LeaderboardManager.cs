@@ -302,8 +302,7 @@ public class LeaderboardManager : MonoBehaviour
     /// <param name="levelTime"></param>
     private IEnumerator internal_SubmitLeaderboardScore(MapObject sourceMap, float levelTime, bool resubmit = false)
     {
-        ParseQuery<ParseObject> query = ParseObject.GetQuery(sourceMap.LeaderboardName)
-            .WhereEqualTo("userID", _communityManager.CommunityUserID);
+        ParseQuery<ParseObject> query = ParseObject.GetQuery(sourceMap.LeaderboardName);
 
         if (sourceMap.IsDownloadedCommunityFile)
         {
@@ -317,10 +316,19 @@ public class LeaderboardManager : MonoBehaviour
         else
             query = query.WhereEqualTo("checkpointMode", cmode);
 
+        //The same board without the user filter, for counting the faster times
+        ParseQuery<ParseObject> rankQuery = query;
+        query = query.WhereEqualTo("userID", _communityManager.CommunityUserID);
 
         Task<IEnumerable<ParseObject>> t = query.FindAsync();
 
         while (!t.IsCompleted) yield return null;
+
+        if (t.IsFaulted)
+        {
+            OnLeaderboardTimeSubmitted(false, sourceMap, ELBRequestResult.Failure, -1, resubmit);
+            yield break;
+        }
 
         List<ParseObject> list = new List<ParseObject>(t.Result);
         if (list.Count == 1)
@@ -342,9 +350,14 @@ public class LeaderboardManager : MonoBehaviour
 
             if(st == null || !st.IsFaulted)
             {
-                ParseQuery<ParseObject> cQuery = ParseObject.GetQuery(sourceMap.LeaderboardName).WhereLessThan("levelTime", levelTime);
+                ParseQuery<ParseObject> cQuery = rankQuery.WhereLessThan("levelTime", obj.Get<float>("levelTime"));
                 Task<int> ct = cQuery.CountAsync();
                 while (!ct.IsCompleted) yield return null;
+                if (ct.IsFaulted)
+                {
+                    OnLeaderboardTimeSubmitted(false, sourceMap, ELBRequestResult.Failure, -1, resubmit);
+                    yield break;
+                }
                 int rank = ct.Result;
                 OnLeaderboardTimeSubmitted(true, sourceMap, ELBRequestResult.Success, rank + 1, resubmit);
             }            
@@ -369,11 +382,16 @@ public class LeaderboardManager : MonoBehaviour
             while (!pt.IsCompleted) yield return null;
             if (pt.IsFaulted)
             {
-                OnLeaderboardTimeSubmitted(false, sourceMap, ELBRequestResult.Failure, -1);
+                OnLeaderboardTimeSubmitted(false, sourceMap, ELBRequestResult.Failure, -1, resubmit);
             }
             else
             {
-                OnLeaderboardTimeSubmitted(true, sourceMap, ELBRequestResult.Success, 1);
+                Task<int> ct = rankQuery.WhereLessThan("levelTime", levelTime).CountAsync();
+                while (!ct.IsCompleted) yield return null;
+                if (ct.IsFaulted)
+                    OnLeaderboardTimeSubmitted(false, sourceMap, ELBRequestResult.Failure, -1, resubmit);
+                else
+                    OnLeaderboardTimeSubmitted(true, sourceMap, ELBRequestResult.Success, ct.Result + 1, resubmit);
             }
         }
     }
@@ -409,7 +427,7 @@ public class LeaderboardManager : MonoBehaviour
         while (!rankRaw.IsCompleted) yield return null;
         if(rankRaw.IsFaulted)
         {
-            OnUserRankFound(true, source, user, ELBRequestResult.Failure, -1);
+            OnUserRankFound(false, source, user, ELBRequestResult.Failure, -1);
             yield break;
         }
         int finalRank = rankRaw.Result;
@@ -464,7 +482,7 @@ public class LeaderboardManager : MonoBehaviour
             Task<IEnumerable<ParseObject>> t = query.FindAsync();
             float timeout = 0f;
 
-            while (!t.IsCompleted)
+            while (!t.IsCompleted && timeout < 20f)
             {
                 timeout += Time.deltaTime;
                 yield return null;
@@ -518,6 +536,11 @@ public class LeaderboardManager : MonoBehaviour
             }
             Task<IEnumerable<ParseObject>> timeT = timeUpdate.FindAsync();
             while (!timeT.IsCompleted) yield return null;
+            if (timeT.IsFaulted)
+            {
+                OnLevelTimesReceived(false, source, ELevelRequestType.UserSurrounding, ELBRequestResult.Failure, null);
+                yield break;
+            }
             if (timeT.Result.Count() == 1)
             {
                 LeaderboardData data = new LeaderboardData(timeT.Result.ToArray()[0]);
@@ -555,7 +578,7 @@ public class LeaderboardManager : MonoBehaviour
 
 
             ParseQuery<ParseObject> otherQuery = ParseObject.GetQuery(source.LeaderboardName)
-                .WhereLessThanOrEqualTo("levelTime", bestTime)
+                .WhereLessThan("levelTime", bestTime)
                 .WhereNotEqualTo("userID", CommunityManager.Instance.CommunityUserID)
                 .Limit(radius);
 
@@ -586,7 +609,7 @@ public class LeaderboardManager : MonoBehaviour
 
             float timeout = 0f;
 
-            while (!tA.IsCompleted)
+            while (!tA.IsCompleted && timeout < 20f)
             {
                 timeout += Time.deltaTime;
                 yield return null;
@@ -607,7 +630,7 @@ public class LeaderboardManager : MonoBehaviour
 
 
             List<LeaderboardData> results = new List<LeaderboardData>();
-            List<ParseObject> temp = tA.Result.ToList();
+            List<ParseObject> temp = tA.Result.Reverse().ToList();
             for (int i = 0; i < temp.Count; ++i)
             {
                 results.Add(new LeaderboardData(temp[i]));
@@ -621,7 +644,7 @@ public class LeaderboardManager : MonoBehaviour
             });
 
             Task<IEnumerable<ParseObject>> tB = otherQuery.FindAsync();
-            while (!tB.IsCompleted)
+            while (!tB.IsCompleted && timeout < 30f)
             {
                 timeout += Time.deltaTime;
                 yield return null;
@@ -683,7 +706,7 @@ public class LeaderboardManager : MonoBehaviour
         Task<IEnumerable<ParseObject>> t = query.FindAsync();
         float timeout = 0f;
 
-        while (!t.IsCompleted && !_bCancelRequest)
+        while (!t.IsCompleted && !_bCancelRequest && timeout < 20f)
         {
             timeout += Time.deltaTime;
             yield return null;
@@ -747,7 +770,7 @@ public class LeaderboardManager : MonoBehaviour
         Task<IEnumerable<ParseObject>> t = query.FindAsync();
         float timeout = 0f;
 
-        while (!t.IsCompleted)
+        while (!t.IsCompleted && timeout < 20f)
         {
             timeout += Time.deltaTime;
             yield return null;
