@@ -149,6 +149,14 @@ public class ExtrasTests
 			Assert.Contains("Log: Download Progress: 100%", EngineHost.Logs);
 			string server = File.ReadAllText(Path.Combine(Game.Work, "persistent/ParseServer/mapObject.json"));
 			Assert.All(new[] { "Mine 0", "Mine 1", "Mine 2" }, name => Assert.Contains(name, server));
+			// I: the user's levels; with the server down, the request comes back as a failure.
+			(ERequestResult, int) mine = default;
+			CommunityManager.OnLevelRequestComplete += (ok, levels, type, result, last) => mine = (result, levels == null ? 0 : levels.Count);
+			Host.Press("I");
+			Assert.Equal((ERequestResult.Success, 3), mine);
+			File.WriteAllText(Path.Combine(Game.Work, "persistent/ParseServer/mapObject.json"), "502 Bad Gateway");
+			Host.Press("I");
+			Assert.Equal((ERequestResult.Failure, 0), mine);
 		});
 	}
 

@@ -370,6 +370,7 @@ public class CommunityManager : MonoBehaviour
         if (Instance != null && Instance != this)
         {
             DestroyImmediate(this.gameObject);
+            return;
         }
 
         DontDestroyOnLoad(this.gameObject);
@@ -798,13 +799,23 @@ public class CommunityManager : MonoBehaviour
         {
             OnConnectionTimeout(ERequestType.RegisterNewUser);
         }
+        else if (t.IsFaulted)
+        {
+            OnUserRequestComplete(false, null, ERequestType.RegisterNewUser, ERequestResult.Failure);
+        }
         else
         {
             int count = t.Result;
 
             if (count == 0)
             {
-                yield return newUser.UserObjectSource.SaveAsync();
+                var st = newUser.UserObjectSource.SaveAsync();
+                while (!st.IsCompleted) yield return 0;
+                if (st.IsFaulted)
+                {
+                    OnUserRequestComplete(false, null, ERequestType.RegisterNewUser, ERequestResult.Failure);
+                    yield break;
+                }
                 List<UserObject> potato = new List<UserObject>();
                 potato.Add(newUser);
                 OnUserRequestComplete(true, potato, ERequestType.RegisterNewUser, ERequestResult.Success);
@@ -914,6 +925,7 @@ public class CommunityManager : MonoBehaviour
             RenderTexture.active = previousActive;
 
             byte[] data = img.EncodeToPNG();
+            Destroy(img);
 
             ParseFile file = new ParseFile("mapImage.png", data);
 
@@ -998,6 +1010,10 @@ public class CommunityManager : MonoBehaviour
             {
                 OnConnectionTimeout(ERequestType.SubmitLevelRating);
             }
+            else if (tt.IsFaulted)
+            {
+                OnLevelRatingComplete(false, mapObject, ERequestResult.Failure);
+            }
             else
             {
                 var p = tt.Result;
@@ -1070,6 +1086,10 @@ public class CommunityManager : MonoBehaviour
             if (timeout >= _timeoutDuration)
             {
                 OnConnectionTimeout(ERequestType.SubmitLevelRating);
+            }
+            else if (t.IsFaulted)
+            {
+                OnLevelRatingComplete(false, mapObject, ERequestResult.Failure);
             }
             else
             {
@@ -1369,7 +1389,7 @@ public class CommunityManager : MonoBehaviour
             bool bUserBanned = false;
 
             // Check if this user has any community bans
-            if (qt.IsCompleted && qt.Result.Count() == 1)
+            if (qt.IsCompleted && qt.Result.Count() > 0)
             {
                 ParseObject obj = new List<ParseObject>(qt.Result)[0];
 
@@ -1461,7 +1481,7 @@ public class CommunityManager : MonoBehaviour
 
             float timeout = 0.0f;
 
-            while (!fileDownload.isDone)
+            while (!fileDownload.isDone && timeout < _timeoutDuration)
             {
                 timeout += Time.deltaTime;
 
@@ -1496,6 +1516,7 @@ public class CommunityManager : MonoBehaviour
 
                 OnLevelDownloaded(false, metaObject, ERequestResult.NoInternetConnection);
             }
+            fileDownload.Dispose();
         }
         else
         {
@@ -1526,6 +1547,10 @@ public class CommunityManager : MonoBehaviour
         if (timeout >= _timeoutDuration)
         {
             OnConnectionTimeout(ERequestType.UserSearch);
+        }
+        else if (t.IsFaulted)
+        {
+            OnLevelRequestComplete(false, null, ERequestType.RequestLevelsForUser, ERequestResult.Failure);
         }
         else
         {

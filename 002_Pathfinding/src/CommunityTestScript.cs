@@ -55,7 +55,7 @@ public class CommunityTestScript : MonoBehaviour {
 		{
 			_statusText = "Level Deleted!";
 			mapObject.DeleteLocally();
-			mapObject = null;
+			_myLevel = null;
 		}
 		else
 		{
@@ -82,7 +82,10 @@ public class CommunityTestScript : MonoBehaviour {
 
 	void HandleOnLevelDownloaded (bool bSuccessful, MapObject mapObject, ERequestResult result)
 	{
-		_statusText += "\nReceived download data for level!";
+		if (bSuccessful)
+			_statusText += "\nReceived download data for level!";
+		else
+			_statusText += "\nDownload Error: " + result;
 	}
 
 	void HandleOnLevelRequestComplete (bool bSuccessful, System.Collections.Generic.List<MapObject> results, ERequestType requestType, ERequestResult result, bool isFinalPage = false)
@@ -182,6 +185,7 @@ public class CommunityTestScript : MonoBehaviour {
 		if (Input.GetKeyDown (KeyCode.I))
 		{
 			// Request a user's levels
+			_userObject = _communityManager.CommunityUserObject;
 			_communityManager.RequestLevelsForUser (_userObject, 0, 20);
 		}
 
@@ -197,7 +201,7 @@ public class CommunityTestScript : MonoBehaviour {
 			_communityManager.SearchLevelsByName ("Something", 0, 20);
 		}
 
-		if (Input.GetKeyDown (KeyCode.X))
+		if (Input.GetKeyDown (KeyCode.X) && _myLevel != null)
 		{
 			_communityManager.DeleteLevel (_myLevel);
 		}
