@@ -20,6 +20,7 @@ public class UserObject
 
     public UserObject(string objID, string userID, string username)
     {
+        _userObject = new ParseObject("userObject");
         _objectID = objID;
         _userID = userID;
         _username = username;
