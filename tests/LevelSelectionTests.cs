@@ -157,6 +157,11 @@ public class LevelSelectionTests
 			Win();
 			Assert.Equal((true, ELBRequestResult.Success, 1), submitted);
 			Assert.Equal(0.75f, ParseObject.GetQuery("lbCommunityLeaderboard").WhereEqualTo("objectId", mine.ObjectId).FirstAsync().Result.Get<float>("levelTime"));
+
+			// Another community level keeps a best time of its own.
+			Game.Play("Old Mill");
+			Game.Win();
+			Assert.Equal(Host.Find("txtCompletionTime").GetComponent<Text>().text, Host.Find("txtBestTime").GetComponent<Text>().text);
 		});
 	}
 

@@ -235,7 +235,7 @@ public class MapObject
             }
             else
             {
-                return CommunityManager.CreateMD5Hash(this.LeaderboardName);
+                return CommunityManager.CreateMD5Hash(this.IsDownloadedCommunityFile ? this.ObjectID : this.LeaderboardName);
             }
         }
     }
