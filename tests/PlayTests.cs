@@ -353,13 +353,18 @@ public class PlayTests
 			Host.Click("btnCloseText");
 			Assert.Empty(AudioController.GetPlayingAudioObjectsInCategory("Voiceover"));
 
-			// The next dialogue's clip is missing: nothing plays, and no dialogue is left playing.
+			// The next dialogue's clip is missing: nothing plays, no dialogue is left playing, and the one after it plays.
 			ProgressionManager.TotalMapsCompleted = 2;
 			Object.FindObjectOfType<AudioController>().AudioCategories.Single(c => c.Name == "Voiceover").AudioItems[1].Name = "";
 			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
 			Host.Click("btnCloseText");
 			Host.Wait(1);
 			Assert.False(ProgressionManager.IsDialoguePlaying);
+			ProgressionManager.TotalMapsCompleted = 9;
+			UIEventTriggers.InGameShowText("####UI_LVL0_TEXT0");
+			Host.Click("btnCloseText");
+			Host.Wait(1);
+			Assert.Equal("VO_FULL_STORYDIALOGUE3", AudioController.GetPlayingAudioObjectsInCategory("Voiceover").Single().audioItem.Name);
 		});
 	}
 

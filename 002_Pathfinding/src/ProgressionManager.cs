@@ -865,6 +865,8 @@ public class ProgressionManager : MonoBehaviour
             if (_activeRatchetData.VOAudioObject == null)
             {
                 Debug.LogError("<b>Missing audio object</b>");
+                _progressionJSON["Dialogue"][dialogue.DialogueID]["HasBeenPlayed"].AsBool = true;
+                _activeRatchetData.VORatchetActive = false;
                 IsDialoguePlaying = false;
             }
             else
