@@ -491,7 +491,9 @@ public class LeaderboardManager : MonoBehaviour
 
             if (timeout >= 20f)
             {
-                OnConnectionTimeout(ELevelRequestType.Friends);
+                if (OnConnectionTimeout != null)
+                    OnConnectionTimeout(ELevelRequestType.Friends);
+                OnLevelTimesReceived(false, source, ELevelRequestType.Friends, ELBRequestResult.Failure, null);
                 yield break;
             }
 
@@ -618,7 +620,9 @@ public class LeaderboardManager : MonoBehaviour
 
             if(timeout >= 20f)
             {
-                OnConnectionTimeout(ELevelRequestType.UserSurrounding);
+                if (OnConnectionTimeout != null)
+                    OnConnectionTimeout(ELevelRequestType.UserSurrounding);
+                OnLevelTimesReceived(false, source, ELevelRequestType.UserSurrounding, ELBRequestResult.Failure, null);
                 yield break;
             }
 
@@ -652,7 +656,9 @@ public class LeaderboardManager : MonoBehaviour
 
             if(timeout >= 30f)
             {
-                OnConnectionTimeout(ELevelRequestType.UserSurrounding);
+                if (OnConnectionTimeout != null)
+                    OnConnectionTimeout(ELevelRequestType.UserSurrounding);
+                OnLevelTimesReceived(false, source, ELevelRequestType.UserSurrounding, ELBRequestResult.Failure, null);
                 yield break;
             }
 
@@ -715,7 +721,9 @@ public class LeaderboardManager : MonoBehaviour
 
         if(timeout >= 20f)
         {
-            OnConnectionTimeout(ELevelRequestType.TopResults);
+            if (OnConnectionTimeout != null)
+                OnConnectionTimeout(ELevelRequestType.TopResults);
+            OnLevelTimesReceived(false, source, ELevelRequestType.UserScore, ELBRequestResult.Failure, null);
             yield break;
         }
 
@@ -778,7 +786,10 @@ public class LeaderboardManager : MonoBehaviour
 
         if (timeout >= 20f)
         {
-            OnConnectionTimeout(ELevelRequestType.TopResults);
+            if (OnConnectionTimeout != null)
+                OnConnectionTimeout(ELevelRequestType.TopResults);
+            if (OnLevelTimesReceived != null)
+                OnLevelTimesReceived(false, source, ELevelRequestType.TopResults, ELBRequestResult.Failure, null);
             yield break;
         }
 
