@@ -110,16 +110,16 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
         switch(iCurrentlySelectedIndex)
         {
-            case 0:
+            case (int)LevelOptions.Core:
                 ShowCore();
                 break;
-            case 1:
+            case (int)LevelOptions.Local:
                 ShowLocal();
                 break;
-            case 2:
+            case (int)LevelOptions.Community:
                 ShowCommunity();
                 break;
-            case 3:
+            case (int)LevelOptions.StaffPicks:
                 ShowStaffPicks();
                 break;
         }
@@ -169,7 +169,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
     void CommunityManager_OnNoInternetDetected()
     {
         _bCommunityRequestActive = false;
-        if(iCurrentlySelectedIndex == 2)
+        if(iCurrentlySelectedIndex == (int)LevelOptions.Community)
         {
             ShowCore();
         }
@@ -237,14 +237,13 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
         prevCategory = iCurrentlySelectedIndex;
 
-        foreach(var tf in Buttons[iCurrentlySelectedIndex].transform)
+        foreach(Transform trans in Buttons[iCurrentlySelectedIndex])
         {
-            Transform trans = (Transform)tf;
             if (trans.gameObject.name.Contains("Selection"))
                 trans.gameObject.SetActive(false);
         }
 
-        iCurrentlySelectedIndex = 0;
+        iCurrentlySelectedIndex = (int)LevelOptions.Core;
 
         foreach(Transform t in Buttons[iCurrentlySelectedIndex])
         {
@@ -256,8 +255,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
         CurrentOption = LevelOptions.Core;
 
-        List<MapObject> maps = new List<MapObject>();
-        maps = CommunityManager.Instance.CoreLevels;
+        List<MapObject> maps = CommunityManager.Instance.CoreLevels;
 
         if (_spawnButtons != null) StopCoroutine(_spawnButtons);
         _spawnButtons = StartCoroutine(SpawnButtons(maps, true));
@@ -281,14 +279,13 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
         prevCategory = iCurrentlySelectedIndex;
         mPreviousMapObject = null;
 
-        foreach (var tf in Buttons[iCurrentlySelectedIndex].transform)
+        foreach (Transform trans in Buttons[iCurrentlySelectedIndex])
         {
-            Transform trans = (Transform)tf;
             if (trans.gameObject.name.Contains("Selection"))
                 trans.gameObject.SetActive(false);
         }
 
-        iCurrentlySelectedIndex = 1;
+        iCurrentlySelectedIndex = (int)LevelOptions.Local;
 
         foreach (Transform t in Buttons[iCurrentlySelectedIndex])
         {
@@ -300,7 +297,6 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
         CurrentOption = LevelOptions.Local;
 
-        List<MapObject> maps = new List<MapObject>();
         CommunityManager.Instance.LoadUserCreated();
 
         if (_spawnButtons != null) StopCoroutine(_spawnButtons);
@@ -407,7 +403,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
         if (iMaxDisplays > 7)
         {
-            scrollRect.verticalNormalizedPosition = (float)_selIndex / (float)(iMaxDisplays - 1f);
+            scrollRect.verticalNormalizedPosition = _selIndex / (iMaxDisplays - 1f);
         }
         else
         {
@@ -422,14 +418,13 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
         prevCategory = iCurrentlySelectedIndex;
         mPreviousMapObject = null;
 
-        foreach (var tf in Buttons[iCurrentlySelectedIndex].transform)
+        foreach (Transform trans in Buttons[iCurrentlySelectedIndex])
         {
-            Transform trans = (Transform)tf;
             if (trans.gameObject.name.Contains("Selection"))
                 trans.gameObject.SetActive(false);
         }
 
-        iCurrentlySelectedIndex = 2;
+        iCurrentlySelectedIndex = (int)LevelOptions.Community;
 
         foreach (Transform t in Buttons[iCurrentlySelectedIndex])
         {
@@ -459,14 +454,13 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
         prevCategory = iCurrentlySelectedIndex;
 
-        foreach (var tf in Buttons[iCurrentlySelectedIndex].transform)
+        foreach (Transform trans in Buttons[iCurrentlySelectedIndex])
         {
-            Transform trans = (Transform)tf;
             if (trans.gameObject.name.Contains("Selection"))
                 trans.gameObject.SetActive(false);
         }
 
-        iCurrentlySelectedIndex = 3;
+        iCurrentlySelectedIndex = (int)LevelOptions.StaffPicks;
 
         foreach (Transform t in Buttons[iCurrentlySelectedIndex])
         {
@@ -707,10 +701,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
             txtDescription.text = obj.MapDescription;
         }
 
-        TimeSpan t = TimeSpan.FromSeconds (obj.MapParCompletionTime);
-        string sTime = string.Empty;
-
-        sTime = LanguagesDatabase.GetLanguageValue ("UI_COMPLETE_PAR") + " - " + obj.MapParCompletionTime.ToString ("0.00");
+        string sTime = LanguagesDatabase.GetLanguageValue ("UI_COMPLETE_PAR") + " - " + obj.MapParCompletionTime.ToString ("0.00");
 
         if (obj.IsUserCreatedLevel || obj.IsDownloadedCommunityFile) {
             sTime = string.Format(LanguagesDatabase.GetLanguageValue("UI_LEVEL_DETAILS_BY") + " {0}", obj.MapCreator) + "\n\r" + sTime;
@@ -774,7 +765,7 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
 
         // show data
         var btn = btnSelect.GetComponent<UIBtnLevelSelection>();
-        btn.Setup(obj, scrollRect, levelSelectTransform.transform as RectTransform, levelSelectTransform.transform.parent as RectTransform, bSelect);
+        btn.Setup(obj, scrollRect, levelSelectTransform as RectTransform, levelSelectTransform.parent as RectTransform, bSelect);
 
         if (bSelect)
         {
@@ -867,16 +858,16 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
         {
             switch (iCurrentlySelectedIndex)
             {
-                case 0:
+                case (int)LevelOptions.Core:
                     ShowLocal();
                     break;
-                case 1:
+                case (int)LevelOptions.Local:
                     ShowCommunity();
                     break;
-                case 2:
+                case (int)LevelOptions.Community:
                     ShowStaffPicks();
                     break;
-                case 3:
+                case (int)LevelOptions.StaffPicks:
                     ShowCore();
                     break;
             }
@@ -886,16 +877,16 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
         {
             switch (iCurrentlySelectedIndex)
             {
-                case 0:
+                case (int)LevelOptions.Core:
                     ShowStaffPicks();
                     break;
-                case 1:
+                case (int)LevelOptions.Local:
                     ShowCore();
                     break;
-                case 2:
+                case (int)LevelOptions.Community:
                     ShowLocal();
                     break;
-                case 3:
+                case (int)LevelOptions.StaffPicks:
                     ShowCommunity();
                     break;
             }
@@ -927,13 +918,12 @@ public class UICanvasLevelSelectionScreen : UICanvasScreen
             var btn = btnList[i];
             if (btn.m_map == m_currentlySelectedMap)
             {
-                int iCurrentOffset = i;
-                if(iCurrentOffset - 1 >= 0)
+                if(i - 1 >= 0)
                 {
-                    newSelect = btnList[iCurrentOffset - 1].gameObject;
-                }else if(iCurrentOffset + 1 < btnList.Count)
+                    newSelect = btnList[i - 1].gameObject;
+                }else if(i + 1 < btnList.Count)
                 {
-                    newSelect = btnList[iCurrentOffset + 1].gameObject;
+                    newSelect = btnList[i + 1].gameObject;
                 }
 
                 Destroy(btn.gameObject);
