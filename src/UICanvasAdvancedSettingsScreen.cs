@@ -127,8 +127,7 @@ public class UICanvasAdvancedSettingsScreen : UICanvasScreen
 			break;
 		}
 
-		int aa = SettingsManager.Settings.AA;
-		switch (aa)
+		switch (SettingsManager.Settings.AA)
 		{
 		case 0:
 			antiAlising.iOffset = 0;
@@ -289,16 +288,16 @@ public class UICanvasAdvancedSettingsScreen : UICanvasScreen
     }
 
     /// <summary>
-    /// bySeconds is decremented before display, so the text shows 9 down to 0, one second each, and
+    /// fSecondsLeft is decremented before display, so the text shows 9 down to 0, one second each, and
     /// RevertScreen runs ten seconds after apply.
     /// </summary>
     IEnumerator ShowRevertScreen()
     {
-        float bySeconds = 10;
-        while (bySeconds > 0)
+        float fSecondsLeft = 10;
+        while (fSecondsLeft > 0)
         {
-            bySeconds--;
-            revertText.text = string.Format(LanguagesDatabase.GetLanguageValue("UI_REVERT") + " {0:0}", bySeconds);
+            fSecondsLeft--;
+            revertText.text = string.Format(LanguagesDatabase.GetLanguageValue("UI_REVERT") + " {0:0}", fSecondsLeft);
             yield return new WaitForSeconds(1);
         }
         RevertScreen();

@@ -149,15 +149,11 @@ public class UICanvasBasicSettingsScreen : UICanvasScreen
     /// </summary>
     public void OnContrastUpdate(float fValue)
     {
-	    float fLerped = Mathf.InverseLerp(0, 100, fValue);
-		float fLerpedValue = Mathf.Lerp(-50, 50, fLerped);			
         SettingsManager.Settings.Contrast = fValue;
     }
 
     public void OnBrightnessUpdate(float fValue)
     {
-	    float fLerped = Mathf.InverseLerp(0, 100, fValue);
-		float fLerpedValue = Mathf.Lerp(-50, 50, fLerped);			
         SettingsManager.Settings.Brightness = fValue;
     }
 
@@ -301,16 +297,16 @@ public class UICanvasBasicSettingsScreen : UICanvasScreen
 	}
 
     /// <summary>
-    /// bySeconds is decremented before display, so the text shows 9 down to 0, one second each, and
+    /// fSecondsLeft is decremented before display, so the text shows 9 down to 0, one second each, and
     /// RevertScreen runs ten seconds after Apply.
     /// </summary>
     IEnumerator ShowRevertScreen()
     {
-        float bySeconds = 10;
-        while (bySeconds > 0)
+        float fSecondsLeft = 10;
+        while (fSecondsLeft > 0)
         {
-            bySeconds--;
-            revertText.text = string.Format(LanguagesDatabase.GetLanguageValue("UI_REVERT") + " {0:0}", bySeconds);
+            fSecondsLeft--;
+            revertText.text = string.Format(LanguagesDatabase.GetLanguageValue("UI_REVERT") + " {0:0}", fSecondsLeft);
             yield return new WaitForSeconds(1);
         }
 
