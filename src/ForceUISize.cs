@@ -23,6 +23,6 @@ public class ForceUISize : MonoBehaviour
         if (rect == null) {
             rect = GetComponent<RectTransform>();
         }
-        var width = elm.minWidth = elm.preferredWidth = rect.rect.width;
+        elm.minWidth = elm.preferredWidth = rect.rect.width;
     }
 }

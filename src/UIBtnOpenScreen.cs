@@ -25,7 +25,7 @@ public class UIBtnOpenScreen : MonoBehaviour
 	{
 		// Opening LevelSelection also clears ProgressionManager.EditorDialogueLock before the
 		// broadcast.
-		if(screenToOpen.ToString() == UIScreens.LevelSelection.ToString())
+		if(screenToOpen == UIScreens.LevelSelection)
 		{
 			ProgressionManager.EditorDialogueLock = false;
         }

@@ -56,7 +56,6 @@ public class UICanvasBufferingScreen : MonoBehaviour
 	
 	void Update()
 	{
-		float _iAlpha = (bShow) ? 1 : 0;
 		float _iSign = (bShow) ? 1 : -1;
 		
 		group.alpha = Mathf.Clamp01(group.alpha + Time.deltaTime * _iSign * 4);

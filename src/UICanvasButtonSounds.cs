@@ -3,7 +3,7 @@ using InControl;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-public class UICanvasButtonSounds : MonoBehaviour, ISelectHandler, ISubmitHandler, IPointerClickHandler, IEventSystemHandler, IPointerEnterHandler
+public class UICanvasButtonSounds : MonoBehaviour, ISelectHandler, ISubmitHandler, IPointerClickHandler, IPointerEnterHandler
 {
 	public void OnPointerClick(PointerEventData eventData)
     {

@@ -68,7 +68,7 @@ public class UICanvasController : MonoBehaviour
 		UICanvasScreen _CanvasToOpen = null;
 		for(int i = 0; i < Screens.Length; i++)
 		{
-			UICanvasScreen _canvas = Screens[i] as UICanvasScreen;
+			UICanvasScreen _canvas = Screens[i];
 			if(_canvas.ScreenType == screenType)
 			{
 				_CanvasToOpen = _canvas;

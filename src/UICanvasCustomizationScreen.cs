@@ -126,7 +126,7 @@ public class UICanvasCustomizationScreen : UICanvasScreen
 		}
 		SettingsManager.Settings = discardData;
 		Messenger<string>.Broadcast(UIEvents.CHANGE_CHARACTER, SettingsManager.Settings.SelectedCharacter);
-        SettingsManager.SettingsData.CharacterCustomization _cust = (SettingsManager.SettingsData.CharacterCustomization)SettingsManager.Settings.GetCharacterCustomization("rob");
+        SettingsManager.SettingsData.CharacterCustomization _cust = SettingsManager.Settings.GetCharacterCustomization("rob");
         for (int i = 0; i < locksleyMaterials.Length; i++)
         {
             locksleyMaterials[i].SetColor("_ColorOne", _cust.GetColor("_ColorOne"));
@@ -134,7 +134,7 @@ public class UICanvasCustomizationScreen : UICanvasScreen
             locksleyMaterials[i].SetColor("_ColorThree", _cust.GetColor("_ColorThree"));
             locksleyMaterials[i].SetColor("_ColorFour", _cust.GetColor("_ColorFour"));
         }
-        _cust = (SettingsManager.SettingsData.CharacterCustomization)SettingsManager.Settings.GetCharacterCustomization("alan");
+        _cust = SettingsManager.Settings.GetCharacterCustomization("alan");
         for (int i = 0; i < alanMaterials.Length; i++)
         {
             alanMaterials[i].SetColor("_ColorOne", _cust.GetColor("_ColorOne"));
@@ -142,7 +142,7 @@ public class UICanvasCustomizationScreen : UICanvasScreen
             alanMaterials[i].SetColor("_ColorThree", _cust.GetColor("_ColorThree"));
             alanMaterials[i].SetColor("_ColorFour", _cust.GetColor("_ColorFour"));
         }
-        _cust = (SettingsManager.SettingsData.CharacterCustomization)SettingsManager.Settings.GetCharacterCustomization("midge");
+        _cust = SettingsManager.Settings.GetCharacterCustomization("midge");
         for (int i = 0; i < midgeMaterials.Length; i++)
         {
             midgeMaterials[i].SetColor("_ColorOne", _cust.GetColor("_ColorOne"));
@@ -150,7 +150,7 @@ public class UICanvasCustomizationScreen : UICanvasScreen
             midgeMaterials[i].SetColor("_ColorThree", _cust.GetColor("_ColorThree"));
             midgeMaterials[i].SetColor("_ColorFour", _cust.GetColor("_ColorFour"));
         }
-        _cust = (SettingsManager.SettingsData.CharacterCustomization)SettingsManager.Settings.GetCharacterCustomization("gisborne");
+        _cust = SettingsManager.Settings.GetCharacterCustomization("gisborne");
         for (int i = 0; i < gisbornMaterials.Length; i++)
         {
             gisbornMaterials[i].SetColor("_ColorOne", _cust.GetColor("_ColorOne"));
