@@ -67,7 +67,7 @@ public class CommunityManager : MonoBehaviour
     public delegate void UserRequestComplete(bool bSuccessful, List<UserObject> userObject, ERequestType requestType, ERequestResult result);
 
     public static event MapRatingRequestComplete OnMapRatingReceived;
-    public static event UserCommunityBanFound OnUserNotBeingTheMessiahButAVeryNaughtyBoy;
+    public static event UserCommunityBanFound OnUserCommunityBanFound;
     public static event FileDownloadStarted OnLevelDownloadStarted;
     public static event InternetTimeout OnConnectionTimeout;
     public static event NoInternet OnNoInternetDetected;
@@ -143,10 +143,10 @@ public class CommunityManager : MonoBehaviour
 	void CommunityManager_OnAgeRestricted ()
 	{
 		Messenger.Broadcast("BLOCK_INPUT");
-		UIEventManager.ShowDialog(LanguagesDatabase.GetLanguageValue("UI_SCE_AGE_REST_TITLE"), LanguagesDatabase.GetLanguageValue("UI_SCE_AGE_REST_MESSAGE"), Potato);
+		UIEventManager.ShowDialog(LanguagesDatabase.GetLanguageValue("UI_SCE_AGE_REST_TITLE"), LanguagesDatabase.GetLanguageValue("UI_SCE_AGE_REST_MESSAGE"), OnAgeRestrictionDialogClosed);
 	}
 
-	void Potato ()
+	void OnAgeRestrictionDialogClosed ()
 	{
 		Messenger.Broadcast("UNBLOCK_INPUT");
 	}
@@ -158,8 +158,6 @@ public class CommunityManager : MonoBehaviour
     IEnumerator CheckInternetStatus()
     {
         yield return null;
-
-        float duration = 10.0f;
 
         // Continue checking until the user's data has been retrieved.
         while(!bUserDataRetrieved)
@@ -202,23 +200,22 @@ public class CommunityManager : MonoBehaviour
 
     UserObject[] UpdateFriends()
     {
-        List<UserObject> freeandfunpeopletofriend = new List<UserObject>();
+        List<UserObject> friends = new List<UserObject>();
         if (Application.platform == RuntimePlatform.PS4 || Application.platform == RuntimePlatform.PSP2)
         {
             throw new UnityException("KLM: Populate this to get the friends from PSN please");
         }
 		if (SteamEnabled) 
         {
-            var steamFriends = SteamIntegration.GetFriends();
-            freeandfunpeopletofriend = steamFriends;
+            friends = SteamIntegration.GetFriends();
         }
 		else 
         {	
 			return null;
 		}
 
-        _friendsCache = freeandfunpeopletofriend.ToArray();
-        return freeandfunpeopletofriend.ToArray();
+        _friendsCache = friends.ToArray();
+        return friends.ToArray();
     }
 
     public string[] GetFriendIds()
@@ -680,11 +677,9 @@ public class CommunityManager : MonoBehaviour
 
 		foreach (var f in results.ToArray())
 		{
-			MapObject potato = new MapObject(f);
+			MapObject map = new MapObject(f);
 
-			string yeppy = CreateMD5Hash(potato.MetaMarkup);
-
-			convertedObjs.Add(potato);
+			convertedObjs.Add(map);
 		}
 
         return convertedObjs;
@@ -816,9 +811,9 @@ public class CommunityManager : MonoBehaviour
                     OnUserRequestComplete(false, null, ERequestType.RegisterNewUser, ERequestResult.Failure);
                     yield break;
                 }
-                List<UserObject> potato = new List<UserObject>();
-                potato.Add(newUser);
-                OnUserRequestComplete(true, potato, ERequestType.RegisterNewUser, ERequestResult.Success);
+                List<UserObject> users = new List<UserObject>();
+                users.Add(newUser);
+                OnUserRequestComplete(true, users, ERequestType.RegisterNewUser, ERequestResult.Success);
             }
             else
             {
@@ -855,10 +850,10 @@ public class CommunityManager : MonoBehaviour
                 if (result.Count == 1)
                 {
                     UserObject userObject = new UserObject(result[0]);
-                    List<UserObject> potato = new List<UserObject>();
-                    potato.Add(userObject);
+                    List<UserObject> users = new List<UserObject>();
+                    users.Add(userObject);
 
-                    OnUserRequestComplete(true, potato, ERequestType.RequestUserDetails, ERequestResult.Success);
+                    OnUserRequestComplete(true, users, ERequestType.RequestUserDetails, ERequestResult.Success);
                  }
                  else
                  {
@@ -1026,13 +1021,13 @@ public class CommunityManager : MonoBehaviour
                     p["mapRatingTally"] = 1;
                     p["mapStarRating"] = rating;
 
-                    List<int> _mapRatingBreakdown = new List<int>();
+                    List<int> mapRatingBreakdown = new List<int>();
 
                     for (int i = 0; i < 6; i++)
-                        _mapRatingBreakdown.Add(0);
+                        mapRatingBreakdown.Add(0);
 
-                    _mapRatingBreakdown[rating] = 1;
-                    p["mapRatingBreakdown"] = _mapRatingBreakdown;
+                    mapRatingBreakdown[rating] = 1;
+                    p["mapRatingBreakdown"] = mapRatingBreakdown;
                 }
                 else
                 {
@@ -1040,15 +1035,15 @@ public class CommunityManager : MonoBehaviour
                     p["mapRatingTally"] = p.Get<int>("mapRatingTally") + 1; // old plus rating given
                     p["mapStarRating"] = p.Get<int>("mapRawRating") / (float)p.Get<int>("mapRatingTally");
 
-                    List<object> temp = p.Get<List<object>>("mapRatingBreakdown");
-                    List<int> _mapRatingBreakdown = new List<int>();
-                    for (int i = 0; i < temp.Count; i++)
+                    List<object> storedBreakdown = p.Get<List<object>>("mapRatingBreakdown");
+                    List<int> mapRatingBreakdown = new List<int>();
+                    for (int i = 0; i < storedBreakdown.Count; i++)
                     {
-                        _mapRatingBreakdown.Add(Int32.Parse(temp[i].ToString()));
+                        mapRatingBreakdown.Add(Int32.Parse(storedBreakdown[i].ToString()));
                     }
 
-                    _mapRatingBreakdown[rating] += 1; // old plus rating given
-                    p["mapRatingBreakdown"] = _mapRatingBreakdown;
+                    mapRatingBreakdown[rating] += 1; // old plus rating given
+                    p["mapRatingBreakdown"] = mapRatingBreakdown;
                 }
                 var st = p.SaveAsync();
 
@@ -1267,8 +1262,7 @@ public class CommunityManager : MonoBehaviour
             }
             else
             {
-                var preResults = t.Result;
-                List<ParseObject> result = preResults.ToList();
+                List<ParseObject> result = t.Result.ToList();
 
                 if (result.Count > 0)
                 {
@@ -1347,8 +1341,7 @@ public class CommunityManager : MonoBehaviour
             }
             else
             {
-                var preResults = t.Result;
-                List<ParseObject> result = preResults.ToList();
+                List<ParseObject> result = t.Result.ToList();
 
                 if (result.Count > 0)
                 {
@@ -1393,9 +1386,9 @@ public class CommunityManager : MonoBehaviour
             {
                 ParseObject obj = new List<ParseObject>(qt.Result)[0];
 
-                if (OnUserNotBeingTheMessiahButAVeryNaughtyBoy != null)
+                if (OnUserCommunityBanFound != null)
                 {
-                    OnUserNotBeingTheMessiahButAVeryNaughtyBoy(obj.Get<string>("communityBanReason"), obj.Get<string>("communityBanEndDate"));
+                    OnUserCommunityBanFound(obj.Get<string>("communityBanReason"), obj.Get<string>("communityBanEndDate"));
                 }
                 OnLevelUploaded(false, meta, EUploadResult.UserCommunityBan);
                 bUserBanned = true;
@@ -1526,8 +1519,6 @@ public class CommunityManager : MonoBehaviour
 
     IEnumerator internal_RequestLevelsForUser(UserObject user, int resultsStart, int maxResults)
     {
-        IEnumerable<ParseObject> results = null;
-
         var query = ParseObject.GetQuery("mapObject").WhereEqualTo("mapCreatorID", user.UserID);
 
         query = query
@@ -1554,8 +1545,7 @@ public class CommunityManager : MonoBehaviour
         }
         else
         {
-            results = t.Result;
-            ParseObject[] resultList = results.ToArray();
+            ParseObject[] resultList = t.Result.ToArray();
 
             if (resultList.Length > 0)
             {
