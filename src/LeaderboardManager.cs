@@ -275,7 +275,7 @@ public class LeaderboardManager : MonoBehaviour
                 {
                     Debug.LogError("Negative time found on resubmission");
                     continue;
-                };
+                }
                 
                 //Steam is enabled, resubmit to Steam
                 if (item.IsCoreLevel && CommunityManager.SteamEnabled)
@@ -336,8 +336,8 @@ public class LeaderboardManager : MonoBehaviour
             //Recheck to see if the time has actually changed
             Task st = null;
 
-            ParseObject obj = list[0] as ParseObject;
-            if (levelTime < (float)obj.Get<float>("levelTime"))
+            ParseObject obj = list[0];
+            if (levelTime < obj.Get<float>("levelTime"))
             {
                 obj["levelTime"] = levelTime;
                 st = obj.SaveAsync();
@@ -358,8 +358,7 @@ public class LeaderboardManager : MonoBehaviour
                     OnLeaderboardTimeSubmitted(false, sourceMap, ELBRequestResult.Failure, -1, resubmit);
                     yield break;
                 }
-                int rank = ct.Result;
-                OnLeaderboardTimeSubmitted(true, sourceMap, ELBRequestResult.Success, rank + 1, resubmit);
+                OnLeaderboardTimeSubmitted(true, sourceMap, ELBRequestResult.Success, ct.Result + 1, resubmit);
             }            
         }
         else
@@ -742,7 +741,7 @@ public class LeaderboardManager : MonoBehaviour
         List<ParseObject> list = new List<ParseObject>(t.Result);
         if (list.Count == 1)
         {
-            LeaderboardData[] output = new LeaderboardData[] { new LeaderboardData(list[0] as ParseObject) };
+            LeaderboardData[] output = new LeaderboardData[] { new LeaderboardData(list[0]) };
             OnLevelTimesReceived(true, source, ELevelRequestType.UserScore, ELBRequestResult.Success, output);
         }
         else
