@@ -85,7 +85,7 @@ public class ProgressionManager : MonoBehaviour
 
     private static Dictionary<string, string> _tutorialMessages;
     private static List<string> _tutorialsViewedThisLevel;
-    private static Dictionary<string, string> _spanglyKeyNames;
+    private static Dictionary<string, string> _keyDisplayNames;
 
     public static bool IsDialoguePlaying;
     public static DialogueSetup CurrentlyPlayingDialogue;
@@ -357,10 +357,10 @@ public class ProgressionManager : MonoBehaviour
         _tutorialMessages.Add("Toilet", "UI_CONTEXT_HELP_SINK");
 
 
-        _spanglyKeyNames = new Dictionary<string, string>();
+        _keyDisplayNames = new Dictionary<string, string>();
         //Hard coded to fix issue where NULL in cInput class was mapping to Escape
-        _spanglyKeyNames.Add("Mouse0", "CLICK");
-        _spanglyKeyNames.Add("Space", "SPACE");
+        _keyDisplayNames.Add("Mouse0", "CLICK");
+        _keyDisplayNames.Add("Space", "SPACE");
 
         if (!Application.isEditor)
         {
@@ -390,8 +390,8 @@ public class ProgressionManager : MonoBehaviour
     public static void CheckInput()
     {
         string backButton = cInput.GetText("back");
-        string rightTrigButton = cInput.GetText("leftTrigPos", 1);
-        if (backButton == "JoystickButton1" || backButton == "JoystickButton17" || rightTrigButton == "Joy1 Axis 3+")
+        string leftTrigButton = cInput.GetText("leftTrigPos", 1);
+        if (backButton == "JoystickButton1" || backButton == "JoystickButton17" || leftTrigButton == "Joy1 Axis 3+")
         {
             //Back was already changed, we need to reset the inputs
             print("resetting inputs based on back");
@@ -715,8 +715,8 @@ public class ProgressionManager : MonoBehaviour
                 var dialogue = _progressionJSON["Dialogue"].Childs.ElementAt(i);
                 useTotalMaps = dialogue["TriggeredAtLevel"].AsInt;
 
-                var helloiHaveBeenPlayed = dialogue["HasBeenPlayed"].AsBool;
-                if (useTotalMaps < totalMaps && !helloiHaveBeenPlayed)
+                var hasBeenPlayed = dialogue["HasBeenPlayed"].AsBool;
+                if (useTotalMaps < totalMaps && !hasBeenPlayed)
                 {
                     totalMaps = useTotalMaps;
                     useDialogue = dialogue.AsObject;
@@ -983,7 +983,7 @@ public class ProgressionManager : MonoBehaviour
         }
         else
         {
-            var shiftKey = false;
+            var hasOwnIcon = false;
             var binding = string.Empty;
             switch (action)
             {
@@ -1024,20 +1024,20 @@ public class ProgressionManager : MonoBehaviour
             { //it's from the keyboard!
                 if (binding.Contains("Shift"))
                 {
-                    shiftKey = true;
+                    hasOwnIcon = true;
                     binding = "Shift";
                 }
                 if (binding.Contains("Control"))
                 {
-                    shiftKey = true;
+                    hasOwnIcon = true;
                     binding = "Ctrl";
                 }
                 if (binding.Contains("Mouse"))
                 {
-                    shiftKey = true;
+                    hasOwnIcon = true;
                 }
 
-                if (!shiftKey)
+                if (!hasOwnIcon)
                 {
                     binding = "Blank";
                 }
@@ -1055,7 +1055,7 @@ public class ProgressionManager : MonoBehaviour
                 _iconCache.Add(binding, button);
                 instance = Instantiate(button) as GameObject;
             }
-            if (!GamePadActive && !shiftKey)
+            if (!GamePadActive && !hasOwnIcon)
             {
                 instance.SendMessage("SetDisplay", sanitizedOutput.ToUpper());
             }
@@ -1083,8 +1083,7 @@ public class ProgressionManager : MonoBehaviour
         int totalMaps = TotalMapsCompleted;
         if (totalMaps >= _musicLevelCap)
         {
-            var whichMusicData = _musicRanges.ElementAt(Random.Range(0, _musicRanges.Count));
-            return whichMusicData.Key;
+            return _musicRanges.ElementAt(Random.Range(0, _musicRanges.Count)).Key;
         }
         foreach (var rng in _musicRanges)
         {
@@ -1093,8 +1092,7 @@ public class ProgressionManager : MonoBehaviour
                 return rng.Key;
             }
         }
-        var whichTrack  = _musicRanges.ElementAt(Random.Range(0, _musicRanges.Count));
-        return whichTrack.Key;
+        return _musicRanges.ElementAt(Random.Range(0, _musicRanges.Count)).Key;
     }
 
     public static bool HasCutsceneBeenPlayed(string cutsceneID)
@@ -1415,10 +1413,10 @@ public class ProgressionManager : MonoBehaviour
             string decryptedResult = EncryptionManager.GetString(data);
             _progressionJSON = JSONNode.LoadFromBase64(decryptedResult).AsObject;
 
-            JSONArray arrayTemp = _progressionJSON["Progression"]["mapsCompleted"].AsArray;
-            for (int i = 0; i < arrayTemp.Count; i++)
+            JSONArray mapsCompleted = _progressionJSON["Progression"]["mapsCompleted"].AsArray;
+            for (int i = 0; i < mapsCompleted.Count; i++)
             {
-                _completedMaps.Add(arrayTemp[i]);
+                _completedMaps.Add(mapsCompleted[i]);
             }
 
             if (_progressionJSON["FinalCutscenePlayed"] == null)
