@@ -544,7 +544,7 @@ public class SubtitleManager
 		string character="";
 
 		// Determine speaker from name of audio clip; it stays the language key unless replaced below
-		string message = GetSpeakerFromName(audioItem.Clip.name);
+		string speakerKey = GetSpeakerFromName(audioItem.Clip.name);
 
 		// AI voice clips use the AI character
 		if (charIndex >= 2) {
@@ -552,83 +552,83 @@ public class SubtitleManager
 			switch (charIndex) {
 			case 0:
 				character = "AI_Archer";
-				message = "SNIPER";
+				speakerKey = "SNIPER";
 				break;
 			case 1:
 				character = "AI_Knight";
-				message = "HEAVY";
+				speakerKey = "HEAVY";
 				break;
 			case 2:
 				character = "AI_Pawn";
-				message = "PATROL";
+				speakerKey = "PATROL";
 				break;
 			case 3:
 				character = "AI_Rogue";
-				message = "VISOR";
+				speakerKey = "VISOR";
 				break;
 			}
 		} else {
-			if (message.Trim() == "Locksley") {
+			if (speakerKey.Trim() == "Locksley") {
 				// First determine character select position, shift down to real place
 				character = _activePlayerName;
 
 				switch (character.ToLower()) {
 				case "locksley":
 					character = "Locksley";
-					message = "UI_CHARACTER_NAME_LOCKSLEY";
+					speakerKey = "UI_CHARACTER_NAME_LOCKSLEY";
 					break;
 				case "midge":
 					character = "Midge";
-					message = "UI_CHARACTER_NAME_MIDGE";
+					speakerKey = "UI_CHARACTER_NAME_MIDGE";
 					break;
 				case "alan":
 					character = "Alan";
-					message = "UI_CHARACTER_NAME_ALAN";
+					speakerKey = "UI_CHARACTER_NAME_ALAN";
 					break;
 				case "gisborne":
 					character = "Gisborne";
-					message = "UI_CHARACTER_NAME_GISBORNE";
+					speakerKey = "UI_CHARACTER_NAME_GISBORNE";
 					break;
 				default:
 					// Hack to resolve an issue where control was transferred but locksley still plays throwing
 					character = "Locksley";
-					message = "UI_CHARACTER_NAME_LOCKSLEY";
+					speakerKey = "UI_CHARACTER_NAME_LOCKSLEY";
 					break;
 				}
 			} else {
-				switch (message.ToLower()) {
+				switch (speakerKey.ToLower()) {
 				case "locksley":
 					character = "Locksley";
-					message = "UI_CHARACTER_NAME_LOCKSLEY";
+					speakerKey = "UI_CHARACTER_NAME_LOCKSLEY";
 					break;
 				case "midge":
 					character = "Midge";
-					message = "UI_CHARACTER_NAME_MIDGE";
+					speakerKey = "UI_CHARACTER_NAME_MIDGE";
 					break;
 				case "alan":
 					character = "Alan";
-					message = "UI_CHARACTER_NAME_ALAN";
+					speakerKey = "UI_CHARACTER_NAME_ALAN";
 					break;
 				case "gisborne":
 					character = "Gisborne";
-					message = "UI_CHARACTER_NAME_GISBORNE";
+					speakerKey = "UI_CHARACTER_NAME_GISBORNE";
 					break;
 				default:
 					// Hack to resolve an issue where control was transferred but locksley still plays throwing
 					character = "Locksley";
-					message = "UI_CHARACTER_NAME_LOCKSLEY";
+					speakerKey = "UI_CHARACTER_NAME_LOCKSLEY";
 					break;
 				}
 			}
 		}
 
-		string classMessage = LanguagesDatabase.GetLanguageValue (audioItem.Clip.name);
-		string characterName = LanguagesDatabase.GetLanguageValue (message);
+		string subtitleText = LanguagesDatabase.GetLanguageValue (audioItem.Clip.name);
+		string characterName = LanguagesDatabase.GetLanguageValue (speakerKey);
 
 		// Check if langugage exists, otherwise just skip
-		if (classMessage != "LDerror") {
+		if (subtitleText != "LDerror") {
 			// Display subtitle (considered gameplay), so display time is the length of sample
-			SubtitleData subtitle = new SubtitleData (characterName, classMessage, character, audioItem.Clip.length, 0.0f);
+			SubtitleData subtitle = new SubtitleData (characterName, subtitleText, character, audioItem.Clip.length, 0.0f);
 			DisplaySubtitle (subtitle);
 		}
 	}
@@ -660,7 +660,7 @@ public class SubtitleManager
 	}
 
 	public void DisplayTest(){
-		DisplaySubtitle(this._subtitles [("testDialogue")] [0]);
+		DisplaySubtitle(this._subtitles ["testDialogue"] [0]);
 	}
 
 	public List<SubtitleData> GetSubtitlesForDialogueChain(DialogueSetup data){
