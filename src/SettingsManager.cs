@@ -73,8 +73,7 @@ public static class SettingsManager
 		{
 			get
 			{
-				Vector2 test = new Vector2(AimingDeadzone, AimingDeadzone);
-				return test.magnitude * 2.0f;
+				return new Vector2(AimingDeadzone, AimingDeadzone).magnitude * 2.0f;
 			}
 		}
 		
@@ -108,8 +107,6 @@ public static class SettingsManager
 			ScreenHeight = 1080;
 			TargetRefreshRate = 30;
 			Fullscreen = true;
-			
-			ShowSubtitles = true;
 			
 			//Setup customization settings
 			Customization = new CharacterCustomization[4];			//For locksley, midge, alan and gisborne
@@ -276,8 +273,7 @@ public static class SettingsManager
 		
 		Screen.SetResolution(width, height, Settings.Fullscreen, Settings.TargetRefreshRate);
 		
-		GameObject lightingCont = GameObject.FindGameObjectWithTag("MainLight");
-		Light light = lightingCont.GetComponent<Light>();
+		Light light = GameObject.FindGameObjectWithTag("MainLight").GetComponent<Light>();
 		light.shadows = Settings.Shadows;
 		
 		GameObject.Find("gameController").GetComponent<GameController>().SetInitialCharacter(Settings.SelectedCharacter);
