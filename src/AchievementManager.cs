@@ -84,7 +84,7 @@ public class AchievementManager : MonoBehaviour
         JSONNode achNode = _achievementStatus["Achievements"][id.ToString()];
 
         //if it's not unlocked, continue
-        if (achNode["status"].AsInt == 0)
+        if (achNode["status"].AsInt == (int)EAchievementStatus.Locked)
         {
             //if it's an sub-int stat
             float statValue = (!isTimePlayedOrDistance) ? 
@@ -462,10 +462,10 @@ public class AchievementManager : MonoBehaviour
 
         if (fileContents != null && fileContents.Length > 0)
         {
-            string xmlData = EncryptionManager.GetString(fileContents);
+            string jsonData = EncryptionManager.GetString(fileContents);
 
             //deserialise the JSON
-            _achievementStatus = SimpleJSON.JSONNode.LoadFromBase64(xmlData).AsObject;
+            _achievementStatus = SimpleJSON.JSONNode.LoadFromBase64(jsonData).AsObject;
 
             JSONArray array = _achievementStatus["Stats"]["TextObjectsRead"].AsArray;
             for (int i = 0; i < array.Count; i++)
