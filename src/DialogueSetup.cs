@@ -26,16 +26,16 @@ public class DialogueSetup : JSONClass{
     }
 
     /// <summary>
-    /// Only the five listed fields are taken from the target, so any other field in it is not
+    /// Only the five listed fields are taken from the source, so any other field in it is not
     /// brought across.
     /// </summary>
-    public DialogueSetup(JSONClass target)
+    public DialogueSetup(JSONClass source)
     {
-        this["DialogueID"] = target["DialogueID"];
-        this["TriggeredAtLevel"] = target["TriggeredAtLevel"];
-        this["HasBeenPlayed"] = target["HasBeenPlayed"];
-        this["DialogueVOSequence"] = target["DialogueVOSequence"];
-        this["DelayInterval"] = target["DelayInterval"];
+        this["DialogueID"] = source["DialogueID"];
+        this["TriggeredAtLevel"] = source["TriggeredAtLevel"];
+        this["HasBeenPlayed"] = source["HasBeenPlayed"];
+        this["DialogueVOSequence"] = source["DialogueVOSequence"];
+        this["DelayInterval"] = source["DelayInterval"];
     }
 
     public string DialogueID

@@ -2,8 +2,8 @@ using UnityEngine.EventSystems;
 
 public static class UIEventTriggers {
 
-    public static void InGameSetTime(float sTime) {
-        string sNewTime = string.Format("{0:0.0}", sTime);
+    public static void InGameSetTime(float fTime) {
+        string sNewTime = string.Format("{0:0.0}", fTime);
 
         Messenger<string>.Broadcast(UIEvents.UI_IN_GAME_SET_TIME, sNewTime, MessengerMode.DONT_REQUIRE_LISTENER);
     }

@@ -38,7 +38,7 @@ public class UISubtitleDisplay : MonoBehaviour
     #endregion
 
     #region Public functions
-    public void Setup(SubtitleData data, AudioSource audioClip = null)
+    public void Setup(SubtitleData data, AudioSource audioSource = null)
     {
         // On the first call there is no earlier subtitle, so the new data also becomes the
         // previous one.
@@ -61,7 +61,7 @@ public class UISubtitleDisplay : MonoBehaviour
         string subtitleSpritePath = "Portraits/Subtitles/Subs_" + data.SubtitlePicture;
         _subtitleSprite.sprite = Resources.Load<Sprite>(subtitleSpritePath);
 
-        if (audioClip == null)
+        if (audioSource == null)
         {
             // In gameplay show and hide based on duration
             CancelInvoke("Hide");
@@ -77,7 +77,7 @@ public class UISubtitleDisplay : MonoBehaviour
         else
         {
         // In cutscenes start checking for end
-        StartCoroutine(CutsceneSubtitle(data, audioClip));
+        StartCoroutine(CutsceneSubtitle(data, audioSource));
     }
     }
 
@@ -104,11 +104,11 @@ public class UISubtitleDisplay : MonoBehaviour
     #endregion
 
     #region Private functions
-    private IEnumerator CutsceneSubtitle(SubtitleData data, AudioSource clip)
+    private IEnumerator CutsceneSubtitle(SubtitleData data, AudioSource audioSource)
     {
         // Polled once a frame. With a start time of 2 and a duration of 3, the loop ends once
         // timeSamples reaches 240000.
-        while ((clip.timeSamples / (float)AUDIO_CLIP_FREQUENCY) < (data.SubtitleStartTime + data.SubtitleDuration))
+        while ((audioSource.timeSamples / (float)AUDIO_CLIP_FREQUENCY) < (data.SubtitleStartTime + data.SubtitleDuration))
         {
             yield return null;
         }

@@ -11,9 +11,9 @@ public class UserObject
     private bool _bIsSteamAccount;
 
     
-    public UserObject(ParseObject parentObject)
+    public UserObject(ParseObject parseObject)
     {
-        _userObject = parentObject;
+        _userObject = parseObject;
         _userID = GetValue<string>("userID", "Not Set");
         _username = GetValue<string>("username", "Not Set");
     }
