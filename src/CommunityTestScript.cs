@@ -29,7 +29,7 @@ public class CommunityTestScript : MonoBehaviour {
 	{
 		if (bSuccessful)
 		{
-			Debug.Log (string.Format ("Level Reported Successfully"));
+			Debug.Log ("Level Reported Successfully");
 		}
 		else
 		{
@@ -41,7 +41,7 @@ public class CommunityTestScript : MonoBehaviour {
 	{
 		if (bSuccessful)
 		{
-			Debug.Log (string.Format ("Level Rated Successfully"));
+			Debug.Log ("Level Rated Successfully");
 		}
 		else
 		{
