@@ -109,7 +109,6 @@ public class LanguagesDatabase {
                     value += split[j] + ((j + 1) >= split.Length ? string.Empty : "=");
                 }
 
-                value = value.Replace("[n]", "\n");
                 split[1] = value;
             }
             split[1] = split[1].Replace("[n]", "\n");
