@@ -403,13 +403,13 @@ public class LevelData
 		switch ( data [ 3 ])
 		{
 		case "1.2" : 		
-			iSide = 4 ; 
+			iSide = (int)EnumLevelObject.eWallShort ; 
 			break ; 
 		case "2.4" : 			
-			iSide = 8 ; 
+			iSide = (int)EnumLevelObject.eWallMedium ; 
 			break ; 
 		case "3.6" : 
-			iSide = 16 ; 
+			iSide = (int)EnumLevelObject.eWallTall ; 
 			break ; 
 		}
 		
@@ -431,7 +431,7 @@ public class LevelData
 		y = int.Parse ( data [ 2 ] ) + 15 ; 
 		
 		// Bit 2 is added on top of any wall bit; for example, wall 8 followed by a floor gives 10.
-		iMapData [ x , y ] |=  2;
+		iMapData [ x , y ] |=  (int)EnumLevelObject.eFloor;
 	}
 	
 	private void ParseProp ( string [] data )

@@ -65,7 +65,7 @@ public class LevelGenerator : MonoBehaviour {
 						int yPos = j - 15;
 						GenerateInvisibleWall(xPos, yPos);
 					}
-                    else if(rightData == 2 && upData == 2 && downData == 2 && leftData == 2)
+                    else if(rightData == (int)EnumLevelObject.eFloor && upData == (int)EnumLevelObject.eFloor && downData == (int)EnumLevelObject.eFloor && leftData == (int)EnumLevelObject.eFloor)
                     {
                         int xPos = i - 15;
                         int yPos = j - 15;
@@ -86,15 +86,15 @@ public class LevelGenerator : MonoBehaviour {
                         returnRect.height = yPos + 0.5f;
                 }
 
-				if(MapDataMaskContains(currentData, 4))
+				if(MapDataMaskContains(currentData, (int)EnumLevelObject.eWallShort))
 				{
 					GenerateWall(i-15, j-15, 1.2f, map);
 				}
-				if(MapDataMaskContains(currentData, 8))
+				if(MapDataMaskContains(currentData, (int)EnumLevelObject.eWallMedium))
 				{
 					GenerateWall(i-15, j-15, 2.4f, map);
 				}
-				if(MapDataMaskContains(currentData, 16))
+				if(MapDataMaskContains(currentData, (int)EnumLevelObject.eWallTall))
 				{
 					GenerateWall(i-15, j-15, 3.6f, map);
 				}
@@ -191,15 +191,15 @@ public class LevelGenerator : MonoBehaviour {
 			for(int j = 0; j <= 30; j++)
 			{
 				int iWall = mapData.GetDataAtMapPosition(i, j);
-				if(!MapDataMaskContains(iWall,4) && !MapDataMaskContains(iWall,8) && !MapDataMaskContains(iWall,16))
+				if(!MapDataMaskContains(iWall,(int)EnumLevelObject.eWallShort) && !MapDataMaskContains(iWall,(int)EnumLevelObject.eWallMedium) && !MapDataMaskContains(iWall,(int)EnumLevelObject.eWallTall))
 					continue;
 
 				float fHeight = 0;
-				if(MapDataMaskContains(iWall,4))
+				if(MapDataMaskContains(iWall,(int)EnumLevelObject.eWallShort))
 					fHeight = 1.2f;
-				if(MapDataMaskContains(iWall,8))
+				if(MapDataMaskContains(iWall,(int)EnumLevelObject.eWallMedium))
 					fHeight = 2.4f;
-				if(MapDataMaskContains(iWall,16))
+				if(MapDataMaskContains(iWall,(int)EnumLevelObject.eWallTall))
 					fHeight = 3.6f;
 				
 				int xPos = i-15;
@@ -474,39 +474,39 @@ public class LevelGenerator : MonoBehaviour {
 	}
 	private void SetSideData(int iSideData, int iWallData, ref int[] sides, int iSide)
 	{
-		if(MapDataMaskContains(iWallData,4)){
+		if(MapDataMaskContains(iWallData,(int)EnumLevelObject.eWallShort)){
 			sides[iSide] = 1;
-			if(MapDataMaskContains(iSideData,4)){
+			if(MapDataMaskContains(iSideData,(int)EnumLevelObject.eWallShort)){
 				sides[iSide] = 0;
 			}
-			if(MapDataMaskContains(iSideData,8)){
+			if(MapDataMaskContains(iSideData,(int)EnumLevelObject.eWallMedium)){
 				sides[iSide] = 0;
 			}
-			if(MapDataMaskContains(iSideData,16)){
+			if(MapDataMaskContains(iSideData,(int)EnumLevelObject.eWallTall)){
 				sides[iSide] = 0;
 			}
 		}
-		if(MapDataMaskContains(iWallData,8)){
+		if(MapDataMaskContains(iWallData,(int)EnumLevelObject.eWallMedium)){
 			sides[iSide] = 2;
-			if(MapDataMaskContains(iSideData,4)){
+			if(MapDataMaskContains(iSideData,(int)EnumLevelObject.eWallShort)){
 				sides[iSide] = 1;
 			}
-			if(MapDataMaskContains(iSideData,8)){
+			if(MapDataMaskContains(iSideData,(int)EnumLevelObject.eWallMedium)){
 				sides[iSide] = 0;
 			}
-			if(MapDataMaskContains(iSideData,16)){
+			if(MapDataMaskContains(iSideData,(int)EnumLevelObject.eWallTall)){
 				sides[iSide] = 0;
 			}
 		}
-		if(MapDataMaskContains(iWallData,16)){
+		if(MapDataMaskContains(iWallData,(int)EnumLevelObject.eWallTall)){
 			sides[iSide] = 3;
-			if(MapDataMaskContains(iSideData,4)){
+			if(MapDataMaskContains(iSideData,(int)EnumLevelObject.eWallShort)){
 				sides[iSide] = 2;
 			}
-			if(MapDataMaskContains(iSideData,8)){
+			if(MapDataMaskContains(iSideData,(int)EnumLevelObject.eWallMedium)){
 				sides[iSide] = 1;
 			}
-			if(MapDataMaskContains(iSideData,16)){
+			if(MapDataMaskContains(iSideData,(int)EnumLevelObject.eWallTall)){
 				sides[iSide] = 0;
 			}
 		}
@@ -524,7 +524,7 @@ public class LevelGenerator : MonoBehaviour {
 			for(int j = 0; j <= 30; j++)
 			{
 				int iCurrent = mapData.GetDataAtMapPosition(i, j);
-				if(!MapDataMaskContains(iCurrent,2))
+				if(!MapDataMaskContains(iCurrent,(int)EnumLevelObject.eFloor))
 					continue;
 
                 int xPosition = i - 15;

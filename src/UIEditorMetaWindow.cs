@@ -254,7 +254,7 @@ public class UIEditorMetaWindow : UIEditorWindow
         controller.mapData.LevelLayout = new EnumLevelObject[31, 31];
         controller.mapData.LevelPlayerSpawnLocation = new Vector3(0, 0, 0);
         controller.mapData.LevelPlayerSpawnRotation = 0.0f;
-        controller.mapData.SetDataAtMapPosition(15, 15, 2);
+        controller.mapData.SetDataAtMapPosition(15, 15, (int)EnumLevelObject.eFloor);
 
         controller.mapData.LevelFloorColour     = new HSBColor(0.0f, 0.0f, 0.04f).ToColor();
         controller.mapData.LevelWallColour      = new HSBColor(0.0f, 0.0f, 0.06f).ToColor();

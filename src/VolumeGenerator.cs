@@ -90,7 +90,7 @@ public class VolumeGenerator : Pathfinding.NavGraph {
 
 	private bool CheckValidNeighbour(int iNeighbourX, int iNeighbourY)
 	{
-		return controller.mapData.GetDataAtMapPosition(iNeighbourX, iNeighbourY) == 2;
+		return controller.mapData.GetDataAtMapPosition(iNeighbourX, iNeighbourY) == (int)EnumLevelObject.eFloor;
 	}
 
 
