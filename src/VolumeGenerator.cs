@@ -66,7 +66,7 @@ public class VolumeGenerator : Pathfinding.NavGraph {
 		//draw nodes
 		if (nodes != null) {
 			for (int j=0;j<nodes.Length;j+=1) {
-				Gizmos.DrawWireCube ((Vector3)nodes[j].position, Vector3.one * 1);
+				Gizmos.DrawWireCube ((Vector3)nodes[j].position, Vector3.one);
 			}
 		}
 	}
