@@ -182,7 +182,7 @@ public class LevelGenerator : MonoBehaviour {
 		List<Vector3> vertices = new List<Vector3>();
 		List<int> wallTris = new List<int>();
 		List<Color> colors = new List<Color>();
-		List<Vector3> wallVertices = new List<Vector3>();
+		List<Vector3> lowWallVertices = new List<Vector3>();
 		List<int> lowWallTris = new List<int>();
 		List<Color> lowWallcolors = new List<Color>();
 		
@@ -393,9 +393,7 @@ public class LevelGenerator : MonoBehaviour {
 				{
 					for(int j2 = 0; j2 < tData.Count; j2++)
 					{
-						int each = tData[j2];
-						each+=vertices.Count;
-						tData[j2] = each;
+						tData[j2] += vertices.Count;
 					}
 					wallTris.AddRange(tData);
 					vertices.AddRange(vData);
@@ -405,12 +403,10 @@ public class LevelGenerator : MonoBehaviour {
 				{
 					for(int j2 = 0; j2 < tData.Count; j2++)
 					{
-						int each = tData[j2];
-						each+=wallVertices.Count;
-						tData[j2] = each;
+						tData[j2] += lowWallVertices.Count;
 					}
 					lowWallTris.AddRange(tData);
-					wallVertices.AddRange(vData);
+					lowWallVertices.AddRange(vData);
 				}
 
 			}
@@ -443,7 +439,7 @@ public class LevelGenerator : MonoBehaviour {
 		for(int p = 0; p < lowWallTris.Count/3; p++)
 		{
 			Color color = Color.white;
-			Vector3 v3Tri = wallVertices[lowWallTris[p*3]];
+			Vector3 v3Tri = lowWallVertices[lowWallTris[p*3]];
 			float fColorBoost = Mathf.PerlinNoise(v3Tri.y+v3Tri.x, v3Tri.z);
 			color = color * fColorBoost;
 
@@ -457,7 +453,7 @@ public class LevelGenerator : MonoBehaviour {
 		if(lowWallTris.Count > 0)
 		{
 			generatedLowWallMesh.GetComponent<Renderer>().material.color = mapData.LevelWallColour;
-			ms.vertices = wallVertices.ToArray();
+			ms.vertices = lowWallVertices.ToArray();
 			ms.colors = lowWallcolors.ToArray();
 			ms.triangles = lowWallTris.ToArray();
 			
@@ -624,7 +620,7 @@ public class LevelGenerator : MonoBehaviour {
 	}
     private void GenerateText(TextData data, MapObject map)
     {
-        GameObject textGameObject = Instantiate(textPrefab, data.vTextPosition, Quaternion.identity) as GameObject;;
+        GameObject textGameObject = Instantiate(textPrefab, data.vTextPosition, Quaternion.identity) as GameObject;
         textGameObject.SendMessage("SetupText", data.sText);
         lGeneratedObjects.Add(textGameObject);
     }
@@ -637,10 +633,10 @@ public class LevelGenerator : MonoBehaviour {
 
 	public void ClearGeneratedLevel()
 	{
-		foreach(GameObject gameObject in lGeneratedObjects)
+		foreach(GameObject generatedObject in lGeneratedObjects)
 		{
-			if(gameObject != null)
-				Destroy(gameObject);
+			if(generatedObject != null)
+				Destroy(generatedObject);
 		}
 		lGeneratedObjects.Clear();
 	}
