@@ -359,7 +359,7 @@ public class LevelData
 		sLevelName = data [ 2 ] ; 
 		sDescription = data [ 3 ] ; 
 		// Only an exact 1 unlocks the level; any other integer locks it.
-		bUnlocked = ( int.Parse ( data [ 4 ] ) == 1 ) ? true : false; 
+		bUnlocked = int.Parse ( data [ 4 ] ) == 1; 
 		fMapTime = float.Parse ( data [ 5 ] ) ; 
 		fLevelPercentageRequirement = float.Parse ( data [ 6 ] ) ; 
 	}
@@ -475,13 +475,13 @@ public class LevelData
 		// Field 2 holds the waypoint count n. Fields from 3 on are n x/y/z triples, then n
 		// rotations, then n pauses. With n = 2, the waypoints are fields 3 to 8, the rotations
 		// fields 9 to 10 and the pauses fields 11 to 12.
-		int dataPairs = int.Parse ( data [ 2 ] ); 
+		int waypointCount = int.Parse ( data [ 2 ] ); 
 
-		enemy.vWayPointData = new Vector3 [ dataPairs ] ; 
-		enemy.fRotationData = new float [ dataPairs ] ; 
-		enemy.fPauseData = new float [ dataPairs ] ; 
+		enemy.vWayPointData = new Vector3 [ waypointCount ] ; 
+		enemy.fRotationData = new float [ waypointCount ] ; 
+		enemy.fPauseData = new float [ waypointCount ] ; 
 
-		for ( int i = 0 ; i < dataPairs ; i ++ )
+		for ( int i = 0 ; i < waypointCount ; i ++ )
 		{			
 			float xData = float.Parse ( data [ 3 + ( i*3 ) ] ) ; 
 			float yData = float.Parse ( data [ 4 + ( i*3 )] ) ; 
