@@ -177,11 +177,11 @@ public class MapObject
         _mapRawRating = GetValue<int>("mapRawRating", 0);
         _platformMapGeneratedOn = this.GetPlatform(GetValue<string>("mapSystemPlatform", RuntimePlatform.WindowsPlayer.ToString()));
 
-		List<object> tempList = GetValue<List<object>>("mapRatingBreakdown", new List<object>());
+		List<object> storedBreakdown = GetValue<List<object>>("mapRatingBreakdown", new List<object>());
         _mapRatingBreakdown = new List<int>();
-		for (int i = 0; i < tempList.Count; i++)
+		for (int i = 0; i < storedBreakdown.Count; i++)
         {
-            _mapRatingBreakdown.Add(int.Parse(tempList[i].ToString()));
+            _mapRatingBreakdown.Add(int.Parse(storedBreakdown[i].ToString()));
         }
         _mapObject["mapRatingBreakdown"] = _mapRatingBreakdown;
 
@@ -932,8 +932,7 @@ public class MapObject
         int g = Mathf.RoundToInt(input.g * 255);
         int b = Mathf.RoundToInt(input.b * 255);
 
-        string s = r + "," + g + "," + b;
-        return s;
+        return r + "," + g + "," + b;
     }
 
     private Color UnpackColour(string input)
@@ -1266,12 +1265,7 @@ public class MapObject
     {
         if (_mapObject.ContainsKey(key))
         {
-            if (key == "mapRatingBreakdown")
-            {
-                return _mapObject.Get<T>(key);
-            }
-            T value = _mapObject.Get<T>(key);
-            return value;
+            return _mapObject.Get<T>(key);
         }
         return defaultValue;
     }
