@@ -21,14 +21,14 @@ public class UIEditorPlayerWindow : UIEditorWindow
 
 	public void SetInitialValues(MapObject mapData)
 	{
-        float iVal = 0;
+        float fVal = 0;
 		if (mapData.LevelPlayerSpawnRotation > 0)
 		{
-            iVal = ((float)(mapData.LevelPlayerSpawnRotation / rotSlider.fRatchetValue) * rotSlider.iNumberOfSteps);
+            fVal = ((mapData.LevelPlayerSpawnRotation / rotSlider.fRatchetValue) * rotSlider.iNumberOfSteps);
 		}
 
         val = mapData.LevelPlayerSpawnRotation;
 
-        rotSlider.SetInitalValue(iVal);
+        rotSlider.SetInitalValue(fVal);
     }
 }
