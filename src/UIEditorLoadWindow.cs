@@ -13,7 +13,7 @@ public class UIEditorLoadWindow : MonoBehaviour {
 	public UIEditorMetaWindow metaWindow;
 
 	private GameObject gPreviousObject;
-	private GameObject gButtonSelectedBeforeRating;
+	private GameObject gButtonSelectedBeforeDelete;
 
 	private MapObject m_currentlySelectedMap;
 	private UIEditorLevelLoadButton m_currentlySelectedButton;
@@ -59,9 +59,9 @@ public class UIEditorLoadWindow : MonoBehaviour {
 			GameObject go = (GameObject)Instantiate(gLevelSelectPrefab, Vector3.zero, Quaternion.identity);
 			go.transform.SetParent(tParent);
 			go.transform.localScale = new Vector3(1, 1, 1);
-			UIEditorLevelLoadButton s = go.GetComponent<UIEditorLevelLoadButton>();
+			UIEditorLevelLoadButton loadButton = go.GetComponent<UIEditorLevelLoadButton>();
 
-			s.Setup(map, this, bOverwrite);
+			loadButton.Setup(map, this, bOverwrite);
 
 			buttons.Add(go);  
 	
@@ -123,8 +123,8 @@ public class UIEditorLoadWindow : MonoBehaviour {
 		group.alpha = 0f;
 		group.interactable = group.blocksRaycasts = false;
 
-		foreach (GameObject delete in buttons) {
-			Destroy(delete);
+		foreach (GameObject button in buttons) {
+			Destroy(button);
 		}
 		buttons.Clear();
 
@@ -137,14 +137,14 @@ public class UIEditorLoadWindow : MonoBehaviour {
 
 	void ShowDeleteLocalLevelDialog() {
 		btnLoad.bIsBlocked = true;
-		gButtonSelectedBeforeRating = EventSystem.current.currentSelectedGameObject;
+		gButtonSelectedBeforeDelete = EventSystem.current.currentSelectedGameObject;
 		gDeleteScreen.SetActive(true);
 	}
 	
 	public void HideLocalLevel() {
 		btnLoad.bIsBlocked = false;
 		gDeleteScreen.SetActive(false);
-		EventSystem.current.SetSelectedGameObject(gButtonSelectedBeforeRating);
+		EventSystem.current.SetSelectedGameObject(gButtonSelectedBeforeDelete);
 	}
 
 	public void DeleteLevel(UIEditorLevelLoadButton btn, MapObject map) {
@@ -164,17 +164,17 @@ public class UIEditorLoadWindow : MonoBehaviour {
 				if (buttons[i] == m_currentlySelectedButton.gameObject) {
 					buttons.RemoveAt(i);
 					if (i - 1 >= 0) {
-						gButtonSelectedBeforeRating = buttons[i - 1].GetComponent<UIEditorLevelLoadButton>().leftButton.gameObject;
+						gButtonSelectedBeforeDelete = buttons[i - 1].GetComponent<UIEditorLevelLoadButton>().leftButton.gameObject;
 					} else {
 						if (i < buttons.Count) {
-							gButtonSelectedBeforeRating = buttons[i].GetComponent<UIEditorLevelLoadButton>().leftButton.gameObject;
+							gButtonSelectedBeforeDelete = buttons[i].GetComponent<UIEditorLevelLoadButton>().leftButton.gameObject;
 						}
 					}
 				} 
 			}
 			
-			EventSystem.current.SetSelectedGameObject(gButtonSelectedBeforeRating);
-			gButtonSelectedBeforeRating = null;
+			EventSystem.current.SetSelectedGameObject(gButtonSelectedBeforeDelete);
+			gButtonSelectedBeforeDelete = null;
 		} else {
 			gameController.mapData.Save(false);
 
