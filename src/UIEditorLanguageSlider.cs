@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class UIEditorLanguageSlider : UIEditorSlider {
 
-	public override void Move (int index)
+	public override void Move (int step)
 	{
-		base.Move (index);
+		base.Move (step);
 		PlaySound("sfx_hud_select");
 		LanguagesDatabase.SetActiveLanguage(options[iOffset]);
 

@@ -35,9 +35,9 @@ public class UIEditorSlider : Selectable
         txtTitle.text = options[iOffset];
     }
 
-    public virtual void Move(int index)
+    public virtual void Move(int step)
     {
-        iOffset += index;
+        iOffset += step;
         if (iOffset < 0)
         {
             iOffset = options.Length - 1;
