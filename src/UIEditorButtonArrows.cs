@@ -6,15 +6,15 @@ public class UIEditorButtonArrows : MonoBehaviour {
 	void OnEnable () {
 		btnTrigger = GetComponent<UIBtnTriggerEvent>();
 
-		Messenger<string>.AddListener("SHOW_EDITOR_WINDOW", EventToFire);
+		Messenger<string>.AddListener("SHOW_EDITOR_WINDOW", UpdateArrows);
 	}
 
 	void OnDisable() {
-		Messenger<string>.RemoveListener("SHOW_EDITOR_WINDOW", EventToFire);
+		Messenger<string>.RemoveListener("SHOW_EDITOR_WINDOW", UpdateArrows);
 	}
 
-	void EventToFire(string state) {
-		if(state == btnTrigger.EventToFire){
+	void UpdateArrows(string sEditorWindow) {
+		if(sEditorWindow == btnTrigger.EventToFire){
 			SetState(true);
 		}else{
 			SetState(false);
