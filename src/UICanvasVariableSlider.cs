@@ -58,8 +58,7 @@ public class UICanvasVariableSlider : MonoBehaviour
 				txtValue.text = txt;
 			}
 		} else {
-			string txt = string.Format("{0:0}", fValue);
-			txtValue.text = txt;
+			txtValue.text = string.Format("{0:0}", fValue);
 		}
 	}
 
@@ -78,7 +77,7 @@ public class UICanvasVariableSlider : MonoBehaviour
 
 	public virtual void OnValueChange(string sValue) {
 		float fVal = 0;
-		if (float.TryParse(sValue, out fVal)) {}
+		float.TryParse(sValue, out fVal);
 		
 		if (bRatchet && !bShowRealValue) {
 			txtValue.text = string.Format("{0:0}", fVal);
