@@ -132,7 +132,7 @@ public class VisionCone : MonoBehaviour {
 		float da = 360f / circleResolution;
 		circleLookUp = new Vector3[circleResolution+2];
 		for (int i=0; i<circleLookUp.Length; ++i) {
-			circleLookUp[i] = new Vector3(Mathf.Cos(Mathf.Deg2Rad * (0 + da * (i + 1))), Mathf.Sin(Mathf.Deg2Rad * (0 + da * (i + 1))), 0) / 2;
+			circleLookUp[i] = new Vector3(Mathf.Cos(Mathf.Deg2Rad * (da * (i + 1))), Mathf.Sin(Mathf.Deg2Rad * (da * (i + 1))), 0) / 2;
 		}
 		circleLookUp[circleLookUp.Length-1] = new Vector3(Mathf.Cos(Mathf.Deg2Rad * 0), Mathf.Sin(Mathf.Deg2Rad * 0), 0) / 2;
 	}
@@ -270,8 +270,7 @@ public class VisionCone : MonoBehaviour {
 		// The colour array is resized when the mesh's vertex count changes, and then every vertex
 		// gets coneColor.
 		if (colors == null || _filter.sharedMesh.vertices.Length != colors.Length) {
-			var v = _filter.sharedMesh;
-			colors = new Color[v.vertexCount];
+			colors = new Color[_filter.sharedMesh.vertexCount];
 		}
 		for (int i=0; i < colors.Length; ++i) {
 			colors[i] = coneColor;
