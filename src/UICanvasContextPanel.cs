@@ -164,18 +164,18 @@ public class UICanvasContextPanel : MonoBehaviour {
 
                 // markers was filled while walking lines backwards, so it is read from its end as
                 // gaps are met from the top line down.
-                var icon = ProgressionManager.GetSpriteForAction(markers[markers.Count - 1 - mPointer]);
+                var glyph = ProgressionManager.GetSpriteForAction(markers[markers.Count - 1 - mPointer]);
 
-                if (icon != null) {
-                    icon.transform.parent = tTutorialText.transform;
+                if (glyph != null) {
+                    glyph.transform.parent = tTutorialText.transform;
                     // Each text line is taken as 20 units tall, so the third line (i = 2) sits at
                     // y = -9 - 40 = -49.
-                    icon.transform.localPosition = new Vector3(estLength + 12 + 4, -9 + (-i * 20f), 0);
+                    glyph.transform.localPosition = new Vector3(estLength + 12 + 4, -9 + (-i * 20f), 0);
                     // The existing scale is multiplied, not replaced; at a screen height of 800
                     // the factor is 0.8 / 1.09, about 0.73.
-                    icon.transform.localScale *= (Screen.height / 800f / 1.09f) * .8f;
+                    glyph.transform.localScale *= (Screen.height / 800f / 1.09f) * .8f;
 
-                    _icons.Add(icon);
+                    _icons.Add(glyph);
                 }
 
                 mPointer++;
@@ -190,14 +190,14 @@ public class UICanvasContextPanel : MonoBehaviour {
                         estLength += info.characters[ii].charWidth / canvas.scaleFactor;
                     }
 
-                    var icon2 = ProgressionManager.GetSpriteForAction(markers[markers.Count - 1 - mPointer]);
+                    var secondGlyph = ProgressionManager.GetSpriteForAction(markers[markers.Count - 1 - mPointer]);
 
-                    if (icon2 != null) {
-                        icon2.transform.parent = tTutorialText.transform;
-                        icon2.transform.localPosition = new Vector3(estLength + 12, -9 + (-i * 20f), 0);
-                        icon2.transform.localScale *= (Screen.height / 800f / 1.09f) * .8f;
+                    if (secondGlyph != null) {
+                        secondGlyph.transform.parent = tTutorialText.transform;
+                        secondGlyph.transform.localPosition = new Vector3(estLength + 12, -9 + (-i * 20f), 0);
+                        secondGlyph.transform.localScale *= (Screen.height / 800f / 1.09f) * .8f;
 
-                        _icons.Add(icon2);
+                        _icons.Add(secondGlyph);
                     }
                     mPointer++;
                 }
@@ -235,11 +235,6 @@ public class UICanvasContextPanel : MonoBehaviour {
                 return false;
             }
         } else {
-
-            var font = tTutorialText.font;
-
-            var indexOf = strChunk.IndexOf(rep);
-            var margin = 0f;
 
             string repl = strChunk.Replace(rep, "       ");
 
