@@ -22,7 +22,7 @@ public class UIBodyPartColouring : MonoBehaviour {
 		//get the saved color
 		var customization = Settings.GetCharacterCustomization(controller.playerPrefab.name);
 		m_previousColor = customization.GetColor(targetShaderProp); 
-		if (m_previousColor == new Color(0,0,0,0))
+		if (m_previousColor == Color.clear)
 		{
 			m_previousColor = new Color(211/255f,210/255f,226/255f); 
 		}
@@ -37,10 +37,10 @@ public class UIBodyPartColouring : MonoBehaviour {
 
 		for (int i = 0; i < Colors.Length; ++i)
 		{
-			var color = Colors[i]; 
-			if (color.ColorPanel.color == m_selectedColor)
+			var colorButton = Colors[i]; 
+			if (colorButton.ColorPanel.color == m_selectedColor)
 			{
-				Selected(color); 
+				Selected(colorButton); 
 				break; 
 			}
 		}
@@ -50,18 +50,18 @@ public class UIBodyPartColouring : MonoBehaviour {
 	{
 		for (int i = 0; i < Colors.Length; ++i)
 		{
-			var _color = Colors[i]; 
-			if (_color == button)
+			var colorButton = Colors[i]; 
+			if (colorButton == button)
 			{
-				if (currentlySelectedColor != _color)
-					_color.StatusPanel.sprite = highlightedSprite; 
+				if (currentlySelectedColor != colorButton)
+					colorButton.StatusPanel.sprite = highlightedSprite; 
 			}
 			else
 			{
-				if (currentlySelectedColor != _color)
-					_color.StatusPanel.sprite = normalSprite; 
+				if (currentlySelectedColor != colorButton)
+					colorButton.StatusPanel.sprite = normalSprite; 
 				else
-					_color.StatusPanel.sprite = selectedSprite; 
+					colorButton.StatusPanel.sprite = selectedSprite; 
 			}
 		}
 	}
@@ -70,21 +70,21 @@ public class UIBodyPartColouring : MonoBehaviour {
 	{
 		for (int i = 0; i < Colors.Length; ++i)
 		{
-			var _color = Colors [i]; 
+			var colorButton = Colors [i]; 
 			
-			if (_color == button)
+			if (colorButton == button)
 			{
-				m_selectedColor = _color.ColorPanel.color; 
+				m_selectedColor = colorButton.ColorPanel.color; 
 				for (int j = 0; j < targetMaterials.Length; ++j)
 				{
 					targetMaterials[j].SetColor(targetShaderProp,m_selectedColor); 
 				}
-				_color.StatusPanel.sprite = selectedSprite; 
-				currentlySelectedColor = _color; 
+				colorButton.StatusPanel.sprite = selectedSprite; 
+				currentlySelectedColor = colorButton; 
 			}
 			else
 			{
-				_color.StatusPanel.sprite = normalSprite; 
+				colorButton.StatusPanel.sprite = normalSprite; 
 			}
 		}
 	}
