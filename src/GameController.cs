@@ -8,7 +8,7 @@ using UnityEngine.UI ;
 // Interface between the editor UI and the game world
 public class GameController : MonoBehaviour {
 
-	// Singleton staticance for access by all other classes
+	// Singleton instance for access by all other classes
 	public static GameController Instance ;
 	public GameObject playerPrefab;
 
@@ -399,10 +399,10 @@ protected bool bIsCutomizingCharacter ;
 		// switch to new guy
 		switch ( newPlayer )
 		{
-		case "locksley" : objectToInstanstiate = locksley as GameObject ; break ; 		
-		case "alan" : objectToInstanstiate = alan as GameObject ; break ; 		
-		case "midge" : objectToInstanstiate = midge as GameObject ; break ; 		
-		case "gisborne" : objectToInstanstiate = gisborne as GameObject ; break ; 		
+		case "locksley" : objectToInstanstiate = locksley ; break ; 		
+		case "alan" : objectToInstanstiate = alan ; break ; 		
+		case "midge" : objectToInstanstiate = midge ; break ; 		
+		case "gisborne" : objectToInstanstiate = gisborne ; break ; 		
 		}
 		
 		if ( objectToInstanstiate != null )
