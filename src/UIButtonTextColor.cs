@@ -32,12 +32,12 @@ public class UIButtonTextColor : UIButton
 	{
 		if (txtTarget)
 		{
-			Color fromColor = shouldBeEnabled ? txtDefaultColor : txtDisabledColor;
+			Color toColor = shouldBeEnabled ? txtDefaultColor : txtDisabledColor;
 
-			var tw = TweenColor.Begin(txtTarget, 0.15f, fromColor);
+			var tw = TweenColor.Begin(txtTarget, 0.15f, toColor);
 			if (immediate)
 			{
-				tw.color = fromColor;
+				tw.color = toColor;
 				tw.enabled = false;
 			}
 		}
