@@ -26,7 +26,7 @@ public class UIVRplayButton : MonoBehaviour {
 	IEnumerator SetLeft()
 	{
 		GameObject previousSelectedObject = UICamera.selectedObject;
-		UIButtonKeys nextlevel = GetComponent<UIButtonKeys>();
+		UIButtonKeys buttonKeys = GetComponent<UIButtonKeys>();
 		while (true) {
 			// Ignores selection of this button itself, so left navigation keeps pointing back at
 			// the button the user came from.
@@ -35,10 +35,10 @@ public class UIVRplayButton : MonoBehaviour {
 				previousSelectedObject = UICamera.selectedObject;
 				if( previousSelectedObject== null)
 				{
-					nextlevel.selectOnLeft = null;
+					buttonKeys.selectOnLeft = null;
 				}
 				else{
-					nextlevel.selectOnLeft = previousSelectedObject.GetComponent<UIButtonKeys>();
+					buttonKeys.selectOnLeft = previousSelectedObject.GetComponent<UIButtonKeys>();
 				}
 			
 		}
