@@ -21,7 +21,7 @@ public class UILanguageLabelParent : MonoBehaviour
         switch(ResizeStyle)
         {
             case EResizeStyle.Vertical:
-                ResizeNormal();
+                ResizeVertical();
                 break;
             case EResizeStyle.Horizontal:
                 ResizeHorizontal();
@@ -29,7 +29,7 @@ public class UILanguageLabelParent : MonoBehaviour
         }
     }
 
-    void ResizeNormal()
+    void ResizeVertical()
     {
         int maxValue = 0;
 
@@ -53,11 +53,7 @@ public class UILanguageLabelParent : MonoBehaviour
 
         foreach (UILanguageAndResizer l in LabelsInGroup)
         {
-            // Only x of this copy is used, to carry the width; the button's own scale is not
-            // changed here.
-            Vector3 newScale = l.transform.localScale;
-            newScale.x = 14.4f * maxValue;
-            l.SetWidth(newScale.x);
+            l.SetWidth(14.4f * maxValue);
         }
     }
 
