@@ -87,7 +87,7 @@ public class UILevelSelectScreen : MonoBehaviour {
         levelSelection.clipRange = new Vector4(175, -186.99f, 350, 400);
         levelSelection.transform.localPosition = new Vector3(32, 186.9999f, 0);
         scrollbarBackground.transform.localScale = new Vector3(2, 400, 1);
-        scrollbarBackground.transform.localPosition = new Vector3(0, 0, 0);
+        scrollbarBackground.transform.localPosition = Vector3.zero;
         scrollbarForeground.transform.localScale = new Vector3(6, 404, 1);
         scrollbarForeground.transform.localPosition = new Vector3(0, 2, 0);
 
@@ -95,14 +95,14 @@ public class UILevelSelectScreen : MonoBehaviour {
 
         
 
-        List<MapObject> lFavMaps = CommunityManager.Instance.CoreLevels;
+        List<MapObject> lCoreMaps = CommunityManager.Instance.CoreLevels;
         selectedBtn = btnTopBar.GetComponent<UITabManager>().selectedBtn;
         selectedBtnKeys = selectedBtn.GetComponent<UIButtonKeys>();
 
         int iIndex = 0;
         int iLoadedCount;
-        for(iLoadedCount = 0; iLoadedCount < lFavMaps.Count && iLoadedCount <= ProgressionManager.CoreMapsCompleted; iLoadedCount ++) {
-            MapObject map = lFavMaps[iLoadedCount];
+        for(iLoadedCount = 0; iLoadedCount < lCoreMaps.Count && iLoadedCount <= ProgressionManager.CoreMapsCompleted; iLoadedCount ++) {
+            MapObject map = lCoreMaps[iLoadedCount];
             if(map.MapName != "Unknown") {
                 
 
@@ -118,7 +118,6 @@ public class UILevelSelectScreen : MonoBehaviour {
 
         if(iIndex != 0) {
             GameObject first = lLevelSelectButtons[0];
-            GameObject last = lLevelSelectButtons[lLevelSelectButtons.Count-1];
 
             selectedBtn.gameObject.GetComponent<UIButtonKeys>().selectOnDown = first.GetComponent<UIButtonKeys>();
             UICamera.selectedObject = first;
@@ -132,7 +131,7 @@ public class UILevelSelectScreen : MonoBehaviour {
         levelSelection.clipRange = new Vector4(175, -186.99f, 350, 400);
         levelSelection.transform.localPosition = new Vector3(32, 186.9999f, 0);
         scrollbarBackground.transform.localScale = new Vector3(2, 400, 1);
-        scrollbarBackground.transform.localPosition = new Vector3(0, 0, 0);
+        scrollbarBackground.transform.localPosition = Vector3.zero;
         scrollbarForeground.transform.localScale = new Vector3(6, 404, 1);
         scrollbarForeground.transform.localPosition = new Vector3(0, 2, 0);
 
@@ -158,7 +157,6 @@ public class UILevelSelectScreen : MonoBehaviour {
 
         if(iIndex != 0) {
             GameObject first = lLevelSelectButtons[0];
-            GameObject last = lLevelSelectButtons[lLevelSelectButtons.Count-1];
 
             selectedBtn.gameObject.GetComponent<UIButtonKeys>().selectOnDown = first.GetComponent<UIButtonKeys>();
             UICamera.selectedObject = first;
@@ -173,7 +171,7 @@ public class UILevelSelectScreen : MonoBehaviour {
         levelSelection.clipRange = new Vector4(175, -161, 350, 350);
         levelSelection.transform.localPosition = new Vector3(32, 186.9999f, 0);
         scrollbarBackground.transform.localScale = new Vector3(2, 348, 1);
-        scrollbarBackground.transform.localPosition = new Vector3(0, 0, 0);
+        scrollbarBackground.transform.localPosition = Vector3.zero;
         scrollbarForeground.transform.localScale = new Vector3(6, 350, 1);
         scrollbarForeground.transform.localPosition = new Vector3(0, 2, 0);
 
@@ -206,10 +204,10 @@ public class UILevelSelectScreen : MonoBehaviour {
     }
 
     void DisplayLevelSelectButton(MapObject map, int iOffset) {
-        GameObject go = (GameObject)GameObject.Instantiate(gLevelSelectPrefab, new Vector3(0, 0, 0), Quaternion.identity);
+        GameObject go = (GameObject)GameObject.Instantiate(gLevelSelectPrefab, Vector3.zero, Quaternion.identity);
         go.transform.parent = tLevelSelectionView;
         go.transform.localPosition = new Vector3(174, iOffset * -35, 0);
-        go.transform.localScale = new Vector3(1, 1, 1);
+        go.transform.localScale = Vector3.one;
 
         go.GetComponent<UILevelSelectButton>().Setup(map, this);
         go.GetComponent<UIButtonKeys>().listIndex = iOffset + 1;
