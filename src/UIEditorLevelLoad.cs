@@ -83,7 +83,7 @@ public class UIEditorLevelLoad : MonoBehaviour {
         GameObject go = Instantiate(gLevelSelectPrefab, new Vector3(0,fYPos,0), Quaternion.identity) as GameObject;
         go.transform.parent = tParentObject;
         go.transform.localPosition = new Vector3(0, fYPos,0);
-        go.transform.localScale = new Vector3(1,1,1);
+        go.transform.localScale = Vector3.one;
         go.GetComponentInChildren<UILabel>().text = map.MapName;
         UIEventListener.Get(go).onClick = delegate { LoadLevel(map); };
 
