@@ -58,7 +58,7 @@ public class UIEditorLoadWindow : MonoBehaviour {
 		foreach (MapObject map in levels) {
 			GameObject go = (GameObject)Instantiate(gLevelSelectPrefab, Vector3.zero, Quaternion.identity);
 			go.transform.SetParent(tParent);
-			go.transform.localScale = new Vector3(1, 1, 1);
+			go.transform.localScale = Vector3.one;
 			UIEditorLevelLoadButton loadButton = go.GetComponent<UIEditorLevelLoadButton>();
 
 			loadButton.Setup(map, this, bOverwrite);

@@ -252,7 +252,7 @@ public class UIEditorMetaWindow : UIEditorWindow
         controller.mapData.LevelEnemies = new System.Collections.Generic.List<EnemyData>();
         controller.mapData.LevelTextObjects = new System.Collections.Generic.List<TextData>();
         controller.mapData.LevelLayout = new EnumLevelObject[31, 31];
-        controller.mapData.LevelPlayerSpawnLocation = new Vector3(0, 0, 0);
+        controller.mapData.LevelPlayerSpawnLocation = Vector3.zero;
         controller.mapData.LevelPlayerSpawnRotation = 0.0f;
         controller.mapData.SetDataAtMapPosition(15, 15, (int)EnumLevelObject.eFloor);
 
